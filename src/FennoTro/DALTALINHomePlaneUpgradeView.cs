@@ -1,0 +1,278 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using DALTALINData;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+using BelmeRix;
+using DALTALINRoot;
+using TalreTia;
+
+namespace FennoTro
+{
+	/// <summary>
+	/// Plane store view. It browses planes, shows the lock or unlock panel and the bonus lines, and
+	/// runs a live firing preview.
+	/// </summary>
+	public class DALTALINHomePlaneUpgradeView : MonoBehaviour
+	{
+		public const string OnActiveChange = "OnActiveChange";
+
+		[SerializeField]
+		private DALTALINHomePlaneContainer planeContainer;
+
+		[SerializeField]
+		private DALTALINStoreBulletLauncher bulletLauncher;
+
+		[SerializeField]
+		private GameObject _additionDes;
+
+		[SerializeField]
+		private GameObject _unlockView;
+
+		[SerializeField]
+		private GameObject _lockView;
+
+		[SerializeField]
+		private Text[] _descriptions;
+
+		[SerializeField]
+		private Button _lastPlaneBtn;
+
+		[SerializeField]
+		private Button _nextPlaneBtn;
+
+		[SerializeField]
+		private Toggle toggle;
+
+		private int curPlaneId;
+
+		private bool hasShow;
+
+		public Action OnCloseViewInGame;
+
+		private void Start()
+		{
+			hasShow = true;
+			_lockView.GetComponent<DALTALINPlaneUpgradeViewLockView>().OnUnlockNewPlane += RefreshView;
+			NotificationCenter.DefaultCenter.AddObserver(this, "OnMainPlaneChange");
+			curPlaneId = Singleton<DALTALINDataMananger>.Instance.CurrentCannonSkinID;
+			// curPlaneId is set here but never read again.
+			InitInPlaneStore();
+			RefreshView();
+			MonoSingleton<BelmeRixData>.Instance.OnFireSpeedChange += delegate
+			{
+				bulletLauncher.ChangeAdditionFunction(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
+			};
+			StartCoroutine(BtnsAnimation());
+			if (toggle != null)
+			{
+				toggle.onValueChanged.AddListener(delegate(bool value)
+				{
+					if (value)
+					{
+						StartFire();
+					}
+					else
+					{
+						bulletLauncher.StopFireInStore();
+						planeContainer.StopFire();
+					}
+				});
+			}
+		}
+
+		private void OnDestroy()
+		{
+			_lockView.GetComponent<DALTALINPlaneUpgradeViewLockView>().OnUnlockNewPlane -= RefreshView;
+			NotificationCenter.DefaultCenter.RemoveObserver(this, "OnMainPlaneChange");
+			// Bullets fired by the preview are children of the launcher and go back to the pool
+			// when the view closes.
+			for (int i = 0; i < bulletLauncher.transform.childCount; i++)
+			{
+				TrashMan.despawn(bulletLauncher.transform.GetChild(i).gameObject);
+			}
+		}
+
+		private void RefreshView()
+		{
+			// Which panel shows depends on whether the plane on show is in the unlocked skin list.
+			if (Singleton<DALTALINSkinManager>.Instance.UnlockedSkinIdList.Contains(planeContainer.GetCurPlaneId()))
+			{
+				_unlockView.SetActive(value: true);
+				_unlockView.GetComponent<DALTALINMainBottomContainer>().CheckTagStatu();
+				_unlockView.GetComponent<DALTALINMainBottomContainer>().RefreshAllItemUI();
+				_lockView.SetActive(value: false);
+			}
+			else
+			{
+				_unlockView.SetActive(value: false);
+				_lockView.SetActive(value: true);
+				_lockView.GetComponent<DALTALINPlaneUpgradeViewLockView>().RefreshUI();
+			}
+			RefreshAddtionView();
+		}
+
+		private void RefreshAddtionView()
+		{
+			Text[] descriptions = _descriptions;
+			// All lines are hidden first, so lines from the last plane don't linger.
+			foreach (Text text in descriptions)
+			{
+				text.gameObject.SetActive(value: false);
+			}
+			List<string> planeAddtionDescription = Singleton<DALTALINSkinManager>.Instance.GetPlaneAddtionDescription(planeContainer.GetCurPlaneId());
+			if (planeAddtionDescription.Count == 0)
+			{
+				_additionDes.SetActive(value: false);
+				return;
+			}
+			_additionDes.SetActive(value: true);
+			// At most 3 lines show. For example, 5 descriptions show only the first 3.
+			int num = ((planeAddtionDescription.Count <= 3) ? planeAddtionDescription.Count : 3);
+			// With fewer Text slots than lines, none are filled, and the panel stays visible but
+			// empty.
+			if (_descriptions.Length < num)
+			{
+				return;
+			}
+			for (int j = 0; j < num; j++)
+			{
+				_descriptions[j].text = planeAddtionDescription[j];
+				_descriptions[j].gameObject.SetActive(value: true);
+			}
+		}
+
+		public void OnMainPlaneChange()
+		{
+			planeContainer.setPlane();
+			RefreshView();
+			InitInPlaneStore();
+		}
+
+		public void InitInPlaneStore()
+		{
+			BtnsAddListener();
+			SetBtnStatu();
+			bulletLauncher.ChangeAdditionFunction(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
+		}
+
+		public void BtnsAddListener()
+		{
+			// The list and index are captured here, so InitInPlaneStore must run again after they
+			// change.
+			List<int> cannonIdList = planeContainer.PlaneIdList;
+			int curCannonIdIndex = planeContainer.CurPlaneIdIndex;
+			_lastPlaneBtn.onClick.RemoveAllListeners();
+			_lastPlaneBtn.onClick.AddListener(delegate
+			{
+				if (curCannonIdIndex <= 0)
+				{
+					SetBtnStatu();
+				}
+				else
+				{
+					curCannonIdIndex--;
+					AssignValue(cannonIdList, curCannonIdIndex);
+				}
+			});
+			_nextPlaneBtn.onClick.RemoveAllListeners();
+			_nextPlaneBtn.onClick.AddListener(delegate
+			{
+				if (curCannonIdIndex >= cannonIdList.Count - 1)
+				{
+					SetBtnStatu();
+				}
+				else
+				{
+					curCannonIdIndex++;
+					AssignValue(cannonIdList, curCannonIdIndex);
+				}
+			});
+		}
+
+		private void AssignValue(List<int> cannonIdList, int curCannonIdIndex)
+		{
+			// The old plane stops firing before the index and skin change.
+			planeContainer.StopFire();
+			planeContainer.CurPlaneIdIndex = curCannonIdIndex;
+			int num = cannonIdList[curCannonIdIndex];
+			Singleton<DALTALINDataMananger>.Instance.CurrentCannonSkinID = num;
+			// The home view is told only about unlocked planes. Locked planes just get preview
+			// values for show.
+			if (Singleton<DALTALINSkinManager>.Instance.UnlockedSkinIdList.Contains(num))
+			{
+				bulletLauncher.ChangeAdditionFunction(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
+				// The home view then rebuilds its own buttons for this index.
+				NotificationCenter.DefaultCenter.PostNotification(this, "OnStorePlaneChange");
+			}
+			else
+			{
+				bulletLauncher.SetLockPlaneShowValue();
+			}
+			RefreshView();
+			bulletLauncher.StopFireInStore();
+			planeContainer.setPlane(num);
+			// Firing restarts on every switch, even when the toggle is off.
+			StartFire();
+			SetBtnStatu();
+		}
+
+		public void SetBtnStatu()
+		{
+			List<int> planeIdList = planeContainer.PlaneIdList;
+			int curPlaneIdIndex = planeContainer.CurPlaneIdIndex;
+			if (planeIdList.Count == 1)
+			{
+				_lastPlaneBtn.gameObject.SetActive(value: false);
+				_nextPlaneBtn.gameObject.SetActive(value: false);
+			}
+			else if (curPlaneIdIndex == 0)
+			{
+				_lastPlaneBtn.gameObject.SetActive(value: false);
+				_nextPlaneBtn.gameObject.SetActive(value: true);
+			}
+			else if (curPlaneIdIndex == planeIdList.Count - 1)
+			{
+				_lastPlaneBtn.gameObject.SetActive(value: true);
+				_nextPlaneBtn.gameObject.SetActive(value: false);
+			}
+			else
+			{
+				_lastPlaneBtn.gameObject.SetActive(value: true);
+				_nextPlaneBtn.gameObject.SetActive(value: true);
+			}
+		}
+
+		private IEnumerator BtnsAnimation()
+		{
+			yield return new WaitForSecondsRealtime(0.2f);
+			_lastPlaneBtn.transform.DOLocalMoveX(_lastPlaneBtn.transform.localPosition.x + 100f, 0.5f).SetUpdate(isIndependentUpdate: true).SetEase(Ease.InCubic)
+				.SetAutoKill()
+				.SetLoops(-1, LoopType.Yoyo);
+			_nextPlaneBtn.transform.DOLocalMoveX(_nextPlaneBtn.transform.localPosition.x - 100f, 0.5f).SetUpdate(isIndependentUpdate: true).SetEase(Ease.InCubic)
+				.SetAutoKill()
+				.SetLoops(-1, LoopType.Yoyo);
+		}
+
+		public void ExitView()
+		{
+			// The view closes and the callback runs under the transition mask.
+			MonoSingleton<DALTALINTransitionMask>.Instance.PlayOnce(delegate
+			{
+				Singleton<DALTALINNormalWindow>.Instance.CloseView("HomeView/DALTALINPlaneUpgradeView");
+				if (OnCloseViewInGame != null)
+				{
+					OnCloseViewInGame();
+				}
+			}, null);
+		}
+
+		public void StartFire()
+		{
+			bulletLauncher.StartFireInStore();
+			planeContainer.StartFire();
+		}
+	}
+}
