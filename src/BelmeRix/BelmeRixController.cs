@@ -1,5 +1,4 @@
 namespace BelmeRix {
-    using CNBCommon;
     using CNBData;
     using CNBRoot;
     using CNBView;

@@ -1,10 +1,19 @@
-using DALTALINData;
+using CNBData;
 using BelmeRixModel;
-using DALTALINUtil;
-using DALTALINView;
+using CNBUtil;
+using CNBView;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using DALTALINDivideGroupManager = BelmeRix.CNBDivideGroupManager;
+using DALTALINLevelBrickCountControllModel = BelmeRixModel.CNBLevelBrickCountControllModel;
+using DALTALINLevelBrickSizeControllModel = BelmeRixModel.CNBLevelBrickSizeControllModel;
+using DALTALINBrickLaunchOpportunityStageCountModel = BelmeRixModel.CNBBrickLaunchOpportunityStageCountModel;
+using DALTALINBrickSplitDropCoinStageDensityModel = BelmeRixModel.CNBBrickSplitDropCoinStageDensityModel;
+using DALTALINUpgradeManager = CNBData.CNBUpgradeManager;
+using DALTALINSkinManager = CNBView.CNBSkinManager;
+using DALTALINDataMananger = CNBData.CNBDataMananger;
+using DALTALINGlobalFunctionSwitchManager = CNBRoot.CNBGlobalFunctionSwitchManager;
 
 namespace BelmeRix
 {

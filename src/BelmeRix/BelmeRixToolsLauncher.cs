@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DALTALINData;
+using CNBData;
+using DALTALINTimeLimitAdditionFunctionManager = CNBData.CNBTimeLimitAdditionFunctionManager;
+using DALTALINSpinDataManager = CNBData.CNBSpinDataManager;
 
 namespace BelmeRix
 {

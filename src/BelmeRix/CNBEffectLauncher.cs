@@ -1,6 +1,5 @@
 using CNBData;
 using CNBRoot;
-using CNBUI;
 using GiftClient;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,5 @@
 using CNBRoot;
+using CNBData;
 using CNBUtil;
 using CNBView;
 using TalreTia;

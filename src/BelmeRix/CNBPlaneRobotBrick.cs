@@ -1,5 +1,5 @@
 using System.Collections;
-using CNBRoot.CNBBrickBase;
+using static CNBRoot.CNBBrickBase;
 using CNBUtil;
 using DG.Tweening;
 using UnityEngine;

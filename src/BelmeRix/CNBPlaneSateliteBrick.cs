@@ -1,4 +1,4 @@
-using CNBRoot.CNBBrickBase;
+using static CNBRoot.CNBBrickBase;
 using CNBUtil;
 using DG.Tweening;
 using UnityEngine;

@@ -1,5 +1,4 @@
-using CNBRoot.CNBBrickBase;
-using CNBUI;
+using static CNBRoot.CNBBrickBase;
 using CNBUtil;
 using DG.Tweening;
 using UnityEngine;

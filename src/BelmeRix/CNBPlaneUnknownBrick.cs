@@ -1,5 +1,5 @@
 using System.Collections;
-using CNBRoot.CNBBrickBase;
+using static CNBRoot.CNBBrickBase;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

@@ -10,7 +10,6 @@ using GooglePlayMiddleware;
 using GooglePlayMiddleware.Network.Model;
 using LitJson;
 using MaxCore;
-using PNBUtil;
 using UnityEngine;
 
 namespace CNBData

@@ -14,6 +14,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using PNBViewMap;
+using FennoTro;
+using CNBHomePlaneUpgradeView = FennoTro.DALTALINHomePlaneUpgradeView;
 
 namespace CNBView
 {
@@ -255,7 +257,7 @@ namespace CNBView
             // reward.x drives both the adjusted base amount and the shown multiplier. reward.y is
             // only carried along in _showBonusMultiple.
             Vector2 reward =
-                BelmeRixDataSetting.GetGameResultRewardMultipleByPercent();
+                BelmeRixDataSetting.GetGameResultRewardMultipleByPercent(true);
             _showOriginCoinNum = CNBMultipleShowManager.Instance.AdjustMultipleRewardShow(
                     MonoSingleton<BelmeRixController>.Instance.CurCoin, reward.x);
             int mulShow = CNBMultipleShowManager.Instance.GetMultipleShow(reward.x);

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using CNBRoot;
+using FennoTro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

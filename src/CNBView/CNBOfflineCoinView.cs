@@ -6,6 +6,7 @@ using CNBEventLgger;
 using CNBRoot;
 using CNBUtil;
 using TalreTia;
+using FennoTro;
 
 namespace CNBView
 {

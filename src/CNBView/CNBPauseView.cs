@@ -2,7 +2,7 @@ using CNBData;
 using CNBEventLgger;
 using BelmeRix;
 using CNBRoot;
-using CNBSound;
+using FennoTro;
 using CNBUtil;
 using TalreTia;
 using DG.Tweening;

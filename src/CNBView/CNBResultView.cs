@@ -10,6 +10,7 @@ using TalreTia;
 using PNBRank;
 using GiftClient;
 using GiftUnityNetwork;
+using CNBHomePlaneUpgradeView = FennoTro.DALTALINHomePlaneUpgradeView;
 
 namespace CNBView
 {
@@ -177,7 +178,7 @@ namespace CNBView
         /// </summary>
         void AdjustMultipleShow()
         {
-            var currentMultipleRatioForGameResult = BelmeRixDataSetting.GetGameResultRewardMultipleByPercent();
+            var currentMultipleRatioForGameResult = BelmeRixDataSetting.GetGameResultRewardMultipleByPercent(false);
             _showOriginCoinNum = CNBMultipleShowManager.Instance.AdjustMultipleRewardShow(BelmeRixController.Instance.CurCoin, currentMultipleRatioForGameResult.x);
             int showMultipleBase = CNBMultipleShowManager.Instance.GetMultipleShow(currentMultipleRatioForGameResult.x);
             // The doubled offer is the displayed base times the displayed multiplier, e.g. 120

@@ -1,10 +1,13 @@
 using System.Collections;
 using System.Collections.Generic;
-using DALTALINData;
+using CNBData;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using BelmeRix;
+using DALTALINDataMananger = CNBData.CNBDataMananger;
+using DALTALINPageView = CNBPageView;
+using DALTALINHomePlaneContainer = BelmeRix.CNBHomePlaneContainer;
 
 namespace FennoTro
 {

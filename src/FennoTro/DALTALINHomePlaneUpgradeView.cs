@@ -1,13 +1,22 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DALTALINData;
+using CNBData;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using BelmeRix;
-using DALTALINRoot;
+using CNBRoot;
 using TalreTia;
+using DALTALINHomePlaneContainer = BelmeRix.CNBHomePlaneContainer;
+using DALTALINStoreBulletLauncher = BelmeRix.CNBStoreBulletLauncher;
+using DALTALINPlaneUpgradeViewLockView = CNBView.CNBPlaneUpgradeViewLockView;
+using DALTALINMainBottomContainer = CNBView.CNBMainBottomContainer;
+using DALTALINDataMananger = CNBData.CNBDataMananger;
+using DALTALINTimeLimitAdditionFunctionManager = CNBData.CNBTimeLimitAdditionFunctionManager;
+using DALTALINSkinManager = CNBView.CNBSkinManager;
+using DALTALINTransitionMask = CNBRoot.CNBTransitionMask;
+using DALTALINNormalWindow = TalreTia.CNBNormalWindow;
 
 namespace FennoTro
 {

@@ -4,6 +4,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using FennoTro;
+using DALTALINUserPackage = CNBRoot.CNBUserPackage;
 
 namespace TalreTia
 {

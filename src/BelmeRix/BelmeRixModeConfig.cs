@@ -1,0 +1,12 @@
+namespace BelmeRix
+{
+    public static class BelmeRixModeConfig
+    {
+        public enum BelmeRixModeType
+        {
+            Cannon,
+            Popodino,
+            Plane
+        }
+    }
+}

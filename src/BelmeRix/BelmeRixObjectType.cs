@@ -1,0 +1,11 @@
+namespace BelmeRix
+{
+    public enum BelmeRixObjectType
+    {
+        Border,
+        Brick,
+        Bullet,
+        Collection,
+        GunCarriage
+    }
+}

@@ -1,0 +1,12 @@
+namespace BelmeRix
+{
+    public enum BelmeRixStatus
+    {
+        Idle,
+        Gaming,
+        Wait,
+        Guide,
+        UpGrade,
+        GameOver
+    }
+}

@@ -1,0 +1,8 @@
+namespace BelmeRix
+{
+    public enum CNBBorderType
+    {
+        Top,
+        Bottom
+    }
+}

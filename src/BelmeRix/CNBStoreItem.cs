@@ -1,0 +1,11 @@
+namespace BelmeRix
+{
+    public class CNBStoreItem
+    {
+        public enum SkinType
+        {
+            Bullet,
+            Map
+        }
+    }
+}

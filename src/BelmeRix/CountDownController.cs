@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace BelmeRix
+{
+    public class CountDownController : MonoBehaviour
+    {
+    }
+}

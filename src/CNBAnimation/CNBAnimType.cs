@@ -1,0 +1,11 @@
+namespace CNBAnimation
+{
+    public enum CNBAnimType
+    {
+        Left,
+        Right,
+        Top,
+        Bottom,
+        Middle
+    }
+}

@@ -1,0 +1,11 @@
+namespace CNBEventLgger
+{
+    public class GameBonus
+    {
+        public enum FlowType
+        {
+            LevelUpPage,
+            OfflineMoney,
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace CNBRoot
+{
+    public enum WindowType
+    {
+        DailyReward,
+        OfflineBonus,
+        UpgradeGuide
+    }
+}

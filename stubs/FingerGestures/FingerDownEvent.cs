@@ -1,0 +1,5 @@
+// Replacement of FingerGestures' finger-down event.
+public class FingerDownEvent
+{
+    public Finger Finger;
+}

@@ -1,0 +1,14 @@
+// Replacement of TrashMan's recycle bin: the pool of one prefab.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace TrashBin
+{
+    public class TrashManRecycleBin
+    {
+        public GameObject prefab;
+        public Action<GameObject> onDespawnedEvent;
+        internal readonly List<GameObject> pooled = new List<GameObject>();
+    }
+}

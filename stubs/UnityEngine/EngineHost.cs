@@ -1,0 +1,145 @@
+// Part of the stand-in for the Unity engine: the host's handle on it (a stand-in addition, not Unity API): frames, input, reset and the text screen.
+using System;
+using System.Text;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class EngineHost
+    {
+        public const float FrameStep = 1f / 60f;
+
+        public static event Action Resetting;
+
+        public static void RunFrames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Engine.Frame();
+            }
+        }
+
+        public static void RunSeconds(float seconds)
+        {
+            RunFrames((int)Math.Ceiling(seconds / FrameStep - 0.001f));
+        }
+
+        public static void AddFrameSystem(Action tick)
+        {
+            Engine.frameSystems.Add(tick);
+        }
+
+        public static void Reset(string persistentDataPath)
+        {
+            Engine.Reset();
+            Resetting?.Invoke();
+            Time.Reset();
+            Input.Reset();
+            Pointer.Reset();
+            PlayerPrefs.Reset();
+            Application.Reset(persistentDataPath);
+            Random.Reset();
+        }
+
+        public static bool Click(string name)
+        {
+            GameObject target = null;
+            foreach (GameObject go in Engine.ActiveObjects())
+            {
+                if (Engine.Matches(go, name))
+                {
+                    target = go;
+                }
+            }
+            GameObject handler = target == null || Pointer.Blocked(target) ? null : Pointer.Handler(target);
+            if (handler == null)
+            {
+                return false;
+            }
+            PointerEventData data = new PointerEventData(Camera.main.WorldToScreenPoint(target.transform.position), Vector2.zero);
+            Pointer.Trigger(handler, EventTriggerType.PointerDown, data);
+            Pointer.Trigger(handler, EventTriggerType.PointerUp, data);
+            return Pointer.Click(handler, data);
+        }
+
+        public static void Touch(float x, float y)
+        {
+            Input.HostDown(x, y);
+            Pointer.Down(new Vector2(x, y));
+        }
+
+        public static void Drag(float x, float y)
+        {
+            Input.HostMove(x, y);
+            Pointer.Move(new Vector2(x, y));
+        }
+
+        public static void Release()
+        {
+            Input.HostUp();
+            Pointer.Up();
+        }
+
+        public static void Key(KeyCode key)
+        {
+            Input.HostKey(key);
+        }
+
+        public static void Pause()
+        {
+            Engine.SendToAll("OnApplicationFocus", false);
+            Engine.SendToAll("OnApplicationPause", true);
+        }
+
+        public static void Resume()
+        {
+            Engine.SendToAll("OnApplicationPause", false);
+            Engine.SendToAll("OnApplicationFocus", true);
+        }
+
+        public static string Screen()
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (GameObject root in Engine.roots.ToArray())
+            {
+                Dump(root, 0, sb);
+            }
+            return sb.ToString();
+        }
+
+        static void Dump(GameObject go, int depth, StringBuilder sb)
+        {
+            if (!go.activeInHierarchy)
+            {
+                return;
+            }
+            sb.Append(' ', depth * 2).Append(go.name);
+            Text text = go.GetComponent<Text>();
+            if (text != null && text.enabled)
+            {
+                sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+            }
+            Image image = go.GetComponent<Image>();
+            if (image != null && image.enabled && image.sprite != null)
+            {
+                sb.Append(" <").Append(image.sprite.name).Append('>');
+            }
+            Button button = go.GetComponent<Button>();
+            if (button != null)
+            {
+                sb.Append(button.IsInteractable() ? " [Button]" : " [Button] (disabled)");
+            }
+            Toggle toggle = go.GetComponent<Toggle>();
+            if (toggle != null)
+            {
+                sb.Append(toggle.isOn ? " [Toggle on]" : " [Toggle off]");
+            }
+            sb.Append('\n');
+            foreach (Transform child in go.transform.children.ToArray())
+            {
+                Dump(child.gameObject, depth + 1, sb);
+            }
+        }
+    }
+}

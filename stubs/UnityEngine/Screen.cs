@@ -1,0 +1,9 @@
+// Part of the stand-in for the Unity engine: the 1080x1920 portrait screen.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width { get { return 1080; } }
+        public static int height { get { return 1920; } }
+    }
+}
