@@ -13,16 +13,10 @@ public class TrashMan : MonoBehaviour
     private void Awake()
     {
         instance = this;
-    }
-
-    public static void manageRecycleBin(TrashManRecycleBin bin)
-    {
-        if (instance == null)
+        foreach (TrashManRecycleBin bin in recycleBinCollection)
         {
-            new GameObject("TrashMan").AddComponent<TrashMan>();
+            _binsByName[bin.prefab.name] = bin;
         }
-        instance.recycleBinCollection.Add(bin);
-        instance._binsByName[bin.prefab.name] = bin;
     }
 
     public static GameObject spawn(string gameObjectName, Vector3 position)

@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace TrashBin
 {
+    [Serializable]
     public class TrashManRecycleBin
     {
         public GameObject prefab;
