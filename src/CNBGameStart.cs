@@ -41,8 +41,10 @@ public static class CNBGameStart
         GameObject controller = new GameObject("BelmeRixController");
         controller.AddComponent<RectTransform>().SetParent(canvas, false);
         controller.AddComponent<BelmeRixController>();
-        CreateLayer("Window(Normal)", canvas);
+        // The coin, diamond and vitality bar stays in the normal layer beside the views.
+        Transform normal = CreateLayer("Window(Normal)", canvas);
         CreateLayer("Window(5)", canvas);
+        Object.Instantiate(Resources.Load<GameObject>("HomeView/CNBUserPackage"), normal);
         Object.Instantiate(Resources.Load<GameObject>("Pool/TrashMan"));
         MonoSingleton<BelmeRixController>.Instance.LoadGame();
         MonoSingleton<BelmeRixController>.Instance.RegisterEvent();
@@ -59,11 +61,12 @@ public static class CNBGameStart
         return rect;
     }
 
-    private static void CreateLayer(string name, Transform canvas)
+    private static Transform CreateLayer(string name, Transform canvas)
     {
         GameObject layer = new GameObject(name);
         RectTransform rect = layer.AddComponent<RectTransform>();
         rect.SetParent(canvas, false);
         rect.sizeDelta = WindowManager.GetDesignResolution();
+        return rect;
     }
 }

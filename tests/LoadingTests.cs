@@ -1,4 +1,6 @@
+using BelmeRix;
 using CNBView;
+using GiftUnityNetwork;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +17,36 @@ public class LoadingTests
             float width = process.sizeDelta.x;
             game.Seconds(0.1f);
             Assert.True(process.sizeDelta.x > width);
+        }
+    }
+
+    [Fact]
+    public void TheSetupLoadsTheTablesAndTheMainSceneShowsTheHomeView()
+    {
+        BelmeRixDataSetting.LevelBrickCountControllDic = null;
+        using (GameRun game = new GameRun())
+        {
+            game.Until(() => GameRun.Find<CNBHomeView>() != null);
+            Assert.Null(GameRun.Find<CNBLoadingView>());
+            Assert.NotNull(GameRun.Find<BelmeRixController>());
+            Assert.NotEmpty(BelmeRixDataSetting.LevelBrickCountControllDic);
+        }
+    }
+
+    [Fact]
+    public void WithoutTheServerTheNoNetworkViewShowsAndRetryRunsTheSetupAgain()
+    {
+        using (GameRun game = new GameRun())
+        {
+            Client.Unreachable = true;
+            game.Until(() => GameObject.Find("NoNetworkView") != null);
+            game.Click("RetryBtn");
+            game.Until(() => GameObject.Find("NoNetworkView") == null);
+            game.Until(() => GameObject.Find("NoNetworkView") != null);
+            Assert.NotNull(GameRun.Find<CNBLoadingView>());
+            Client.Unreachable = false;
+            game.Click("RetryBtn");
+            game.Until(() => GameRun.Find<CNBHomeView>() != null);
         }
     }
 }

@@ -12,10 +12,7 @@ namespace CNBUtil
         public void SaveToCache<T>(string key, T value, bool useCache)
         {
             _cache[key] = value;
-            if (!useCache)
-            {
-                WriteToPrefs(key, value);
-            }
+            WriteToPrefs(key, value);
         }
 
         public T GetValue<T>(string key, T defaultValue, bool useCache)

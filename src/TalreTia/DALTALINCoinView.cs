@@ -29,9 +29,9 @@ namespace TalreTia
             Singleton<CNBDataMananger>.Instance.OnCoinChange -= ShowCoin;
         }
 
-        public void UpdateAddImg(bool show, bool withAnim)
+        public void UpdateAddImg(bool hide, bool withAnim)
         {
-            addImg.transform.DOScale(show ? Vector3.one : Vector3.zero, withAnim ? 0.22f : 0f);
+            addImg.transform.DOScale(hide ? Vector3.zero : Vector3.one, withAnim ? 0.22f : 0f);
         }
 
         public void CoinScaleAnimation()

@@ -50,6 +50,11 @@ public class TrashMan : MonoBehaviour
         go.transform.localPosition = position;
         go.transform.localRotation = rotation;
         go.SetActive(true);
+        ParticleSystem particles = go.GetComponent<ParticleSystem>();
+        if (bin.automaticallyRecycleParticleSystems && particles != null)
+        {
+            despawnAfterDelay(go, particles.main.startLifetime.constantMax);
+        }
         return go;
     }
 

@@ -9,6 +9,7 @@ namespace TrashBin
     public class TrashManRecycleBin
     {
         public GameObject prefab;
+        public bool automaticallyRecycleParticleSystems;
         public Action<GameObject> onDespawnedEvent;
         internal readonly List<GameObject> pooled = new List<GameObject>();
     }

@@ -23,6 +23,7 @@ namespace UnityEngine
             internal GameObject root;
             internal readonly List<KeyValuePair<Component, JsonElement>> pending = new List<KeyValuePair<Component, JsonElement>>();
             internal readonly HashSet<string> explicitNull = new HashSet<string>();
+            internal readonly HashSet<Object> nested = new HashSet<Object>();
         }
 
         internal static void Clear()
@@ -102,7 +103,10 @@ namespace UnityEngine
                     Debug.LogError("Prefab " + ctx.path + ": no prefab '" + prefab + "'");
                     template = new GameObject(Path.GetFileName(prefab), true);
                 }
-                go = Cloner.Clone(template, new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance));
+                Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+                go = Cloner.Clone(template, map);
+                // The nested prefab filled (or left null on purpose) its own fields already.
+                ctx.nested.UnionWith(map.Values);
                 go.name = Str(e, "name") ?? go.name;
             }
             if (parent != null)
@@ -413,7 +417,7 @@ namespace UnityEngine
             Transform[] children = go.tr.children.ToArray();
             foreach (Component c in go.components.ToArray())
             {
-                if (c is Transform)
+                if (c is Transform || ctx.nested.Contains(c))
                 {
                     continue;
                 }

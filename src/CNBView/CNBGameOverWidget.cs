@@ -1,0 +1,35 @@
+using BelmeRix;
+using TalreTia;
+using UnityEngine;
+
+namespace CNBView
+{
+    /// <summary>
+    /// Opens the revive offer when the round waits for a revival and the result view when it is over.
+    /// </summary>
+    public class CNBGameOverWidget : MonoBehaviour
+    {
+        void Awake()
+        {
+            NotificationCenter.DefaultCenter.AddObserver(this, BelmeRixNotificationConst.OnGameContinue);
+            NotificationCenter.DefaultCenter.AddObserver(this, BelmeRixNotificationConst.OnGameOver);
+        }
+
+        void OnDestroy()
+        {
+            NotificationCenter.DefaultCenter.RemoveObserver(this, BelmeRixNotificationConst.OnGameContinue);
+            NotificationCenter.DefaultCenter.RemoveObserver(this, BelmeRixNotificationConst.OnGameOver);
+        }
+
+        public void OnGameContinue(NotificationCenter.Notification notification)
+        {
+            int revivalTimes = (int)notification.data[BelmeRixController.CNBRevivalTimes];
+            Singleton<CNBTopWindow>.Instance.ShowView("CNBContinueView").GetComponent<CNBContinueView>().InitUI(revivalTimes);
+        }
+
+        public void OnGameOver()
+        {
+            WindowManager.ShowView("BelmeRixResultView", 10);
+        }
+    }
+}

@@ -1,0 +1,82 @@
+using CNBData;
+using CNBRoot;
+using CNBView;
+using UnityEngine;
+using Xunit;
+
+public class OfflineTests
+{
+    private static void AtHome(GameRun game)
+    {
+        game.Until(() => GameRun.Find<CNBHomeView>() != null);
+        game.Seconds(0.5f);
+    }
+
+    // The app goes to the background, the saved time is moved `seconds` back, and it comes back.
+    private static void AwayFor(long seconds)
+    {
+        EngineHost.Pause();
+        CNBPrefsHelper.Instance.SaveValue(CNBOfflineDataManager.UNITY_CNB_OFFLINE_TIME, (TimeUtils.GetCurrentUTSeconds() - seconds).ToString());
+        EngineHost.Resume();
+    }
+
+    [Fact]
+    public void ComingBackAfterAPausePaysTheBandsInThePopupAndRefillsVitality()
+    {
+        using (GameRun game = new GameRun())
+        {
+            AtHome(game);
+            game.Click("CloseBtn");
+            game.Seconds(1f);
+            CNBDataMananger.Instance.Vitality = 50;
+            int coins = CNBDataMananger.Instance.Coin;
+            // 100 minutes: 30 * 8 + 30 * 5 + 30 * 2 + 10 * 1; one vitality point each 180 s.
+            AwayFor(100 * 60 + 30);
+            Assert.Equal(83, CNBDataMananger.Instance.Vitality);
+            game.Until(() => GameRun.Find<CNBOfflineCoinView>() != null, 2f);
+            game.Seconds(0.5f);
+            Assert.Contains("OfflineCoins \"+ 460\"", game.Screen());
+            game.Click("CollectBtn");
+            game.Until(() => GameRun.Find<CNBOfflineCoinView>() == null, 5f);
+            Assert.Equal(coins + 460, CNBDataMananger.Instance.Coin);
+            Assert.False(CNBOfflineDataManager.Instance.HasOfflineCoins());
+        }
+    }
+
+    [Fact]
+    public void ShortAbsencesAndReturnsFromAnAdPayNoCoins()
+    {
+        using (GameRun game = new GameRun())
+        {
+            AtHome(game);
+            AwayFor(70);
+            Assert.False(CNBOfflineDataManager.Instance.HasOfflineCoins());
+            CNBADShowManager.Instance.IsAdShowing = true;
+            AwayFor(600);
+            Assert.False(CNBOfflineDataManager.Instance.HasOfflineCoins());
+            Assert.False(CNBADShowManager.Instance.IsAdShowing);
+            AwayFor(600);
+            Assert.Equal(80, CNBOfflineDataManager.Instance.OfflineCoins());
+        }
+    }
+
+    [Fact]
+    public void ALaunchHoursLaterOpensTheBonusCappedAtTwoHoursAndTheVideoDoublesIt()
+    {
+        using (GameRun game = new GameRun())
+        {
+            AtHome(game);
+            int coins = CNBDataMananger.Instance.Coin;
+            CNBPrefsHelper.Instance.SaveValue(CNBOfflineDataManager.UNITY_CNB_OFFLINE_TIME, (TimeUtils.GetCurrentUTSeconds() - 5 * 3600).ToString());
+            CNBPrefsHelper.Instance.SaveToDisk();
+            game.Restart();
+            AtHome(game);
+            System.IO.File.WriteAllText("/tmp/o9/s3.txt", game.Screen());
+            Assert.Contains("OfflineCoins \"+ 480\"", game.Screen());
+            Assert.Contains("Multiple \"x2\"", game.Screen());
+            game.Click("GetDoubleBtn");
+            game.Until(() => GameRun.Find<CNBOfflineCoinView>() == null, 5f);
+            Assert.Equal(coins + 960, CNBDataMananger.Instance.Coin);
+        }
+    }
+}
