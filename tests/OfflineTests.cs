@@ -67,11 +67,10 @@ public class OfflineTests
         {
             AtHome(game);
             int coins = CNBDataMananger.Instance.Coin;
-            CNBPrefsHelper.Instance.SaveValue(CNBOfflineDataManager.UNITY_CNB_OFFLINE_TIME, (TimeUtils.GetCurrentUTSeconds() - 5 * 3600).ToString());
-            CNBPrefsHelper.Instance.SaveToDisk();
             game.Restart();
+            // Before the setup runs: the time saved at the quit lies five hours back.
+            CNBPrefsHelper.Instance.SaveValue(CNBOfflineDataManager.UNITY_CNB_OFFLINE_TIME, (TimeUtils.GetCurrentUTSeconds() - 5 * 3600).ToString());
             AtHome(game);
-            System.IO.File.WriteAllText("/tmp/o9/s3.txt", game.Screen());
             Assert.Contains("OfflineCoins \"+ 480\"", game.Screen());
             Assert.Contains("Multiple \"x2\"", game.Screen());
             game.Click("GetDoubleBtn");

@@ -34,6 +34,14 @@ namespace BelmeRix
         public static void CloseView(string name)
         {
             GameObject view;
+            // A name that is not open closes the open view whose object is named as its last part.
+            foreach (KeyValuePair<string, GameObject> open in Views)
+            {
+                if (!Views.ContainsKey(name) && open.Value && open.Value.name == name.Substring(name.LastIndexOf('/') + 1))
+                {
+                    name = open.Key;
+                }
+            }
             if (Views.TryGetValue(name, out view))
             {
                 Views.Remove(name);

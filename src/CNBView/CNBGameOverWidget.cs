@@ -5,7 +5,8 @@ using UnityEngine;
 namespace CNBView
 {
     /// <summary>
-    /// Opens the revive offer when the round waits for a revival and the result view when it is over.
+    /// Opens the revive offer when the round waits for a revival, and the result view in place of the
+    /// round's views when it is over.
     /// </summary>
     public class CNBGameOverWidget : MonoBehaviour
     {
@@ -29,6 +30,8 @@ namespace CNBView
 
         public void OnGameOver()
         {
+            WindowManager.CloseView("CNBScoreView");
+            WindowManager.CloseWindow("CNBBossHPView");
             WindowManager.ShowView("BelmeRixResultView", 10);
         }
     }

@@ -72,11 +72,12 @@ public class TrashMan : MonoBehaviour
         }
         go.SetActive(false);
         go.transform.SetParent(instance.transform, false);
-        bin.pooled.Add(go);
+        // The handlers run before the object is back in the pool, so what they spawn is never this object.
         if (bin.onDespawnedEvent != null)
         {
             bin.onDespawnedEvent(go);
         }
+        bin.pooled.Add(go);
     }
 
     public static void despawnAfterDelay(GameObject go, float delayInSeconds)

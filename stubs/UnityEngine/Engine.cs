@@ -255,13 +255,15 @@ namespace UnityEngine
             {
                 foreach (Component c in o.components.ToArray())
                 {
-                    if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed)
+                    if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed && Under(o, go))
                     {
                         Send(mb, "OnDestroy", null);
                     }
                 }
             }
             go.tr.Detach();
+            // A child that an OnDestroy moved out of the hierarchy (back to a pool) is not destroyed with it.
+            all.RemoveAll(o => !Under(o, go));
             foreach (GameObject o in all)
             {
                 o.destroyed = true;
@@ -270,6 +272,16 @@ namespace UnityEngine
                     c.destroyed = true;
                 }
             }
+        }
+
+        static bool Under(GameObject o, GameObject root)
+        {
+            Transform t = o.tr;
+            while (t != null && t != root.tr)
+            {
+                t = t.parentTr;
+            }
+            return t != null;
         }
 
         static void DestroyComponent(Component c)

@@ -1,0 +1,63 @@
+using BelmeRix;
+using CNBData;
+using CNBView;
+using UnityEngine;
+using Xunit;
+using Boost = CNBData.CNBTimeLimitAdditionFunctionManager.DoubleFunctionType;
+
+public class BoostTests
+{
+    [Fact]
+    public void ABoostCountsDownOnlyWhileGamingAndOutlastsAnAppPause()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.Until(() => GameRun.Find<CNBHomeView>() != null);
+            game.Seconds(1f);
+            game.Click("MapBtn");
+            game.Seconds(1f);
+            game.Click("Level1");
+            game.Until(() => BelmeRixController.Instance.CurGameStatus == BelmeRixStatus.Gaming, 10f);
+            EngineHost.Touch(540, 400);
+            CNBTimeLimitAdditionFunctionManager boosts = CNBTimeLimitAdditionFunctionManager.Instance;
+            float speed = BelmeRixData.Instance.GetGamingCurFireSpeed();
+            // As a tool picked up while gaming: six seconds, then extended by three.
+            boosts.AddAdditionFunctionTime(Boost.FireSpeed, 0.1f, true);
+            Assert.Equal(speed * 2, BelmeRixData.Instance.GetGamingCurFireSpeed());
+            game.Seconds(2.1f);
+            boosts.AddAdditionFunctionTime(Boost.FireSpeed, 0.05f, true);
+            Assert.Equal(7, boosts.AdditionFunctionRemainSeconds(Boost.FireSpeed));
+
+            game.Click("PauseBg");
+            game.Seconds(3f);
+            EngineHost.Pause();
+            EngineHost.Resume();
+            Assert.Equal(7, boosts.AdditionFunctionRemainSeconds(Boost.FireSpeed));
+            game.Click("ResumeBtn");
+            game.Seconds(7.1f);
+            Assert.True(1f == boosts.AdditionFunctionValue(Boost.FireSpeed), BelmeRixController.Instance.CurGameStatus + " " + boosts.AdditionFunctionRemainSeconds(Boost.FireSpeed));
+            Assert.Equal(speed, BelmeRixData.Instance.GetGamingCurFireSpeed());
+        }
+    }
+
+    [Fact]
+    public void ABoostLeftAtAPauseOfTheAppLosesTheTimeAwayOnTheNextLaunch()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.Until(() => GameRun.Find<CNBHomeView>() != null);
+            // As a tool picked up outside a round: the time is kept, not counted.
+            CNBTimeLimitAdditionFunctionManager.Instance.AddAdditionFunctionTime(Boost.MagnetForce, 1f, false);
+            game.Seconds(2f);
+            Assert.Equal(60, CNBTimeLimitAdditionFunctionManager.Instance.AdditionFunctionRemainSeconds(Boost.MagnetForce));
+            EngineHost.Pause();
+            CNBPrefsHelper.Instance.SaveToDisk();
+            game.Restart();
+            long away = TimeUtils.GetCurrentUTSeconds() - 20;
+            CNBPrefsHelper.Instance.SaveValue("UNITY_CNB_TIME_LIMIT_ADDITION_FUNCTION_OFFLINE_TIME" + Boost.MagnetForce, away.ToString());
+            game.Seconds(0.1f);
+            Assert.InRange(CNBTimeLimitAdditionFunctionManager.Instance.AdditionFunctionRemainSeconds(Boost.MagnetForce), 39, 40);
+            Assert.Equal(2f, CNBTimeLimitAdditionFunctionManager.Instance.AdditionFunctionValue(Boost.MagnetForce));
+        }
+    }
+}
