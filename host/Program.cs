@@ -11,7 +11,7 @@ public static class Program
         CNBGameStart.Register();
         SceneManager.LoadScene(CNBGameStart.LoadingScene);
         string line;
-        while ((line = Console.ReadLine()) != null)
+        while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
             string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
@@ -35,10 +35,11 @@ public static class Program
                 case "pause": EngineHost.Pause(); break;
                 case "resume": EngineHost.Resume(); break;
                 case "screen": Console.WriteLine(EngineHost.Screen()); break;
-                case "quit": return;
                 default: Console.WriteLine("unknown command: " + words[0]); break;
             }
         }
+        // As Unity does when the app quits.
+        PlayerPrefs.Save();
     }
 
     private static float Number(string text)

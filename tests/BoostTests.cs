@@ -18,25 +18,26 @@ public class BoostTests
             game.Seconds(1f);
             game.Click("Level1");
             game.Until(() => BelmeRixController.Instance.CurGameStatus == BelmeRixStatus.Gaming, 10f);
-            EngineHost.Touch(540, 400);
             CNBTimeLimitAdditionFunctionManager boosts = CNBTimeLimitAdditionFunctionManager.Instance;
             float speed = BelmeRixData.Instance.GetGamingCurFireSpeed();
-            // As a tool picked up while gaming: six seconds, then extended by three.
-            boosts.AddAdditionFunctionTime(Boost.FireSpeed, 0.1f, true);
-            Assert.Equal(speed * 2, BelmeRixData.Instance.GetGamingCurFireSpeed());
-            game.Seconds(2.1f);
+            // As tools picked up while gaming: fire speed for three seconds, the magnet for six.
             boosts.AddAdditionFunctionTime(Boost.FireSpeed, 0.05f, true);
-            Assert.Equal(7, boosts.AdditionFunctionRemainSeconds(Boost.FireSpeed));
+            boosts.AddAdditionFunctionTime(Boost.MagnetForce, 0.1f, true);
+            Assert.Equal(speed * 2, BelmeRixData.Instance.GetGamingCurFireSpeed());
+            game.Seconds(3.1f);
+            Assert.Equal(speed, BelmeRixData.Instance.GetGamingCurFireSpeed());
+            boosts.AddAdditionFunctionTime(Boost.MagnetForce, 0.05f, true);
+            Assert.Equal(6, boosts.AdditionFunctionRemainSeconds(Boost.MagnetForce));
 
             game.Click("PauseBg");
             game.Seconds(3f);
             EngineHost.Pause();
             EngineHost.Resume();
-            Assert.Equal(7, boosts.AdditionFunctionRemainSeconds(Boost.FireSpeed));
+            Assert.Equal(6, boosts.AdditionFunctionRemainSeconds(Boost.MagnetForce));
             game.Click("ResumeBtn");
-            game.Seconds(7.1f);
-            Assert.True(1f == boosts.AdditionFunctionValue(Boost.FireSpeed), BelmeRixController.Instance.CurGameStatus + " " + boosts.AdditionFunctionRemainSeconds(Boost.FireSpeed));
-            Assert.Equal(speed, BelmeRixData.Instance.GetGamingCurFireSpeed());
+            game.Seconds(1.1f);
+            Assert.Equal(5, boosts.AdditionFunctionRemainSeconds(Boost.MagnetForce));
+            Assert.Equal(0, boosts.AdditionFunctionRemainSeconds(Boost.FireSpeed));
         }
     }
 

@@ -10,6 +10,7 @@ public class NewDayTests
         using (GameRun game = new GameRun())
         {
             game.Seconds(0.1f);
+            Assert.True(CNBDailyFunctionDataManager.Instance.CanShowDailyReward(false));
             CNBDailyFunctionDataManager.Instance.DailyPlayTimes = 2;
             CNBDataMananger.Instance.CurDayPlayGames = 2;
             CNBDataMananger.Instance.SetCurDayFreeUpgradeTimes("nature", 1);
@@ -18,6 +19,7 @@ public class NewDayTests
             Assert.Equal(1, CNBDataMananger.Instance.GameDay);
             Assert.Equal(2, CNBDataMananger.Instance.CurDayPlayGames);
             Assert.Equal(2, CNBDailyFunctionDataManager.Instance.DailyPlayTimes);
+            Assert.False(CNBDailyFunctionDataManager.Instance.CanShowDailyReward(true));
             long first = long.Parse(PlayerPrefs.GetString("first_enter_time"));
             PlayerPrefs.SetString("first_enter_time", (first - 25 * 3600).ToString());
             PlayerPrefs.Save();
@@ -27,6 +29,7 @@ public class NewDayTests
             Assert.Equal(0, CNBDataMananger.Instance.CurDayPlayGames);
             Assert.Equal(0, CNBDataMananger.Instance.GetCurDayFreeUpgradeTimes("nature"));
             Assert.Equal(0, CNBDailyFunctionDataManager.Instance.DailyPlayTimes);
+            Assert.True(CNBDailyFunctionDataManager.Instance.CanShowDailyReward(true));
             Assert.Equal(2, CNBDataMananger.Instance.EnterGameTimes);
         }
     }

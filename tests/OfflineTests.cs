@@ -33,8 +33,7 @@ public class OfflineTests
             // 100 minutes: 30 * 8 + 30 * 5 + 30 * 2 + 10 * 1; one vitality point each 180 s.
             AwayFor(100 * 60 + 30);
             Assert.Equal(83, CNBDataMananger.Instance.Vitality);
-            game.Until(() => GameRun.Find<CNBOfflineCoinView>() != null, 2f);
-            game.Seconds(0.5f);
+            game.Seconds(1f);
             Assert.Contains("OfflineCoins \"+ 460\"", game.Screen());
             game.Click("CollectBtn");
             game.Until(() => GameRun.Find<CNBOfflineCoinView>() == null, 5f);

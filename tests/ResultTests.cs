@@ -149,7 +149,7 @@ public class ResultTests
     }
 
     [Fact]
-    public void TheReviveOfferNeedsRevivalsLeftAndDecliningEndsTheRound()
+    public void TheReviveOfferNeedsRevivalsLeftIsMadeOnceADeathAndDecliningEndsTheRound()
     {
         using (GameRun game = new GameRun())
         {
@@ -180,6 +180,17 @@ public class ResultTests
             Assert.Equal(BelmeRixStatus.GameOver, Controller.CurGameStatus);
             game.Until(() => GameObject.Find("BelmeRixResultView") != null, 5);
             Assert.Null(GameObject.Find("CNBContinueView"));
+
+            game.Seconds(1f);
+            ToBottomButtons(game);
+            game.Click("PlayBtn");
+            game.Until(() => Controller.CurGameStatus == BelmeRixStatus.Gaming, 5);
+            CNBGunCarriage.Instance.Show(false);
+            CNBGunCarriage.Instance.Show(false);
+            game.Until(() => GameObject.Find("DiamondBtn") != null, 5);
+            game.Seconds(0.5f);
+            game.Click("DiamondBtn");
+            Assert.Equal(40, CNBDataMananger.Instance.Diamond);
         }
     }
 

@@ -16,7 +16,7 @@ namespace CNBData
         {
             _remainTime = seconds;
             _elapsed = 0f;
-            _isCounting = true;
+            _isCounting = seconds > 0;
         }
 
         public void StopCountDown(bool finish)

@@ -24,8 +24,12 @@ namespace CNBView
 
         public void OnGameContinue(NotificationCenter.Notification notification)
         {
-            int revivalTimes = (int)notification.data[BelmeRixController.CNBRevivalTimes];
-            Singleton<CNBTopWindow>.Instance.ShowView("CNBContinueView").GetComponent<CNBContinueView>().InitUI(revivalTimes);
+            // Two bricks hitting the plane together end the round twice; the offer is made once.
+            if (!Singleton<CNBTopWindow>.Instance.CheckView("CNBContinueView"))
+            {
+                int revivalTimes = (int)notification.data[BelmeRixController.CNBRevivalTimes];
+                Singleton<CNBTopWindow>.Instance.ShowView("CNBContinueView").GetComponent<CNBContinueView>().InitUI(revivalTimes);
+            }
         }
 
         public void OnGameOver()
