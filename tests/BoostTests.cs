@@ -12,8 +12,7 @@ public class BoostTests
     {
         using (GameRun game = new GameRun())
         {
-            game.Until(() => GameRun.Find<CNBHomeView>() != null);
-            game.Seconds(1f);
+            game.Home();
             game.Click("MapBtn");
             game.Seconds(1f);
             game.Click("Level1");

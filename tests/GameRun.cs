@@ -46,6 +46,17 @@ public sealed class GameRun : IDisposable
         }
     }
 
+    /// <summary>Waits for the home view and closes the popups that arrive with it, as a player does.</summary>
+    public void Home()
+    {
+        Until(() => Find<CNBView.CNBHomeView>() != null);
+        do
+        {
+            EngineHost.RunSeconds(1f);
+        }
+        while (EngineHost.Click("CloseBtn"));
+    }
+
     public void Click(string name)
     {
         Assert.True(EngineHost.Click(name), "nothing to click named " + name);

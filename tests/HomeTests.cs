@@ -88,7 +88,7 @@ public class HomeTests
     {
         using (GameRun game = new GameRun())
         {
-            AtHome(game);
+            game.Home();
             IapManager.Instance.PaidByTest = true;
             game.Click("NoAdBtn");
             game.Seconds(0.5f);

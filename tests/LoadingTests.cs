@@ -40,11 +40,13 @@ public class LoadingTests
         {
             Client.Unreachable = true;
             game.Until(() => GameObject.Find("NoNetworkView") != null);
+            game.Seconds(0.5f);
             game.Click("RetryBtn");
             game.Until(() => GameObject.Find("NoNetworkView") == null);
             game.Until(() => GameObject.Find("NoNetworkView") != null);
             Assert.NotNull(GameRun.Find<CNBLoadingView>());
             Client.Unreachable = false;
+            game.Seconds(0.5f);
             game.Click("RetryBtn");
             game.Until(() => GameRun.Find<CNBHomeView>() != null);
         }

@@ -25,9 +25,7 @@ public class OfflineTests
     {
         using (GameRun game = new GameRun())
         {
-            AtHome(game);
-            game.Click("CloseBtn");
-            game.Seconds(1f);
+            game.Home();
             CNBDataMananger.Instance.Vitality = 50;
             int coins = CNBDataMananger.Instance.Coin;
             // 100 minutes: 30 * 8 + 30 * 5 + 30 * 2 + 10 * 1; one vitality point each 180 s.

@@ -8,12 +8,6 @@ using Xunit;
 
 public class PlaneTests
 {
-    private static void AtHome(GameRun game)
-    {
-        game.Until(() => GameRun.Find<CNBHomeView>() != null);
-        game.Seconds(0.5f);
-    }
-
     private static string Shown()
     {
         return GameObject.Find("HomePage/PlaneContainer").GetComponentInChildren<CNBGunCarriageModel>().name;
@@ -24,11 +18,12 @@ public class PlaneTests
     {
         using (GameRun game = new GameRun())
         {
-            AtHome(game);
+            game.Home();
             Assert.Null(GameObject.Find("NextPlaneBtn"));
             BelmeRixData.Instance.GameLevel = 3;
             CNBDataMananger.Instance.Coin = 1000;
             game.Click("PlaneTab");
+            game.Seconds(0.5f);
             game.Click("FireToggle");
             game.Seconds(0.5f);
             Assert.True(GameObject.Find("PlanePage/BulletLauncher").transform.childCount > 0);
@@ -40,6 +35,8 @@ public class PlaneTests
             Assert.Equal(218, CNBDataMananger.Instance.CurrentCannonIDIndex);
             Assert.True(GameObject.Find("StoreTab").GetComponent<Toggle>().isOn);
             CNBDataMananger.Instance.Coin = 2000;
+            game.Click("PlaneTab");
+            game.Seconds(0.5f);
             game.Click("CoinBtn");
             Assert.Equal(500, CNBDataMananger.Instance.Coin);
             Assert.Contains(219, CNBSkinManager.Instance.UnlockedSkinIdList);
@@ -50,11 +47,11 @@ public class PlaneTests
             game.Click("LastPlaneBtn");
             Assert.Equal("CNBGunCarriageModel218(Clone)", Shown());
             game.Restart();
-            AtHome(game);
+            game.Home();
             Assert.Equal("CNBGunCarriageModel218(Clone)", Shown());
             game.Click("NextPlaneBtn");
             game.Restart();
-            AtHome(game);
+            game.Home();
             Assert.Equal("CNBGunCarriageModel219(Clone)", Shown());
             Assert.Equal(219, CNBDataMananger.Instance.CurrentCannonSkinID);
         }
@@ -65,7 +62,7 @@ public class PlaneTests
     {
         using (GameRun game = new GameRun())
         {
-            AtHome(game);
+            game.Home();
             game.Click("UpgradeBtn");
             game.Seconds(1f);
             Assert.True(WindowManager.GetView("CNBPlaneUpgradeView"));
@@ -95,7 +92,7 @@ public class PlaneTests
     {
         using (GameRun game = new GameRun())
         {
-            AtHome(game);
+            game.Home();
             for (int level = 2; level <= 6; level++)
             {
                 BelmeRixData.Instance.UpgradeFunction(CNBUpgradeManager.GameUpgradeType.fire_speed);

@@ -15,8 +15,7 @@ public class PlayTests
 
     private static void StartLevel(GameRun game)
     {
-        game.Until(() => GameRun.Find<CNBHomeView>() != null);
-        game.Seconds(0.5f);
+        game.Home();
         game.Click("MapBtn");
         game.Seconds(1f);
         game.Click("Level1");
@@ -132,7 +131,7 @@ public class PlayTests
     {
         using (GameRun game = new GameRun())
         {
-            game.Until(() => GameRun.Find<CNBHomeView>() != null);
+            game.Home();
             CNBDataMananger.Instance.Vitality = 2;
             game.Click("MapBtn");
             game.Seconds(1f);

@@ -19,8 +19,7 @@ public class ResultTests
 
     private static void StartLevel(GameRun game, string level)
     {
-        game.Until(() => GameRun.Find<CNBHomeView>() != null);
-        game.Seconds(0.5f);
+        game.Home();
         game.Click("MapBtn");
         game.Seconds(1f);
         game.Click(level);

@@ -5,12 +5,6 @@ using Xunit;
 
 public class UpgradeTests
 {
-    private static void AtHome(GameRun game)
-    {
-        game.Until(() => GameRun.Find<CNBHomeView>() != null);
-        game.Seconds(0.5f);
-    }
-
     // The bottom bar's items sit side by side: fire speed, fire power, coins, offline.
     private static void Tap(GameRun game, int item)
     {
@@ -24,15 +18,13 @@ public class UpgradeTests
     {
         using (GameRun game = new GameRun())
         {
-            AtHome(game);
-            game.Click("CloseBtn");
-            game.Seconds(1f);
+            game.Home();
             Tap(game, 0);
             Assert.Equal(150, CNBDataMananger.Instance.Coin);
             Assert.Equal(2, BelmeRixData.Instance.CurSpeedLevel);
             Assert.Equal(1, BelmeRixData.Instance.CurPowerLevel);
             game.Restart();
-            AtHome(game);
+            game.Home();
             string screen = game.Screen();
             Assert.Contains("Num \"150\"", screen);
             Assert.Contains("CurPropertyValue \"18 BPS\"", screen);
@@ -50,9 +42,7 @@ public class UpgradeTests
                 BelmeRixData.Instance.UpgradeFunction(CNBUpgradeManager.GameUpgradeType.fire_power);
             }
             CNBDataMananger.Instance.Coin = 40;
-            AtHome(game);
-            game.Click("CloseBtn");
-            game.Seconds(1f);
+            game.Home();
             Assert.Contains("CoinCost \"Completed\"", game.Screen());
             Tap(game, 1);
             Tap(game, 0);
@@ -70,9 +60,7 @@ public class UpgradeTests
         {
             BelmeRixData.Instance.GameLevel = 3;
             CNBDataMananger.Instance.Coin = 300;
-            AtHome(game);
-            game.Click("CloseBtn");
-            game.Seconds(1f);
+            game.Home();
             Tap(game, 0);
             Assert.Equal(2, BelmeRixData.Instance.CurSpeedLevel);
             Assert.Equal(300, CNBDataMananger.Instance.Coin);

@@ -53,11 +53,14 @@ namespace UnityEngine
                 }
             }
             GameObject handler = target == null || Pointer.Blocked(target) ? null : Pointer.Handler(target);
-            if (handler == null)
+            Vector2 screen = handler == null ? Vector2.zero : (Vector2)Camera.main.WorldToScreenPoint(target.transform.position);
+            // As a finger: what is off the screen or covered by another view can't be clicked.
+            if (handler == null || screen.x < 0f || screen.y < 0f || screen.x > UnityEngine.Screen.width || screen.y > UnityEngine.Screen.height
+                || Pointer.Covered(target, handler, screen))
             {
                 return false;
             }
-            PointerEventData data = new PointerEventData(Camera.main.WorldToScreenPoint(target.transform.position), Vector2.zero);
+            PointerEventData data = new PointerEventData(screen, Vector2.zero);
             Pointer.Trigger(handler, EventTriggerType.PointerDown, data);
             Pointer.Trigger(handler, EventTriggerType.PointerUp, data);
             return Pointer.Click(handler, data);

@@ -1,4 +1,5 @@
 // Stand-in for the Gift client SDK's remote config: the parts the game reads (LitJson maps the public fields).
+using System.Collections.Generic;
 using GiftCore.Iap;
 
 namespace GiftClient
@@ -9,6 +10,7 @@ namespace GiftClient
         public GiftUIParamsConfig ui_params_config;
         public MiscConfig misc_config;
         public BonusConfig bonus_config;
+        public Dictionary<string, bool> function_switch_config;
 
         public class MiscConfig
         {

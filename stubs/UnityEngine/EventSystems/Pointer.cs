@@ -102,6 +102,19 @@ namespace UnityEngine.EventSystems
             return hit;
         }
 
+        internal static bool Covered(GameObject target, GameObject handler, Vector2 screen)
+        {
+            GameObject hit = Raycast(screen);
+            for (Transform t = hit == null ? null : hit.transform; t != null; t = t.parent)
+            {
+                if (t == target.transform)
+                {
+                    return false;
+                }
+            }
+            return hit != null && Handler(hit) != handler;
+        }
+
         internal static void Trigger(GameObject handler, EventTriggerType id, BaseEventData data)
         {
             EventTrigger et = handler.GetComponent<EventTrigger>();
