@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BelmeRix;
 using CNBData;
 using CNBRoot;
@@ -5,6 +6,7 @@ using CNBView;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Boost = CNBData.CNBTimeLimitAdditionFunctionManager.DoubleFunctionType;
 
 public class PlayTests
 {
@@ -37,8 +39,61 @@ public class PlayTests
         return GameObject.Find(name).GetComponent<Text>().text;
     }
 
+    private static Vector3 target;
+
+    /// <summary>
+    /// A player's finger: the plane goes to the spot near it that no brick comes close to within
+    /// half a second, nor on the way there, preferring one under a brick and low on the screen.
+    /// </summary>
+    private static void Steer()
+    {
+        Vector3 plane = CNBGunCarriage.Instance.transform.localPosition, last = target;
+        List<Vector3[]> bricks = new List<Vector3[]>();
+        foreach (GameObject brick in CNBBrickLauncher.Instance.GetAllBrick())
+        {
+            float reach = 0;
+            foreach (CircleCollider2D c in brick.GetComponentsInChildren<CircleCollider2D>())
+            {
+                reach = Mathf.Max(reach, Vector3.Distance(c.transform.position, brick.transform.position) * 100 + c.radius);
+            }
+            bricks.Add(new[] { brick.transform.localPosition, (Vector3)(brick.GetComponent<Rigidbody2D>().velocity * 100), new Vector3(reach + 70, brick.GetComponent<CircleCollider2D>().radius) });
+        }
+        float best = float.MinValue;
+        for (float y = -880; y <= -440; y += 110)
+        {
+            for (float x = -480; x <= 480; x += 30)
+            {
+                Vector3 spot = new Vector3(x, y);
+                float score = -(y + 880) * 0.3f - Vector3.Distance(spot, plane) * 0.1f + (spot.Equals(last) ? 40 : 0);
+                float gap = 300, pull = bricks.Count == 0 ? 0 : 300;
+                foreach (Vector3[] b in bricks)
+                {
+                    Vector3 p = b[0] + b[1] * 0.05f, v = b[1], way = spot - plane;
+                    float t = Mathf.Clamp01(((p.x - plane.x) * way.x + (p.y - plane.y) * way.y) / Mathf.Max(way.x * way.x + way.y * way.y, 1));
+                    gap = Mathf.Min(gap, Vector3.Distance(plane + way * t, p) - b[2].x);
+                    p = b[0];
+                    for (int step = 0; step < 16; step++, p += v * (1f / 30))
+                    {
+                        gap = Mathf.Min(gap, Vector3.Distance(p, spot) - b[2].x);
+                        v.x = Mathf.Abs(p.x) > 540 - b[2].y && p.x * v.x > 0 ? -v.x : v.x;
+                    }
+                    score += b[0].y > y + 100 && b[0].y < 1000 && Mathf.Abs(b[0].x + b[1].x * (b[0].y - y) / 6000 - x) < b[2].y * 0.8f ? 250 : 0;
+                    pull = Mathf.Min(pull, Mathf.Abs(b[0].x - x) * 0.3f);
+                }
+                // Away from bricks, and towards the nearest one when none is above.
+                score += gap * 0.5f - pull;
+                if (Vector3.Distance(spot, plane) <= 400 && gap >= 30 && score > best)
+                {
+                    best = score;
+                    target = spot;
+                }
+            }
+        }
+        EngineHost.Drag(target.x + 540, target.y + 960);
+    }
+
     [Fact]
-    public void APlayerFlyingUnderTheBricksScoresUntilTheRoundEndsByItself()
+    public void APlayerWhoDodgesAndAimsBreaksEveryBrickOfLevelOneAndWinsIt()
     {
         using (GameRun game = new GameRun())
         {
@@ -49,22 +104,29 @@ public class PlayTests
             EngineHost.Touch(540, 200);
             game.Until(() =>
             {
-                float lowest = float.MaxValue;
-                foreach (GameObject brick in CNBBrickLauncher.Instance.GetAllBrick())
+                switch (Controller.CurGameStatus)
                 {
-                    Vector3 p = brick.transform.localPosition;
-                    if (p.y > -400 && p.y < lowest)
-                    {
-                        lowest = p.y;
-                        EngineHost.Drag(540 + p.x, 200);
-                    }
+                    case BelmeRixStatus.Gaming:
+                        Steer();
+                        break;
+                    case BelmeRixStatus.Wait:
+                        // A brick that got through is taken back by the video, once a round,
+                        EngineHost.Click("VideoBtn");
+                        break;
+                    case BelmeRixStatus.GameOver:
+                        // and a lost round is played again.
+                        if (!EngineHost.Click("PlayBtn"))
+                        {
+                            EngineHost.Click("NormalBtn");
+                        }
+                        break;
                 }
-                return Controller.CurGameStatus != BelmeRixStatus.Gaming;
+                return Controller.CurGameStatus == BelmeRixStatus.UpGrade;
             }, 300);
-            Assert.True(Controller.CurScore > 0);
             Assert.Equal(((int)Controller.CurScore).ToString(), Text("CNBScoreView/Score").Replace(",", ""));
-            game.Seconds(3f);
-            Assert.True(GameObject.Find("CNBContinueView") != null || GameObject.Find("CNBLevelUpResultView") != null);
+            Assert.Equal(1f, GameObject.Find("CNBScoreView/Process/Fill").GetComponent<Image>().fillAmount);
+            game.Until(() => GameObject.Find("CNBLevelUpResultView") != null, 6);
+            Assert.Equal(2, BelmeRixData.Instance.GameLevel);
         }
     }
 
@@ -92,7 +154,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void ABrickLeavingAtTheBottomComesBackFromTheTopAndOneReachingThePlaneEndsTheRound()
+    public void ABrickLeavingAtTheBottomComesBackFromTheTopAndOneReachingThePlaneEndsTheRoundAndHidesThePauseButton()
     {
         using (GameRun game = new GameRun())
         {
@@ -100,13 +162,70 @@ public class PlayTests
             CNBPlaneBrick brick = Brick(400, -800, 1000, 0, new Vector2(0, -10));
             game.Until(() => brick.transform.localPosition.y > 900, 2);
             Assert.True(brick._rb.velocity.y < 0);
+            Assert.Equal(0f, GameObject.Find("PauseWidget").transform.localPosition.x);
 
             Brick(0, -300, 1000, 0, new Vector2(0, -10));
             game.Until(() => Time.timeScale == 0f, 2);
             Assert.Equal(BelmeRixController.CNBGunCarriageInvincibleLayer, CNBGunCarriage.Instance.transform.GetChild(0).gameObject.layer);
-            game.Seconds(2f);
+            game.Seconds(2.5f);
             Assert.Equal(BelmeRixStatus.Wait, Controller.CurGameStatus);
             Assert.NotNull(GameObject.Find("CNBContinueView"));
+            Assert.Equal(200f, GameObject.Find("PauseWidget").transform.localPosition.x);
+            Assert.False(EngineHost.Click("PauseBg"));
+            game.Click("VideoBtn");
+            game.Seconds(1f);
+            Assert.Equal(0f, GameObject.Find("PauseWidget").transform.localPosition.x);
+            game.Click("PauseBg");
+            Assert.Equal(BelmeRixStatus.Wait, Controller.CurGameStatus);
+        }
+    }
+
+    [Fact]
+    public void ABoostCaughtInARoundShowsInTheBarAsARingThatFallsWhilePlayingAndStopsInThePause()
+    {
+        using (GameRun game = new GameRun())
+        {
+            StartLevel(game);
+            // As a fire tool caught by the plane: six seconds of double fire speed.
+            CNBTimeLimitAdditionFunctionManager.Instance.AddAdditionFunctionTime(Boost.FireSpeed, 0.1f, true);
+            game.Seconds(0.1f);
+            Assert.Contains("CNBStatusPlaneWidget(Clone) <cnb_gametool_icon_fire>", game.Screen());
+            Assert.Equal(new[] { Boost.FireSpeed }, BelmeRixData.Instance.doubleFunctionTypeList);
+            Image ring = GameObject.Find("CNBStatusPlaneWidget(Clone)/Time").GetComponent<Image>();
+            game.Seconds(2f);
+            Assert.InRange(ring.fillAmount, 0.5f, 0.8f);
+            Assert.Contains("Time <cnb_gametool_time " + Mathf.RoundToInt(ring.fillAmount * 100) + "%>", game.Screen());
+
+            game.Click("PauseBg");
+            game.Seconds(0.5f);
+            float fill = ring.fillAmount;
+            game.Seconds(2f);
+            Assert.Equal(fill, ring.fillAmount);
+            game.Click("ResumeBtn");
+            game.Until(() => GameObject.Find("CNBStatusPlaneWidget(Clone)") == null, 8);
+            Assert.Empty(BelmeRixData.Instance.doubleFunctionTypeList);
+        }
+    }
+
+    [Fact]
+    public void ABossStaysOnTheScreenWhileItFiresAndItsShotsAreRemovedAtTheBorders()
+    {
+        using (GameRun game = new GameRun())
+        {
+            StartLevel(game);
+            CNBGunCarriage.Instance.ChangeLayer(BelmeRixController.CNBGunCarriageInvincibleLayer);
+            // As the plane mode brings it in.
+            GameObject boss = TrashMan.spawn("CNBPlaneBoss001", new Vector2(0, 1260));
+            boss.transform.SetParent(CNBBrickLauncher.Instance.transform, false);
+            boss.GetComponent<CNBPlaneBoss>().Launch(new CNBBrickBase.CNBBrickBaseInfo { BrickType = CNBBrickBase.CNBBrickType.Diamond, InitialNumber = 100000, PlaneBrickTypeType = CNBBrickBase.CNBPlaneBrickType.Boss }, Vector2.one, true, RigidbodyType2D.Dynamic);
+            for (int i = 0; i < 30; i++)
+            {
+                game.Seconds(0.5f);
+                Assert.InRange(boss.transform.localPosition.y, 0f, 700f);
+            }
+            TrashMan.despawn(boss);
+            game.Seconds(4f);
+            Assert.True(CNBBrickLauncher.Instance.GetAllBrick().TrueForAll(b => Mathf.Abs(b.transform.localPosition.x) < 600 && Mathf.Abs(b.transform.localPosition.y) < 1300));
         }
     }
 

@@ -7,7 +7,8 @@ namespace CNBView
 {
     /// <summary>
     /// The in-game bar: score, the level's coins and the level progress, refreshed by the game's
-    /// notifications. Every start of a round opens it, so it also builds the plane for the round.
+    /// notifications, the running boosts and the pause button. Every start of a round opens it, so
+    /// it also builds the plane for the round.
     /// </summary>
     public class CNBScoreView : MonoBehaviour
     {
@@ -20,8 +21,16 @@ namespace CNBView
         [SerializeField]
         Image process;
 
+        [SerializeField]
+        Transform status;
+
+        [SerializeField]
+        BelmeRixPauseWidget pause;
+
         void Awake()
         {
+            MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.OnAdditionFunctionStart += OnAdditionFunctionStart;
+            MonoSingleton<BelmeRixController>.Instance.OnGameStatusChange += OnGameStatusChange;
             NotificationCenter.DefaultCenter.AddObserver(this, BelmeRixNotificationConst.OnGamingScoreChange);
             NotificationCenter.DefaultCenter.AddObserver(this, BelmeRixNotificationConst.OnUpGradeProcessChange);
             NotificationCenter.DefaultCenter.AddObserver(this, BelmeRixNotificationConst.OnScoreCoinNumChange);
@@ -37,6 +46,10 @@ namespace CNBView
 
         void OnDestroy()
         {
+            MonoSingleton<CNBTimeLimitAdditionFunctionManager>.Instance.OnAdditionFunctionStart -= OnAdditionFunctionStart;
+            MonoSingleton<BelmeRixController>.Instance.OnGameStatusChange -= OnGameStatusChange;
+            // The boost widgets go with the bar.
+            MonoSingleton<BelmeRixData>.Instance.doubleFunctionTypeList.Clear();
             NotificationCenter.DefaultCenter.RemoveObserver(this, BelmeRixNotificationConst.OnGamingScoreChange);
             NotificationCenter.DefaultCenter.RemoveObserver(this, BelmeRixNotificationConst.OnUpGradeProcessChange);
             NotificationCenter.DefaultCenter.RemoveObserver(this, BelmeRixNotificationConst.OnScoreCoinNumChange);
@@ -50,6 +63,32 @@ namespace CNBView
         public void OnUpGradeProcessChange()
         {
             process.fillAmount = MonoSingleton<BelmeRixController>.Instance.CurUpGradeProcess;
+        }
+
+        /// <summary>
+        /// A boost not shown yet gets its widget, which removes itself when the boost ends.
+        /// </summary>
+        void OnAdditionFunctionStart(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType type, long time)
+        {
+            if (!MonoSingleton<BelmeRixData>.Instance.doubleFunctionTypeList.Contains(type))
+            {
+                MonoSingleton<BelmeRixData>.Instance.doubleFunctionTypeList.Add(type);
+                GameObject widget = AssetUtils.AddViewByPrefab(AssetUtils.GetGame("CNBStatusPlaneWidget"), status.gameObject);
+                ((RectTransform)widget.transform).anchoredPosition = new Vector2((status.childCount - 1) * 120f, 0f);
+                widget.GetComponent<CNBStatusPlaneWidget>().Init(type, time);
+            }
+        }
+
+        void OnGameStatusChange(BelmeRixStatus old, BelmeRixStatus now)
+        {
+            if (now == BelmeRixStatus.Gaming)
+            {
+                pause.GameStatuIsGaming();
+            }
+            else
+            {
+                pause.GameStatuIsOther();
+            }
         }
 
         public void OnScoreCoinNumChange()

@@ -126,7 +126,23 @@ namespace UnityEngine
             Image image = go.GetComponent<Image>();
             if (image != null && image.enabled && image.sprite != null)
             {
-                sb.Append(" <").Append(image.sprite.name).Append('>');
+                sb.Append(" <").Append(image.sprite.name);
+                if (image.fillAmount < 1f)
+                {
+                    sb.Append(' ').Append(Mathf.RoundToInt(image.fillAmount * 100f)).Append('%');
+                }
+                sb.Append('>');
+            }
+            // Where a body that collides is on the screen and how big it is, in pixels.
+            if (go.GetComponent<Collider2D>() != null)
+            {
+                Vector3 at = Camera.main.WorldToScreenPoint(go.transform.position);
+                sb.Append(" @").Append(Mathf.RoundToInt(at.x)).Append(',').Append(Mathf.RoundToInt(at.y));
+                if (go.transform is RectTransform rt)
+                {
+                    Vector3 size = Camera.main.WorldToScreenPoint(Vector3.Scale(rt.rect.size, go.transform.lossyScale)) - Camera.main.WorldToScreenPoint(Vector3.zero);
+                    sb.Append(' ').Append(Mathf.RoundToInt(Mathf.Abs(size.x))).Append('x').Append(Mathf.RoundToInt(Mathf.Abs(size.y)));
+                }
             }
             Button button = go.GetComponent<Button>();
             if (button != null)

@@ -18,6 +18,7 @@ namespace UnityEngine
             internal Collider2D col;
             internal Rigidbody2D body;
             internal bool dynamic;
+            internal bool full;
             internal Vector2 c;
             internal float r;
             internal Vector2 half;
@@ -66,6 +67,8 @@ namespace UnityEngine
         {
             Shape s = new Shape { col = col, body = col.Body, c = col.Center, r = -1f };
             s.dynamic = s.body != null && s.body.bodyType == RigidbodyType2D.Dynamic;
+            // A kinematic body with full contacts also meets static and kinematic colliders (messages only).
+            s.full = s.body != null && s.body.bodyType == RigidbodyType2D.Kinematic && s.body.useFullKinematicContacts;
             float angle = col.transform.eulerAngles.z * Mathf.Deg2Rad;
             s.u = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
             s.v = new Vector2(-s.u.y, s.u.x);
@@ -112,7 +115,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < shapes.Count && shapes[j].minX <= a.maxX; j++)
                 {
                     Shape b = shapes[j];
-                    if ((!a.dynamic && !b.dynamic) || (a.body != null && a.body == b.body) || b.minY > a.maxY || b.maxY < a.minY
+                    if ((!a.dynamic && !b.dynamic && !a.full && !b.full) || (a.body != null && a.body == b.body) || b.minY > a.maxY || b.maxY < a.minY
                         || !Collide(a.col.gameObject.layer, b.col.gameObject.layer) || !Overlap(a, b, out Vector2 n, out float depth))
                     {
                         continue;

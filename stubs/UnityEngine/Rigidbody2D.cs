@@ -8,6 +8,7 @@ namespace UnityEngine
         [SerializeField] private float m_Mass = 1f;
         [SerializeField] private float m_LinearDrag;
         [SerializeField] private bool m_Simulated = true;
+        [SerializeField] private bool m_UseFullKinematicContacts;
 
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
@@ -40,6 +41,12 @@ namespace UnityEngine
         {
             get { return m_Simulated; }
             set { m_Simulated = value; }
+        }
+
+        public bool useFullKinematicContacts
+        {
+            get { return m_UseFullKinematicContacts; }
+            set { m_UseFullKinematicContacts = value; }
         }
 
         public Vector2 position
