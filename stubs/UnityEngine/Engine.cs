@@ -345,10 +345,12 @@ namespace UnityEngine
             Time.Advance();
             Input.BeginFrame();
             RunStarts();
-            if (Time.timeScale > 0f)
+            while (Time.NextFixedStep())
             {
+                Time.inFixedStep = true;
                 Broadcast("FixedUpdate");
-                Physics2D.Step(Time.deltaTime);
+                Physics2D.Step(Time.fixedDeltaTime);
+                Time.inFixedStep = false;
             }
             RunStarts();
             Broadcast("Update");

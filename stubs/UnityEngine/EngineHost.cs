@@ -111,11 +111,22 @@ namespace UnityEngine
             return sb.ToString();
         }
 
-        static void Dump(GameObject go, int depth, StringBuilder sb)
+        /// <summary>An object is shown when it, or something below it, lies on the screen.</summary>
+        static bool Dump(GameObject go, int depth, StringBuilder sb)
         {
             if (!go.activeInHierarchy)
             {
-                return;
+                return false;
+            }
+            StringBuilder below = new StringBuilder();
+            bool shown = false;
+            foreach (Transform child in go.transform.children.ToArray())
+            {
+                shown |= Dump(child.gameObject, depth + 1, below);
+            }
+            if (!shown && !OnScreen(go.transform))
+            {
+                return false;
             }
             sb.Append(' ', depth * 2).Append(go.name);
             Text text = go.GetComponent<Text>();
@@ -154,11 +165,22 @@ namespace UnityEngine
             {
                 sb.Append(toggle.isOn ? " [Toggle on]" : " [Toggle off]");
             }
-            sb.Append('\n');
-            foreach (Transform child in go.transform.children.ToArray())
+            sb.Append('\n').Append(below);
+            return true;
+        }
+
+        static bool OnScreen(Transform transform)
+        {
+            RectTransform rt = transform as RectTransform;
+            if (rt == null)
             {
-                Dump(child.gameObject, depth + 1, sb);
+                return true;
             }
+            Rect r = rt.rect;
+            Vector3 a = Camera.main.WorldToScreenPoint(rt.TransformPoint(new Vector3(r.x, r.y)));
+            Vector3 b = Camera.main.WorldToScreenPoint(rt.TransformPoint(new Vector3(r.x + r.width, r.y + r.height)));
+            return Mathf.Max(a.x, b.x) > 0f && Mathf.Min(a.x, b.x) < UnityEngine.Screen.width
+                && Mathf.Max(a.y, b.y) > 0f && Mathf.Min(a.y, b.y) < UnityEngine.Screen.height;
         }
     }
 }

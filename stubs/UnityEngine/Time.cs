@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: fixed-step time (1/60 s a frame), never the wall clock.
+// Part of the stand-in for the Unity engine: fixed-step time (1/60 s a frame, physics steps of 0.02 s of scaled time, as Unity's default), never the wall clock.
 namespace UnityEngine
 {
     public static class Time
@@ -6,13 +6,17 @@ namespace UnityEngine
         internal const float Epsilon = 1e-4f;
         static float scale = 1f;
 
-        public static float deltaTime { get; private set; }
+        static float frameDelta;
+        internal static bool inFixedStep;
+
+        public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
-        public static float fixedDeltaTime { get { return EngineHost.FrameStep; } }
+        public static float fixedTime { get; private set; }
+        public static float fixedDeltaTime { get { return 0.02f; } }
 
         public static float timeScale
         {
@@ -24,16 +28,28 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = EngineHost.FrameStep;
-            deltaTime = EngineHost.FrameStep * scale;
-            time += deltaTime;
+            frameDelta = EngineHost.FrameStep * scale;
+            time += frameDelta;
             unscaledTime = frameCount * EngineHost.FrameStep;
             realtimeSinceStartup = unscaledTime;
+        }
+
+        /// <summary>Whether another physics step is due: fixed steps follow the scaled time.</summary>
+        internal static bool NextFixedStep()
+        {
+            if (fixedTime + fixedDeltaTime > time + Epsilon)
+            {
+                return false;
+            }
+            fixedTime += fixedDeltaTime;
+            return true;
         }
 
         internal static void Reset()
         {
             scale = 1f;
-            deltaTime = 0f;
+            frameDelta = 0f;
+            fixedTime = 0f;
             unscaledDeltaTime = 0f;
             time = 0f;
             unscaledTime = 0f;
