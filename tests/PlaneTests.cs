@@ -10,7 +10,7 @@ public class PlaneTests
 {
     private static string Shown()
     {
-        return GameObject.Find("HomePage/PlaneContainer").GetComponentInChildren<CNBGunCarriageModel>().name;
+        return GameObject.Find("HomePage/PlaneContainer").GetComponentsInChildren<CNBGunCarriageModel>(false)[0].name;
     }
 
     [Fact]

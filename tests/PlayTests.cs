@@ -52,7 +52,7 @@ public class PlayTests
         foreach (GameObject brick in CNBBrickLauncher.Instance.GetAllBrick())
         {
             float reach = 0;
-            foreach (CircleCollider2D c in brick.GetComponentsInChildren<CircleCollider2D>())
+            foreach (CircleCollider2D c in brick.GetComponentsInChildren<CircleCollider2D>(false))
             {
                 reach = Mathf.Max(reach, Vector3.Distance(c.transform.position, brick.transform.position) * 100 + c.radius);
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CNBView;
-using UnityEngine;
 
 namespace CNBData
 {
@@ -71,7 +70,6 @@ namespace CNBData
         public void UpgradeFunction(CNBUpgradeManager.GameUpgradeType type)
         {
             SaveValue(UNITY_CNB_UPGRADE_LEVEL + type, UpgradeLevel(type) + 1);
-            Debug.Log("[BelmeRixData] : upgrade " + type + " to level " + UpgradeLevel(type));
             if (type == CNBUpgradeManager.GameUpgradeType.fire_speed && OnFireSpeedChange != null)
             {
                 OnFireSpeedChange();

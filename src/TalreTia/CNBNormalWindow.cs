@@ -1,28 +1,12 @@
-using BelmeRix;
-using UnityEngine;
-
 namespace TalreTia
 {
     /// <summary>
     /// The normal window layer, "Window(Normal)" (WindowManager layer 10).
     /// </summary>
-    public class CNBNormalWindow : Singleton<CNBNormalWindow>
+    public class CNBNormalWindow : CNBWindowLayer<CNBNormalWindow>
     {
-        private const int Layer = 10;
-
-        public GameObject ShowView(string name)
+        public CNBNormalWindow() : base(10)
         {
-            return WindowManager.ShowView(name, Layer);
-        }
-
-        public void CloseView(string name)
-        {
-            WindowManager.CloseView(name);
-        }
-
-        public bool CheckView(string name)
-        {
-            return WindowManager.GetView(name);
         }
     }
 }

@@ -7,23 +7,10 @@ namespace TalreTia
     /// <summary>
     /// The top window layer, "Window(5)", for pop-ups over the normal views.
     /// </summary>
-    public class CNBTopWindow : Singleton<CNBTopWindow>
+    public class CNBTopWindow : CNBWindowLayer<CNBTopWindow>
     {
-        private const int Layer = 5;
-
-        public GameObject ShowView(string name)
+        public CNBTopWindow() : base(5)
         {
-            return WindowManager.ShowView(name, Layer);
-        }
-
-        public void CloseView(string name)
-        {
-            WindowManager.CloseView(name);
-        }
-
-        public bool CheckView(string name)
-        {
-            return WindowManager.GetView(name);
         }
 
         /// <summary>

@@ -11,11 +11,6 @@ namespace DG.Tweening
             return Tweener.Make(target, () => target.color, c => target.color = c, endValue, duration, Tweener.Lerp);
         }
 
-        public static Tweener DOColor(this Image target, Color endValue, float duration)
-        {
-            return DOColor((Graphic)target, endValue, duration);
-        }
-
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
             return Tweener.Make(target, () => target.alpha, a => target.alpha = a, endValue, duration, Tweener.Lerp);
@@ -29,16 +24,6 @@ namespace DG.Tweening
                 c.a = a;
                 target.color = c;
             }, endValue, duration, Tweener.Lerp);
-        }
-
-        public static Tweener DOFade(this Image target, float endValue, float duration)
-        {
-            return DOFade((Graphic)target, endValue, duration);
-        }
-
-        public static Tweener DOFade(this Text target, float endValue, float duration)
-        {
-            return DOFade((Graphic)target, endValue, duration);
         }
 
         public static Tweener DOFillAmount(this Image target, float endValue, float duration)

@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: assets; art is missing, so Sprite, Material, AudioClip and Texture2D are blank and carry only their name.
+// Part of the stand-in for the Unity engine: assets; art is missing, so Sprite, Material and AudioClip are blank and carry only their name.
 using System;
 using System.Collections.Generic;
 
@@ -35,13 +35,6 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         internal AudioClip()
-        {
-        }
-    }
-
-    public sealed class Texture2D : Object
-    {
-        internal Texture2D()
         {
         }
     }

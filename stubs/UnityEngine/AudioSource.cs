@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: an audio source as a state holder; a blank clip has no length, so only a looping source keeps playing.
+// Part of the stand-in for the Unity engine: an audio source as a state holder.
 namespace UnityEngine
 {
     public sealed class AudioSource : Behaviour
@@ -6,7 +6,6 @@ namespace UnityEngine
         [SerializeField] private AudioClip m_Clip;
         [SerializeField] private float m_Volume = 1f;
         [SerializeField] private bool m_Loop;
-        [SerializeField] private bool m_Mute;
         bool playing;
 
         public AudioClip clip
@@ -27,25 +26,12 @@ namespace UnityEngine
             set { m_Loop = value; }
         }
 
-        public bool mute
-        {
-            get { return m_Mute; }
-            set { m_Mute = value; }
-        }
-
-        public bool isPlaying { get { return playing && m_Loop && m_Clip != null; } }
-
         public void Play()
         {
             playing = true;
         }
 
         public void Stop()
-        {
-            playing = false;
-        }
-
-        public void Pause()
         {
             playing = false;
         }

@@ -3,14 +3,6 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        [SerializeField] private Vector2 m_Offset;
-
-        public Vector2 offset
-        {
-            get { return m_Offset; }
-            set { m_Offset = value; }
-        }
-
         internal Rigidbody2D Body
         {
             get
@@ -27,7 +19,7 @@ namespace UnityEngine
             }
         }
 
-        internal Vector2 Center { get { return transform.TransformPoint(m_Offset); } }
+        internal Vector2 Center { get { return transform.position; } }
 
         internal Vector2 Scale
         {

@@ -13,21 +13,6 @@ namespace UnityEngine
         {
             return go.GetComponent<T>();
         }
-
-        public void SendMessage(string methodName)
-        {
-            go.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            go.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            go.SendMessage(methodName, value, options);
-        }
     }
 
     public enum SendMessageOptions

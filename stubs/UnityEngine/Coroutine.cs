@@ -45,16 +45,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitUntil
-    {
-        internal readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-    }
-
     internal static class Coroutines
     {
         static readonly List<Coroutine> running = new List<Coroutine>();
@@ -118,21 +108,7 @@ namespace UnityEngine
             {
                 return Time.realtimeSinceStartup >= co.until - Time.Epsilon;
             }
-            return !(w is WaitUntil u) || Check(co, u);
-        }
-
-        static bool Check(Coroutine co, WaitUntil u)
-        {
-            try
-            {
-                return u.predicate();
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-                co.done = true;
-                return false;
-            }
+            return true;
         }
 
         static void ResumeWaiters(Coroutine finished)
@@ -179,7 +155,7 @@ namespace UnityEngine
                     co.stack.Push(nested);
                     continue;
                 }
-                if ((w is WaitUntil u && Check(co, u)) || (w is WaitForSecondsRealtime r && r.seconds <= 0f))
+                if (w is WaitForSecondsRealtime r && r.seconds <= 0f)
                 {
                     continue;
                 }

@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: MonoBehaviour.Invoke and InvokeRepeating timers (scaled time).
+// Part of the stand-in for the Unity engine: MonoBehaviour.Invoke timers (scaled time).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,37 +10,15 @@ namespace UnityEngine
             internal MonoBehaviour owner;
             internal string method;
             internal float due;
-            internal float rate;
             internal int frame;
             internal bool cancelled;
         }
 
         static readonly List<Item> items = new List<Item>();
 
-        internal static void Add(MonoBehaviour owner, string method, float time, float rate)
+        internal static void Add(MonoBehaviour owner, string method, float time)
         {
-            items.Add(new Item { owner = owner, method = method, due = Time.time + time, rate = rate, frame = Time.frameCount });
-        }
-
-        static bool Same(Item item, MonoBehaviour owner, string method)
-        {
-            return !item.cancelled && ReferenceEquals(item.owner, owner) && (method == null || item.method == method);
-        }
-
-        internal static void Cancel(MonoBehaviour owner, string method)
-        {
-            foreach (Item item in items)
-            {
-                if (Same(item, owner, method))
-                {
-                    item.cancelled = true;
-                }
-            }
-        }
-
-        internal static bool Has(MonoBehaviour owner, string method)
-        {
-            return items.Exists(item => Same(item, owner, method));
+            items.Add(new Item { owner = owner, method = method, due = Time.time + time, frame = Time.frameCount });
         }
 
         internal static void Clear()
@@ -56,15 +34,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (item.rate > 0f)
-                {
-                    item.due += item.rate;
-                    item.frame = Time.frameCount;
-                }
-                else
-                {
-                    item.cancelled = true;
-                }
+                item.cancelled = true;
                 if (!Engine.Send(item.owner, item.method, null))
                 {
                     Debug.LogError("Trying to Invoke method: " + item.owner.GetType().Name + "." + item.method + " couldn't be called.");

@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: plain 2D physics, one step a frame (gravity, velocity, overlaps, collision messages, push-out with reflection).
+// Part of the stand-in for the Unity engine: plain 2D physics, one step each fixed time step (gravity, velocity, overlaps, collision messages, push-out with reflection).
 using System;
 using System.Collections.Generic;
 using System.IO;

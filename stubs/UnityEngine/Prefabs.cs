@@ -443,7 +443,7 @@ namespace UnityEngine
         static object Placeholder(GameObject go, Component owner, FieldInfo f, int depth, Context ctx)
         {
             Type t = f.FieldType;
-            if (t == typeof(Sprite) || t == typeof(Material) || t == typeof(AudioClip) || t == typeof(Texture2D))
+            if (t == typeof(Sprite) || t == typeof(Material) || t == typeof(AudioClip))
             {
                 return Resources.Blank(f.Name, t);
             }

@@ -42,28 +42,6 @@ namespace UnityEngine
             set { pivotValue = value; }
         }
 
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - new Vector2(size.x * pivotValue.x, size.y * pivotValue.y); }
-            set
-            {
-                Vector2 offset = value - offsetMin;
-                size -= offset;
-                anchoredPosition += new Vector2(offset.x * (1f - pivotValue.x), offset.y * (1f - pivotValue.y));
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + new Vector2(size.x * (1f - pivotValue.x), size.y * (1f - pivotValue.y)); }
-            set
-            {
-                Vector2 offset = value - offsetMax;
-                size += offset;
-                anchoredPosition += new Vector2(offset.x * pivotValue.x, offset.y * pivotValue.y);
-            }
-        }
-
         public Rect rect
         {
             get

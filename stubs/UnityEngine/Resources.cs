@@ -36,7 +36,7 @@ namespace UnityEngine
             {
                 return LoadText(path);
             }
-            if (type == typeof(Sprite) || type == typeof(Material) || type == typeof(AudioClip) || type == typeof(Texture2D))
+            if (type == typeof(Sprite) || type == typeof(Material) || type == typeof(AudioClip))
             {
                 return Blank(Path.GetFileName(path), type);
             }

@@ -7,15 +7,14 @@ namespace UnityEngine
         static float scale = 1f;
 
         static float frameDelta;
+        static float fixedTime;
         internal static bool inFixedStep;
 
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
-        public static float fixedTime { get; private set; }
         public static float fixedDeltaTime { get { return 0.02f; } }
 
         public static float timeScale
@@ -30,8 +29,7 @@ namespace UnityEngine
             unscaledDeltaTime = EngineHost.FrameStep;
             frameDelta = EngineHost.FrameStep * scale;
             time += frameDelta;
-            unscaledTime = frameCount * EngineHost.FrameStep;
-            realtimeSinceStartup = unscaledTime;
+            realtimeSinceStartup = frameCount * EngineHost.FrameStep;
         }
 
         /// <summary>Whether another physics step is due: fixed steps follow the scaled time.</summary>
@@ -52,7 +50,6 @@ namespace UnityEngine
             fixedTime = 0f;
             unscaledDeltaTime = 0f;
             time = 0f;
-            unscaledTime = 0f;
             realtimeSinceStartup = 0f;
             frameCount = 0;
         }

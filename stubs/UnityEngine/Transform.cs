@@ -188,11 +188,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentTr == null ? Engine.IndexOfRef(Engine.roots, go) : Engine.IndexOfRef(parentTr.children, this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             List<Transform> list = parentTr?.children;
@@ -202,11 +197,6 @@ namespace UnityEngine
             }
             list.RemoveAt(Engine.IndexOfRef(list, this));
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
         }
 
         public void SetAsLastSibling()

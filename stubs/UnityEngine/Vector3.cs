@@ -58,7 +58,6 @@ namespace UnityEngine
         }
 
         internal static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-        internal static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 
         internal static Vector3 Cross(Vector3 a, Vector3 b)
         {

@@ -6,8 +6,7 @@ namespace GiftCore.Iap
         public enum eIapResult
         {
             ok,
-            failed,
-            cancel
+            failed
         }
     }
 }
