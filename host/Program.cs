@@ -11,7 +11,7 @@ public static class Program
         CNBGameStart.Register();
         SceneManager.LoadScene(CNBGameStart.LoadingScene);
         string line;
-        while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+        while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
             string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
@@ -38,8 +38,7 @@ public static class Program
                 default: Console.WriteLine("unknown command: " + words[0]); break;
             }
         }
-        // As Unity does when the app quits.
-        PlayerPrefs.Save();
+        EngineHost.Quit();
     }
 
     private static float Number(string text)

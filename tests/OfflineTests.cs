@@ -48,7 +48,9 @@ public class OfflineTests
             AtHome(game);
             AwayFor(70);
             Assert.False(CNBOfflineDataManager.Instance.HasOfflineCoins());
-            CNBADShowManager.Instance.IsAdShowing = true;
+            // A video played to its end, then the return from it.
+            CNBADShowManager.Instance.ShowVideo("global", (rewarded, played) => { });
+            game.Seconds(0.1f);
             AwayFor(600);
             Assert.False(CNBOfflineDataManager.Instance.HasOfflineCoins());
             Assert.False(CNBADShowManager.Instance.IsAdShowing);

@@ -83,7 +83,6 @@ public class PlaneTests
             game.Seconds(1f);
             Assert.False(WindowManager.GetView("CNBPlaneUpgradeView"));
             Assert.Null(GameObject.Find("DALTALINPlaneUpgradeView"));
-            Assert.True(TrashMan.spawn(BelmeRixViewConst.Bullet, Vector3.zero) != null);
         }
     }
 

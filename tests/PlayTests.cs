@@ -15,12 +15,12 @@ public class PlayTests
         get { return BelmeRixController.Instance; }
     }
 
-    private static void StartLevel(GameRun game)
+    private static void StartLevel(GameRun game, string level = "Level1")
     {
         game.Home();
         game.Click("MapBtn");
         game.Seconds(1f);
-        game.Click("Level1");
+        game.Click(level);
         game.Until(() => Controller.CurGameStatus == BelmeRixStatus.Gaming, 10);
     }
 
@@ -92,6 +92,35 @@ public class PlayTests
         EngineHost.Drag(target.x + 540, target.y + 960);
     }
 
+    /// <summary>
+    /// Plays as a player until the round is won: steers, takes a brick that got through back by the
+    /// video (once a round) and plays a lost round again.
+    /// </summary>
+    private static void PlayToVictory(GameRun game, float seconds, System.Action eachFrame)
+    {
+        EngineHost.Touch(540, 200);
+        game.Until(() =>
+        {
+            switch (Controller.CurGameStatus)
+            {
+                case BelmeRixStatus.Gaming:
+                    Steer();
+                    break;
+                case BelmeRixStatus.Wait:
+                    EngineHost.Click("VideoBtn");
+                    break;
+                case BelmeRixStatus.GameOver:
+                    if (!EngineHost.Click("PlayBtn"))
+                    {
+                        EngineHost.Click("NormalBtn");
+                    }
+                    break;
+            }
+            eachFrame?.Invoke();
+            return Controller.CurGameStatus == BelmeRixStatus.UpGrade;
+        }, seconds);
+    }
+
     [Fact]
     public void APlayerWhoDodgesAndAimsBreaksEveryBrickOfLevelOneAndWinsIt()
     {
@@ -101,32 +130,61 @@ public class PlayTests
             Assert.Equal(97, CNBDataMananger.Instance.Vitality);
             game.Seconds(0.1f);
             Assert.NotNull(GameObject.Find("CNBGunCarriage/CNBGunCarriageModel218(Clone)"));
-            EngineHost.Touch(540, 200);
-            game.Until(() =>
-            {
-                switch (Controller.CurGameStatus)
-                {
-                    case BelmeRixStatus.Gaming:
-                        Steer();
-                        break;
-                    case BelmeRixStatus.Wait:
-                        // A brick that got through is taken back by the video, once a round,
-                        EngineHost.Click("VideoBtn");
-                        break;
-                    case BelmeRixStatus.GameOver:
-                        // and a lost round is played again.
-                        if (!EngineHost.Click("PlayBtn"))
-                        {
-                            EngineHost.Click("NormalBtn");
-                        }
-                        break;
-                }
-                return Controller.CurGameStatus == BelmeRixStatus.UpGrade;
-            }, 300);
+            PlayToVictory(game, 300, null);
             Assert.Equal(((int)Controller.CurScore).ToString(), Text("CNBScoreView/Score").Replace(",", ""));
             Assert.Equal(1f, GameObject.Find("CNBScoreView/Process/Fill").GetComponent<Image>().fillAmount);
             game.Until(() => GameObject.Find("CNBLevelUpResultView") != null, 6);
             Assert.Equal(2, BelmeRixData.Instance.GameLevel);
+        }
+    }
+
+    [Fact]
+    public void ABossLevelEndsInVictoryWhenItsBossIsBroken()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.Home();
+            BelmeRixData.Instance.GameLevel = 5;
+            for (int i = 0; i < 9; i++)
+            {
+                BelmeRixData.Instance.UpgradeFunction(CNBUpgradeManager.GameUpgradeType.fire_power);
+            }
+            game.Restart();
+            StartLevel(game, "Level5");
+            float bossHP = 2f;
+            PlayToVictory(game, 600, () =>
+            {
+                // A player who is not hit by the bricks (taken back by the video if one gets through).
+                if (Controller.CurGameStatus == BelmeRixStatus.Gaming)
+                {
+                    CNBGunCarriage.Instance.ChangeLayer(BelmeRixController.CNBGunCarriageInvincibleLayer);
+                }
+                GameObject hp = GameObject.Find("CNBBossHPView/HPBar/HP");
+                bossHP = hp != null ? hp.GetComponent<Image>().fillAmount : bossHP;
+            });
+            // It dies below a number of 1, so the bar shows 0 %.
+            Assert.Equal(0, Mathf.RoundToInt(bossHP * 100));
+            Assert.Equal("VICTORY", Text("BelmeRixTipView/Tip"));
+            game.Until(() => GameObject.Find("CNBLevelUpResultView") != null, 6);
+            Assert.Equal(6, BelmeRixData.Instance.GameLevel);
+        }
+    }
+
+    [Fact]
+    public void ASavedLevelAboveTenStartsTheGameAndPlaysFromTheMapWhichGoesToThirty()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.Home();
+            BelmeRixData.Instance.GameLevel = 11;
+            game.Restart();
+            game.Home();
+            game.Click("MapBtn");
+            game.Seconds(1f);
+            Assert.NotNull(GameObject.Find("PNBMapItem4/Level30"));
+            game.Click("Level11");
+            game.Until(() => Controller.CurGameStatus == BelmeRixStatus.Gaming, 10);
+            Assert.Equal(11, Controller.CurrentGameLevel);
         }
     }
 
@@ -226,22 +284,6 @@ public class PlayTests
             TrashMan.despawn(boss);
             game.Seconds(4f);
             Assert.True(CNBBrickLauncher.Instance.GetAllBrick().TrueForAll(b => Mathf.Abs(b.transform.localPosition.x) < 600 && Mathf.Abs(b.transform.localPosition.y) < 1300));
-        }
-    }
-
-    [Fact]
-    public void FullProgressShowsVictoryThenTheLevelUpView()
-    {
-        using (GameRun game = new GameRun())
-        {
-            StartLevel(game);
-            Controller.ChangeUpGradeProcess(CNBBrickLauncher.Instance.MaxSmallBrickCount);
-            game.Seconds(0.1f);
-            Assert.Equal("VICTORY", Text("BelmeRixTipView/Tip"));
-            Assert.Equal(BelmeRixStatus.UpGrade, Controller.CurGameStatus);
-            Assert.Equal(1f, GameObject.Find("CNBScoreView/Process/Fill").GetComponent<Image>().fillAmount);
-            game.Until(() => GameObject.Find("CNBLevelUpResultView") != null, 5);
-            Assert.Null(GameObject.Find("CNBScoreView"));
         }
     }
 

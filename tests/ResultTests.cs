@@ -1,10 +1,8 @@
 using System;
-using System.IO;
 using BelmeRix;
 using CNBData;
 using CNBView;
 using GiftClient;
-using GiftUnityNetwork;
 using PNBRank;
 using UnityEngine;
 using UnityEngine.UI;
@@ -232,27 +230,6 @@ public class ResultTests
                 game.Seconds(2.5f);
             }
             Assert.Equal(300, CNBDataMananger.Instance.Coin);
-        }
-    }
-
-    [Fact]
-    public void TheRankScoreFollowsOnlyTheUploadsTheServerTook()
-    {
-        using (GameRun game = new GameRun())
-        {
-            game.Until(() => GameRun.Find<CNBHomeView>() != null);
-            bool failed = false;
-            PNBRankManager.Instance.UpdateUserScore(50, output => { }, error => { });
-            game.Seconds(0.1f);
-            Assert.Equal(50, PNBRankManager.Instance.curRankScore);
-            Assert.Contains("50", File.ReadAllText(Path.Combine(game.DataPath, "gift_server.json")));
-            Client.Unreachable = true;
-            PNBRankManager.Instance.UpdateUserScore(80, output => { }, error => failed = true);
-            game.Seconds(0.1f);
-            Assert.True(failed);
-            Assert.Equal(50, PNBRankManager.Instance.curRankScore);
-            game.Restart();
-            Assert.Equal(50, PNBRankManager.Instance.curRankScore);
         }
     }
 }

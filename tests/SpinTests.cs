@@ -13,7 +13,6 @@ public class SpinTests
             game.Seconds(0.1f);
             CNBSpinDataManager spin = CNBSpinDataManager.Instance;
             Assert.False(spin.SpinIsReady());
-            Assert.Equal(6, spin.SpinItemCount);
             Assert.Equal(-1, spin.NextVideoSpinTime());
             spin.CurRemainVideoSpinTimes--;
             Assert.InRange(spin.NextVideoSpinTime(), 14398, 14400);

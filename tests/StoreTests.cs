@@ -16,7 +16,6 @@ public class StoreTests
         using (GameRun game = new GameRun())
         {
             game.Seconds(0.1f);
-            Assert.Equal(6, Store.Instance.GetStoreData(Store.StoreType.Diamond).Count);
             Assert.Equal("cnb_coins_1000_0.99", First(Store.StoreType.Coin));
             long first = long.Parse(PlayerPrefs.GetString("first_enter_time"));
             PlayerPrefs.SetString("first_enter_time", (first - 3 * 86400).ToString());

@@ -4,8 +4,9 @@ using GiftVideoAds;
 namespace CNBRoot
 {
     /// <summary>
-    /// Rewarded videos through the video ads SDK. IsAdShowing is true while a video plays, so the
-    /// return to the foreground after it pays no offline coins.
+    /// Rewarded videos through the video ads SDK. IsAdShowing is set when a video starts and stays
+    /// set until the offline manager clears it on the return to the foreground, which then pays no
+    /// offline coins.
     /// </summary>
     public class CNBADShowManager : Singleton<CNBADShowManager>
     {
@@ -24,12 +25,11 @@ namespace CNBRoot
             IsAdShowing = true;
             GiftVideoAdsHelper.Instance.ShowVideo(placement, finished =>
             {
-                IsAdShowing = false;
                 onFinish(finished, true);
             });
         }
 
-        //结算界面的插屏广告点: SDK 没有插屏广告,直接继续
+        //结算界面的广告点: 直接继续
         public void CheckResultAd(Action onContinue)
         {
             onContinue();

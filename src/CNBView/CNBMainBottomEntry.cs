@@ -55,7 +55,8 @@ namespace CNBView
                     // The home view is closed before the plane upgrade view opens. Both run inside
                     // the transition, so the switch happens while the screen is masked.
                     CNBNormalWindow.Instance.CloseView("HomeView/CNBHomeView");
-                    CNBNormalWindow.Instance.ShowView("CNBPlaneUpgradeView");
+                    CNBNormalWindow.Instance.ShowView("CNBPlaneUpgradeView").GetComponent<FennoTro.DALTALINHomePlaneUpgradeView>().OnCloseViewInGame = () =>
+                        CNBNormalWindow.Instance.ShowView("HomeView/CNBHomeView");
                 });
             });
             _iapStoreBtn.onClick.AddListener(() =>

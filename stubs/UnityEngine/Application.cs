@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: the application's folders, identity and opened URLs.
+// Part of the stand-in for the Unity engine: the application's folders, identity, opened URLs and quit.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,6 +31,14 @@ namespace UnityEngine
             get { return Assembly.GetEntryAssembly()?.GetName().Name ?? "Game"; }
         }
 
+        internal static bool quitRequested;
+
+        /// <summary>The host quits after the frame, as it does on its quit command.</summary>
+        public static void Quit()
+        {
+            quitRequested = true;
+        }
+
         public static void OpenURL(string url)
         {
             OpenedUrls.Add(url);
@@ -40,6 +48,7 @@ namespace UnityEngine
         {
             dataPath = persistentDataPath;
             OpenedUrls.Clear();
+            quitRequested = false;
         }
     }
 }

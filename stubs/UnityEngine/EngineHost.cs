@@ -14,10 +14,24 @@ namespace UnityEngine
 
         public static void RunFrames(int count)
         {
-            for (int i = 0; i < count; i++)
+            for (int i = 0; i < count && !Application.quitRequested; i++)
             {
                 Engine.Frame();
             }
+        }
+
+        /// <summary>Application.Quit was called: the host ends.</summary>
+        public static bool QuitRequested
+        {
+            get { return Application.quitRequested; }
+        }
+
+        /// <summary>As Unity quits: OnApplicationQuit to all, every object destroyed (OnDestroy), PlayerPrefs saved.</summary>
+        public static void Quit()
+        {
+            Engine.SendToAll("OnApplicationQuit", null);
+            Engine.DestroyScene(false);
+            PlayerPrefs.Save();
         }
 
         public static void RunSeconds(float seconds)

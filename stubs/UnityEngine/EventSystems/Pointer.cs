@@ -86,6 +86,20 @@ namespace UnityEngine.EventSystems
             return false;
         }
 
+        /// <summary>The order of the nearest canvas above that overrides sorting: a higher one lies on top.</summary>
+        static int SortingOrder(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                Canvas canvas = t.gameObject.GetComponent<Canvas>();
+                if (canvas != null && canvas.overrideSorting)
+                {
+                    return canvas.sortingOrder;
+                }
+            }
+            return 0;
+        }
+
         static GameObject Raycast(Vector2 screen)
         {
             Vector3 world = Camera.ScreenToWorld(screen);
@@ -94,7 +108,8 @@ namespace UnityEngine.EventSystems
             {
                 Graphic g = go.GetComponent<Graphic>();
                 if (go.transform is RectTransform rt && g != null && g.enabled && g.raycastTarget
-                    && rt.rect.Contains(rt.InverseTransformPoint(world)) && !Blocked(go))
+                    && rt.rect.Contains(rt.InverseTransformPoint(world)) && !Blocked(go)
+                    && (hit == null || SortingOrder(go) >= SortingOrder(hit)))
                 {
                     hit = go;
                 }
@@ -141,7 +156,8 @@ namespace UnityEngine.EventSystems
             }
             if (toggle != null && toggle.IsInteractable())
             {
-                Safely(() => toggle.isOn = true);
+                // As Unity's: a click flips it, but one of a group (which allows no switch-off) stays on.
+                Safely(() => toggle.isOn = !toggle.isOn || toggle.group != null);
                 acted = true;
             }
             return acted;
