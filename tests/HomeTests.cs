@@ -56,6 +56,24 @@ public class HomeTests
     }
 
     [Fact]
+    public void TheSettingsToggleSwitchesVibrationOffForGood()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.Home();
+            game.Click("SettingBtn");
+            Assert.True(GameObject.Find("VibrateToggle").GetComponent<Toggle>().isOn);
+            game.Click("VibrateToggle");
+            Assert.False(CNBDataMananger.Instance.VibrateStatu);
+            game.Restart();
+            game.Home();
+            game.Click("SettingBtn");
+            Assert.False(GameObject.Find("VibrateToggle").GetComponent<Toggle>().isOn);
+            Assert.False(CNBDataMananger.Instance.VibrateStatu);
+        }
+    }
+
+    [Fact]
     public void TheArrivalPopupsOpenOneAfterTheOtherOnceAndHoldBackTheLeaveDialog()
     {
         using (GameRun game = new GameRun())

@@ -83,6 +83,29 @@ public class PlaneTests
             game.Seconds(1f);
             Assert.False(WindowManager.GetView("CNBPlaneUpgradeView"));
             Assert.Null(GameObject.Find("DALTALINPlaneUpgradeView"));
+            // Back on the home view, whose buttons work.
+            Assert.NotNull(GameRun.Find<CNBHomeView>());
+            game.Click("MapBtn");
+            game.Seconds(1f);
+            Assert.NotNull(GameObject.Find("PNBMapView"));
+        }
+    }
+
+    [Fact]
+    public void ALockedPlaneLeftOnShowInThePlanesPageIsNotTheCurrentOneAfterAQuit()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.Home();
+            game.Click("PlaneTab");
+            game.Seconds(0.5f);
+            game.Click("NextBtn");
+            Assert.Equal(219, CNBDataMananger.Instance.CurrentCannonSkinID);
+            EngineHost.Quit();
+            Assert.Equal(218, CNBDataMananger.Instance.CurrentCannonSkinID);
+            game.Restart();
+            game.Home();
+            Assert.Equal("CNBGunCarriageModel218(Clone)", Shown());
         }
     }
 

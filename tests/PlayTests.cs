@@ -283,7 +283,9 @@ public class PlayTests
             }
             TrashMan.despawn(boss);
             game.Seconds(4f);
-            Assert.True(CNBBrickLauncher.Instance.GetAllBrick().TrueForAll(b => Mathf.Abs(b.transform.localPosition.x) < 600 && Mathf.Abs(b.transform.localPosition.y) < 1300));
+            // Its shots are the kinematic bricks; the level's own bricks come on as it goes.
+            Assert.True(CNBBrickLauncher.Instance.GetAllBrick().TrueForAll(b => b.GetComponent<Rigidbody2D>().bodyType != RigidbodyType2D.Kinematic
+                || Mathf.Abs(b.transform.localPosition.x) < 600 && Mathf.Abs(b.transform.localPosition.y) < 1300));
         }
     }
 

@@ -230,6 +230,10 @@ public class ResultTests
                 game.Seconds(2.5f);
             }
             Assert.Equal(300, CNBDataMananger.Instance.Coin);
+            // The dismissed popup lets the taps through to COLLECT and PLAY.
+            ToBottomButtons(game);
+            game.Click("PlayBtn");
+            game.Until(() => Controller.CurGameStatus == BelmeRixStatus.Gaming, 5);
         }
     }
 }
