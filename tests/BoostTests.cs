@@ -17,6 +17,9 @@ public class BoostTests
             game.Seconds(1f);
             game.Click("Level1");
             game.Until(() => BelmeRixController.Instance.CurGameStatus == BelmeRixStatus.Gaming, 10f);
+            // No brick ends the round in these seconds.
+            game.Seconds(0.1f);
+            CNBGunCarriage.Instance.ChangeLayer(BelmeRixController.CNBGunCarriageInvincibleLayer);
             CNBTimeLimitAdditionFunctionManager boosts = CNBTimeLimitAdditionFunctionManager.Instance;
             float speed = BelmeRixData.Instance.GetGamingCurFireSpeed();
             // As tools picked up while gaming: fire speed for three seconds, the magnet for six.
