@@ -15,11 +15,16 @@ public class PlayTests
         get { return BelmeRixController.Instance; }
     }
 
-    private static void StartLevel(GameRun game, string level = "Level1")
+    private static void OpenMap(GameRun game)
     {
         game.Home();
         game.Click("MapBtn");
         game.Seconds(1f);
+    }
+
+    private static void StartLevel(GameRun game, string level = "Level1")
+    {
+        OpenMap(game);
         game.Click(level);
         game.Until(() => Controller.CurGameStatus == BelmeRixStatus.Gaming, 10);
     }
@@ -178,9 +183,7 @@ public class PlayTests
             game.Home();
             BelmeRixData.Instance.GameLevel = 11;
             game.Restart();
-            game.Home();
-            game.Click("MapBtn");
-            game.Seconds(1f);
+            OpenMap(game);
             Assert.NotNull(GameObject.Find("PNBMapItem4/Level30"));
             game.Click("Level11");
             game.Until(() => Controller.CurGameStatus == BelmeRixStatus.Gaming, 10);
