@@ -30,9 +30,9 @@ public class PlayTests
     }
 
     /// <summary>A brick put where the game puts its bricks, standing still unless given a speed.</summary>
-    private static CNBPlaneBrick Brick(float x, float y, float number, int splitCount, Vector2 speed)
+    private static CNBPlaneBrick Brick(float x, float y, float number, int splitCount, Vector2 speed, string prefab = null)
     {
-        GameObject brick = TrashMan.spawn(BelmeRixViewConst.PlaneBrick, new Vector2(x, y));
+        GameObject brick = TrashMan.spawn(prefab ?? BelmeRixViewConst.PlaneBrick, new Vector2(x, y));
         brick.transform.SetParent(CNBBrickLauncher.Instance.transform, false);
         CNBPlaneBrick planeBrick = brick.GetComponent<CNBPlaneBrick>();
         planeBrick.Launch(new CNBBrickBase.CNBBrickBaseInfo { BrickType = CNBBrickBase.CNBBrickType.Square, InitialNumber = number, SplitCount = splitCount, BrickSizeNum = 175 }, speed, true);
@@ -211,6 +211,53 @@ public class PlayTests
             game.Until(() => !big.gameObject.activeSelf, 1);
             Assert.Equal(2, CNBBrickLauncher.Instance.GetAllBrick().FindAll(b => b.transform.localPosition.y < 500 && b.GetComponent<CNBPlaneBrick>().LeftSplitCount == 0).Count);
             Assert.Equal(1f / CNBBrickLauncher.Instance.MaxSmallBrickCount, Controller.CurUpGradeProcess);
+        }
+    }
+
+    [Fact]
+    public void ACoinTouchingThePlaneAtOnceIsPaidOnce()
+    {
+        using (GameRun game = new GameRun())
+        {
+            StartLevel(game);
+            int coins = Controller.CurCoin;
+            // As the launcher drops it, but right on the plane.
+            GameObject coin = TrashMan.spawn(BelmeRixViewConst.CoinCollection, Vector2.zero);
+            coin.transform.SetParent(BelmeRixCoinCollectionLauncher.Instance.transform, false);
+            coin.transform.position = CNBGunCarriage.Instance.transform.position;
+            coin.GetComponent<BelmeRixCoinCollection>().Launch(BelmeRixCoinCollectionLauncher.DropType.Coin, 1000, 0);
+            game.Seconds(1f);
+            Assert.False(coin.activeSelf);
+            Assert.InRange(Controller.CurCoin - coins, 1000, 1999);
+        }
+    }
+
+    [Fact]
+    public void ASatellitePieceShowsItsNumberOnEverySatelliteAndPooledPiecesUsedAgainTurnOnce()
+    {
+        using (GameRun game = new GameRun())
+        {
+            StartLevel(game);
+            CNBPlaneBrick piece = Brick(-400, 600, 50, 1, Vector2.zero, "CNBPlaneSateliteBallBrick");
+            Assert.Equal("150", piece.transform.Find("Number").GetComponent<Text>().text);
+            Assert.Equal("50", piece.transform.Find("SubBrick/Satelite2/Num").GetComponent<Text>().text);
+            TrashMan.despawn(piece.gameObject);
+            Assert.Same(piece, Brick(-400, 600, 50, 1, Vector2.zero, "CNBPlaneSateliteBallBrick"));
+            // Each turn running on the ring is one tween of its transform.
+            Assert.Equal(1, DG.Tweening.DOTween.Kill(piece.transform.Find("SubBrick")));
+
+            // A tool falling past the bottom, away from the plane, goes back to the pool.
+            BelmeRixTool tool = null;
+            for (int use = 0; use < 2; use++)
+            {
+                GameObject spawned = TrashMan.spawn(BelmeRixViewConst.GameTool, new Vector2(-400, -800));
+                Assert.True(tool == null || tool.gameObject == spawned);
+                spawned.transform.SetParent(BelmeRixToolsLauncher.Instance.transform, false);
+                tool = spawned.GetComponent<BelmeRixTool>();
+                tool.Launch(CNBSpinDataManager.SpinContentType.sheild, 0, false, 0);
+                game.Until(() => !spawned.activeSelf, 2);
+            }
+            Assert.Equal(1, DG.Tweening.DOTween.Kill(tool.outside.transform));
         }
     }
 

@@ -124,8 +124,8 @@ namespace BelmeRix
             
             _rb.velocity = new Vector2(speedX, speedY);
 
-            // Every launched pickup starts flying to the icon after 0.3 s, whether or not it
-            // touches the gun carriage first.
+            // Every launched pickup starts flying to the icon after 0.3 s, unless touching the
+            // gun carriage started it first.
             StartCoroutine(DelayInvokeUtils.DelayToInvokeDo(() =>
             {
                 AddCoin();
@@ -260,11 +260,15 @@ namespace BelmeRix
         }
 
         /// <summary>
-        /// Can run twice, once from the 0.3 s delay and once from a gun-carriage hit. Each run
-        /// starts its own tween that credits _coinValue on completion.
+        /// Called from the 0.3 s delay and from a gun-carriage hit; only the first call of a launch
+        /// starts the tween that credits _coinValue on completion.
         /// </summary>
         private void AddCoin()
         {
+            if (gameObject.layer == BelmeRixController.CNBIsolateLayer)
+            {
+                return;
+            }
             _rb.gravityScale = 0;
             var coinImageObj = _allObjects["CoinImage"];
 

@@ -41,7 +41,8 @@ namespace BelmeRix
             if (outside != null)
             {
                 // LocalAxisAdd adds 360° per loop, so the spin continues with no jump at the loop
-                // seam.
+                // seam. The spin of an earlier launch is killed first, so they do not add up.
+                outside.transform.DOKill();
                 outside.gameObject.transform.DOLocalRotate(new Vector3(0, 0, 360), 1, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(-1);
             }
             hasMagnet = bHasMagnet;
@@ -174,8 +175,8 @@ namespace BelmeRix
                     case CNBData.CNBSpinDataManager.SpinContentType.magnet_force: MonoSingleton<CNBData.CNBTimeLimitAdditionFunctionManager>.Instance.AddAdditionFunctionTime(CNBData.CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.MagnetForce, 0.09f, MonoSingleton<BelmeRixController>.Instance.CurGameStatus == BelmeRixStatus.Gaming); break;
                     case CNBData.CNBSpinDataManager.SpinContentType.sheild: MonoSingleton<CNBData.CNBTimeLimitAdditionFunctionManager>.Instance.AddAdditionFunctionTime(CNBData.CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.Shield, 0.09f, MonoSingleton<BelmeRixController>.Instance.CurGameStatus == BelmeRixStatus.Gaming); break;
                     case CNBData.CNBSpinDataManager.SpinContentType.bomb:
-                        // The Plane branch clears around the world position and plays an effect;
-                        // the other branch passes the local position and shows no effect.
+                        // Both branches clear around the world position; only the Plane branch
+                        // plays an effect.
                         MonoSingleton<CNBBrickLauncher>.Instance.ClearSceneDistance(transform.position);
                         MonoSingleton<CNBEffectLauncher>.Instance.LaunchBombToolEffect(transform.localPosition);
                         break;
@@ -183,7 +184,7 @@ namespace BelmeRix
 
                 // Stops the spin loop started in Launch so it does not run on after despawn; only
                 // the Plane branch does this.
-                outside.DOKill();
+                outside.transform.DOKill();
             }
             else
             {
@@ -194,7 +195,7 @@ namespace BelmeRix
                     case CNBData.CNBSpinDataManager.SpinContentType.magnet_force: MonoSingleton<CNBData.CNBTimeLimitAdditionFunctionManager>.Instance.AddAdditionFunctionTime(CNBData.CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.MagnetForce, 0.18f, MonoSingleton<BelmeRixController>.Instance.CurGameStatus == BelmeRixStatus.Gaming); break;
                     case CNBData.CNBSpinDataManager.SpinContentType.sheild: MonoSingleton<CNBData.CNBTimeLimitAdditionFunctionManager>.Instance.AddAdditionFunctionTime(CNBData.CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.Shield, 0.09f, MonoSingleton<BelmeRixController>.Instance.CurGameStatus == BelmeRixStatus.Gaming); break;
                     case CNBData.CNBSpinDataManager.SpinContentType.bomb:
-                        MonoSingleton<CNBBrickLauncher>.Instance.ClearSceneDistance(transform.localPosition);
+                        MonoSingleton<CNBBrickLauncher>.Instance.ClearSceneDistance(transform.position);
                         break;
                 }
             }

@@ -52,16 +52,20 @@ namespace BelmeRix
                 {
                     SubBrick.transform.GetChild(i).gameObject.SetActive(true);
                     SubBrick.transform.GetChild(i).gameObject.GetComponent<CNBPlaneSubBrick>()._curNumber = old;
+                    SubBrick.transform.GetChild(i).gameObject.GetComponent<CNBPlaneSubBrick>().RefreshText();
                 }
 
                 if (sateliteRotate)
                 {
-                    // One full turn per second, added to the current angle and looped forever.
+                    // One full turn per second, added to the current angle and looped forever. The
+                    // turns of an earlier use are killed first, so they do not add up.
+                    DOTween.Kill(SubBrick.transform);
                     SubBrick.transform.DOLocalRotate(new Vector3(0, 0, 360), 1, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(-1);
                     if (_reverseSubBrick != null)
                     {
                         // Optional second ring turns the same way at half speed, two seconds per
                         // turn.
+                        DOTween.Kill(_reverseSubBrick);
                         _reverseSubBrick.transform.DOLocalRotate(new Vector3(0, 0, 360), 2, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(-1);
                     }
                 }
