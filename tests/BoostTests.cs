@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using BelmeRix;
 using CNBData;
 using CNBView;
@@ -61,6 +63,32 @@ public class BoostTests
             game.Seconds(0.1f);
             Assert.InRange(CNBTimeLimitAdditionFunctionManager.Instance.AdditionFunctionRemainSeconds(Boost.MagnetForce), 39, 40);
             Assert.Equal(2f, CNBTimeLimitAdditionFunctionManager.Instance.AdditionFunctionValue(Boost.MagnetForce));
+        }
+    }
+
+    [Fact]
+    public void AShieldLeftAtTheQuitMakesThePlaneInvincibleOnTheNextLaunchWithoutAFault()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.Until(() => GameRun.Find<CNBHomeView>() != null);
+            CNBTimeLimitAdditionFunctionManager.Instance.AddAdditionFunctionTime(Boost.Shield, 1f, false);
+            EngineHost.Pause();
+            CNBPrefsHelper.Instance.SaveToDisk();
+            TextWriter console = Console.Error;
+            StringWriter errors = new StringWriter();
+            Console.SetError(errors);
+            try
+            {
+                game.Restart();
+                game.Until(() => GameRun.Find<CNBHomeView>() != null);
+            }
+            finally
+            {
+                Console.SetError(console);
+            }
+            Assert.DoesNotContain("Exception", errors.ToString());
+            Assert.Equal(BelmeRixController.CNBGunCarriageInvincibleLayer, CNBGunCarriage.Instance.gameObject.layer);
         }
     }
 }

@@ -105,9 +105,13 @@ namespace BelmeRix
 
         public void HasShield()
         {
-            // HasShield and LevelUp both switch to the invincible layer; Init switches back.
+            // HasShield and LevelUp both switch to the invincible layer; Init switches back. The
+            // shield is shown only once a model exists.
             ChangeLayer(BelmeRixController.CNBGunCarriageInvincibleLayer);
-            _curGunCarriageModel.ShowShield(true);
+            if (_curGunCarriageModel != null)
+            {
+                _curGunCarriageModel.ShowShield(true);
+            }
         }
 
         public void LevelUp()
