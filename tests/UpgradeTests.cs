@@ -1,3 +1,4 @@
+using System.Globalization;
 using CNBData;
 using CNBView;
 using UnityEngine;
@@ -29,6 +30,26 @@ public class UpgradeTests
             Assert.Contains("Num \"150\"", screen);
             Assert.Contains("CurPropertyValue \"18 BPS\"", screen);
             Assert.Contains("CoinCost \"80\"", screen);
+        }
+    }
+
+    [Fact]
+    public void OnADeviceThatWritesDecimalsWithACommaTheTablesAreReadWithTheirPoints()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            using (GameRun game = new GameRun())
+            {
+                game.Home();
+                Tap(game, 1);
+                Assert.Equal(1.2f, BelmeRixData.Instance.CurFirePower);
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace BelmeRixModel
 {
@@ -31,9 +32,9 @@ namespace BelmeRixModel
                     }
                     else if (String.Equals(h, "Density"))
                     {
-                        // float.Parse uses the current culture, so a decimal point may be read
-                        // differently on some device locales.
-                        tmpModel.Density = float.Parse(rec.GetField(h));
+                        // Parsed with the invariant culture, so the decimal point is read the same
+                        // on every device locale.
+                        tmpModel.Density = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                 }
                 // A row with no SmallBricksCount column is stored under key 0.
@@ -71,19 +72,19 @@ namespace BelmeRixModel
                     }
                     else if (String.Equals(h, "S1_Density"))
                     {
-                        tmpModel.S1_Density = float.Parse(rec.GetField(h));
+                        tmpModel.S1_Density = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "S2_Density"))
                     {
-                        tmpModel.S2_Density = float.Parse(rec.GetField(h));
+                        tmpModel.S2_Density = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if(String.Equals(h, "S3_Density"))
                     {
-                        tmpModel.S3_Density = float.Parse(rec.GetField(h));
+                        tmpModel.S3_Density = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "S4_Density"))
                     {
-                        tmpModel.S4_Density = float.Parse(rec.GetField(h));
+                        tmpModel.S4_Density = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                 }
                 // As above, a repeated SmallBricksCount throws an ArgumentException.
@@ -123,11 +124,11 @@ namespace BelmeRixModel
                     }
                     else if (String.Equals(h, "StartPercent"))
                     {
-                        tmpModel.StartPercent = float.Parse(rec.GetField(h));
+                        tmpModel.StartPercent = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "EndPercent"))
                     {
-                        tmpModel.EndPercent = float.Parse(rec.GetField(h));
+                        tmpModel.EndPercent = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                 }
                 tmpModelList.Add(tmpModel);
@@ -178,11 +179,11 @@ namespace BelmeRixModel
                     }
                     else if (String.Equals(h, "StartPercent"))
                     {
-                        tmpModel.StartPercent = float.Parse(rec.GetField(h));
+                        tmpModel.StartPercent = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "EndPercent"))
                     {
-                        tmpModel.EndPercent = float.Parse(rec.GetField(h));
+                        tmpModel.EndPercent = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if(String.Equals(h, "DropCoinType1"))
                     {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace BelmeRixModel
 {
@@ -40,11 +41,11 @@ namespace BelmeRixModel
                     }
                     else if (String.Equals(h, "LevelUpVideoMultiple"))
                     {
-                        tmpModel.LevelUpVideoMultiple = float.Parse(rec.GetField(h));
+                        tmpModel.LevelUpVideoMultiple = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "LevelUpDiamondMultiple"))
                     {
-                        tmpModel.LevelUpDiamondMultiple = float.Parse(rec.GetField(h));
+                        tmpModel.LevelUpDiamondMultiple = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "Weight"))
                     {
@@ -66,7 +67,7 @@ namespace BelmeRixModel
 
         private static List<float> ParseList(string field)
         {
-            return new List<string>(field.Split('|')).ConvertAll(float.Parse);
+            return new List<string>(field.Split('|')).ConvertAll(value => float.Parse(value, CultureInfo.InvariantCulture));
         }
     }
 }

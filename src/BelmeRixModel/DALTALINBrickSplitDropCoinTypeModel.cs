@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BelmeRix;
+using System.Globalization;
 
 namespace BelmeRixModel
 {
@@ -45,19 +46,19 @@ namespace BelmeRixModel
                     }
                     else if (String.Equals(h, "DropCountMinBase"))
                     {
-                        tmpModel.DropCountMinBase = float.Parse(rec.GetField(h));
+                        tmpModel.DropCountMinBase = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "DropCountMinMagnification"))
                     {
-                        tmpModel.DropCountMinMagnification = float.Parse(rec.GetField(h));
+                        tmpModel.DropCountMinMagnification = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "DropCountMaxBase"))
                     {
-                        tmpModel.DropCountMaxBase = float.Parse(rec.GetField(h));
+                        tmpModel.DropCountMaxBase = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "DropCountMaxMagnification"))
                     {
-                        tmpModel.DropCountMaxMagnification = float.Parse(rec.GetField(h));
+                        tmpModel.DropCountMaxMagnification = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                 }
                 tmpModelList.Add(tmpModel.ID, tmpModel);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace BelmeRixModel
 {
@@ -30,27 +31,27 @@ namespace BelmeRixModel
                 {
                     if (String.Equals(h, "StartPercent"))
                     {
-                        tmpModel.StartPercent = float.Parse(rec.GetField(h));
+                        tmpModel.StartPercent = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "EndPercent"))
                     {
-                        tmpModel.EndPercent = float.Parse(rec.GetField(h));
+                        tmpModel.EndPercent = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "DropGemType1"))
                     {
-                        tmpModel.DropGemType1 = float.Parse(rec.GetField(h));
+                        tmpModel.DropGemType1 = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "DropGemType2"))
                     {
-                        tmpModel.DropGemType2 = float.Parse(rec.GetField(h));
+                        tmpModel.DropGemType2 = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "DropGemType3"))
                     {
-                        tmpModel.DropGemType3 = float.Parse(rec.GetField(h));
+                        tmpModel.DropGemType3 = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "DropGemType4"))
                     {
-                        tmpModel.DropGemType4 = float.Parse(rec.GetField(h));
+                        tmpModel.DropGemType4 = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                 }
                 tmpModelList.Add(tmpModel);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace BelmeRixModel
 {
@@ -36,15 +37,15 @@ namespace BelmeRixModel
                     }
                     else if (String.Equals(h, "BrickLaunchWaitForSecondsForLast"))
                     {
-                        tmpModel.BrickLaunchWaitForSecondsForLast = float.Parse(rec.GetField(h));
+                        tmpModel.BrickLaunchWaitForSecondsForLast = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "BrickLaunchWaitForSecondsForLastBrickCrash"))
                     {
-                        tmpModel.BrickLaunchWaitForSecondsForLastBrickCrash = float.Parse(rec.GetField(h));
+                        tmpModel.BrickLaunchWaitForSecondsForLastBrickCrash = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "DegreeOfDifficulty"))
                     {
-                        tmpModel.DegreeOfDifficulty = float.Parse(rec.GetField(h));
+                        tmpModel.DegreeOfDifficulty = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                 }
                 tmpModelList.Add(tmpModel);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace BelmeRixModel
 {
@@ -42,39 +43,39 @@ namespace BelmeRixModel
                     }
                     else if (String.Equals(h, "S1_P1"))
                     {
-                        tmpModel.S1_P1 = float.Parse(rec.GetField(h));
+                        tmpModel.S1_P1 = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "S1_P2"))
                     {
-                        tmpModel.S1_P2 = float.Parse(rec.GetField(h));
+                        tmpModel.S1_P2 = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "S2_P1"))
                     {
-                        tmpModel.S2_P1 = float.Parse(rec.GetField(h));
+                        tmpModel.S2_P1 = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "S2_P2"))
                     {
-                        tmpModel.S2_P2 = float.Parse(rec.GetField(h));
+                        tmpModel.S2_P2 = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "S3_P1"))
                     {
-                        tmpModel.S3_P1 = float.Parse(rec.GetField(h));
+                        tmpModel.S3_P1 = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "S3_P2"))
                     {
-                        tmpModel.S3_P2 = float.Parse(rec.GetField(h));
+                        tmpModel.S3_P2 = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "S4_P1"))
                     {
-                        tmpModel.S4_P1 = float.Parse(rec.GetField(h));
+                        tmpModel.S4_P1 = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "S4_P2"))
                     {
-                        tmpModel.S4_P2 = float.Parse(rec.GetField(h));
+                        tmpModel.S4_P2 = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "LevelParameter"))
                     {
-                        tmpModel.LevelParameter = float.Parse(rec.GetField(h));
+                        tmpModel.LevelParameter = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                 }
                 tmpModelList.Add(tmpModel.Level, tmpModel);

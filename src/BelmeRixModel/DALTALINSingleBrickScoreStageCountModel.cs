@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace BelmeRixModel
 {
@@ -28,11 +29,11 @@ namespace BelmeRixModel
                     }
                     else if (String.Equals(h, "StartPercent"))
                     {
-                        tmpModel.StartPercent = float.Parse(rec.GetField(h));
+                        tmpModel.StartPercent = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                     else if (String.Equals(h, "EndPercent"))
                     {
-                        tmpModel.EndPercent = float.Parse(rec.GetField(h));
+                        tmpModel.EndPercent = float.Parse(rec.GetField(h), CultureInfo.InvariantCulture);
                     }
                 }
                 tmpModelList.Add(tmpModel);

@@ -11,6 +11,7 @@ using GooglePlayMiddleware.Network.Model;
 using LitJson;
 using MaxCore;
 using UnityEngine;
+using System.Globalization;
 
 namespace CNBData
 {
@@ -79,7 +80,7 @@ namespace CNBData
             }
             else
             {
-                if (price >= float.Parse(GetStoreItemOrder(StoreType.Diamond)[3].sku.Split('_')[3]))
+                if (price >= float.Parse(GetStoreItemOrder(StoreType.Diamond)[3].sku.Split('_')[3], CultureInfo.InvariantCulture))
                 {
                     StoreUIParamIndex++;
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BelmeRix;
 using BelmeRixModel;
+using System.Globalization;
 
 namespace CNBData
 {
@@ -53,7 +54,7 @@ namespace CNBData
                     }
                     else if (!String.Equals(h, "Level"))
                     {
-                        GetList(_values, h).Add(float.Parse(rec.GetField(h)));
+                        GetList(_values, h).Add(float.Parse(rec.GetField(h), CultureInfo.InvariantCulture));
                     }
                 }
             }
