@@ -411,8 +411,8 @@ namespace BelmeRix {
                 MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyCompleteLevels++;
                 this._curLevelUpTimes++;
                 Singleton<EventLogger>.Instance.LogEvent("play_game", "action", "finish", null);
-                // The finished level is logged as CurrentGameLevel minus one.
-                Singleton<EventLogger>.Instance.OnFinishGameLevel("cnb_level_" + (this.CurrentGameLevel - 1));
+                // The finished level is logged as CurrentGameLevel, the level that was started.
+                Singleton<EventLogger>.Instance.OnFinishGameLevel("cnb_level_" + this.CurrentGameLevel);
                 Singleton<EventLogger>.Instance.SetUserLevel(MonoSingleton<BelmeRixData>.Instance.GameLevel);
                 Singleton<EventLogger>.Instance.calEvent("score", "level", this.CurrentGameLevel.ToString(), (int) CurScore, null);
                 NotificationCenter.DefaultCenter.PostNotification(this, BelmeRixNotificationConst.OnLevelUpGrade);

@@ -632,7 +632,9 @@ namespace BelmeRix
             // percent. For example, property 10 with Coins 20 gives 10 * 1.2 = 12.
             float coinLevelValue = Singleton<DALTALINUpgradeManager>.Instance.CurCoinProperty() * (1f + Singleton<DALTALINSkinManager>.Instance.CannonConditionDic[Singleton<DALTALINDataMananger>.Instance.CurrentCannonIDIndex].Coins * 0.01f);
             float coins = 0;
-            foreach (var model in DropCoinStageDensityConfig)
+            // Popodino has its own stage table, as it has its own type table.
+            var curModeDropCoinStageDensityConfig = MonoSingleton<BelmeRixController>.Instance.CurGameMode == BelmeRixModeConfig.BelmeRixModeType.Popodino ? PopodinoDropCoinStageDensityConfig : DropCoinStageDensityConfig;
+            foreach (var model in curModeDropCoinStageDensityConfig)
             {
                 if (model.StartPercent < percent && percent <= model.EndPercent)
                 {
@@ -1034,9 +1036,9 @@ namespace BelmeRix
             switch (wave)
             {
                 case 1:
-                    // Next(6) returns 0 to 5, so part 1 has a 3/6 chance and parts 2, 3 and 4 have
-                    // 1/6 each.
-                    int waveChange = new System.Random().Next(6);
+                    // Range(0, 6) returns 0 to 5, so part 1 has a 3/6 chance and parts 2, 3 and 4
+                    // have 1/6 each.
+                    int waveChange = UnityEngine.Random.Range(0, 6);
                     //出血量为1的怪
                     if (waveChange >= 0 && waveChange <= 2)
                     {
@@ -1062,7 +1064,7 @@ namespace BelmeRix
                 case 2:
                     // Over 0 to 9: part 1 is 5/10, part 2 is 2/10, part 3 is 1/10 and part 4 is
                     // 2/10.
-                    waveChange = new System.Random().Next(10);
+                    waveChange = UnityEngine.Random.Range(0, 10);
                     //出血量为1的怪
                     if (waveChange >= 0 && waveChange <= 4)
                     {
@@ -1088,7 +1090,7 @@ namespace BelmeRix
                 case 3:
                     // Over 0 to 14: part 1 is 10/15, part 2 is 1/15, part 3 is 2/15 and part 4 is
                     // 2/15. Any wave other than 1 to 3 returns part 1.
-                    waveChange = new System.Random().Next(15);
+                    waveChange = UnityEngine.Random.Range(0, 15);
                     //出血量为1的怪
                     if (waveChange >= 0 && waveChange <= 9)
                     {

@@ -301,11 +301,13 @@ namespace BelmeRix
                 if (curBullet != null && curBullet.GameObjectType == BelmeRixObjectType.Bullet)
                 {
                     ChangeNumber(curBullet);
-                    // The return value is ignored, so score and animation still run on a ball that
-                    // was just despawned.
-                    CheckSplit();
+                    // The hit still scores, but a ball that was just despawned is not animated.
+                    bool despawned = CheckSplit();
                     AddScore();
-                    HitBrickAni();
+                    if (!despawned)
+                    {
+                        HitBrickAni();
+                    }
                 }
 
                 // The bottom border is found by the same component lookup as bullets.

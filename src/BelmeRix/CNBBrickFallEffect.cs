@@ -10,9 +10,10 @@ namespace BelmeRix
     {
         public void Launch(CNBBrickBase.CNBBrickSize size)
         {
-            // The module structs write straight through to the particle system, so editing these
-            // copies changes it.
+            // The module structs write straight through to the particle system, but the limit
+            // curve and the start lifetime are copies, so they are assigned back after the switch.
             var limitVelocityOverLifetime = GetComponent<ParticleSystem>().limitVelocityOverLifetime;
+            var myLimitY = limitVelocityOverLifetime.limitY;
             var particleSystemShapeModule = GetComponent<ParticleSystem>().shape;
             var myStartLifetime = GetComponent<ParticleSystem>().main.startLifetime;
             var myMainMode = GetComponent<ParticleSystem>().main;
@@ -21,9 +22,9 @@ namespace BelmeRix
             {
                 case CNBBrickBase.CNBBrickSize.S:
                     GetComponent<ParticleSystem>().startSpeed = 5;
-                    // Each launch adds a key at time 0 to the curve. A pooled instance reuses its
-                    // curve, so repeated launches keep adding keys at the same time.
-                    limitVelocityOverLifetime.limitY.curve.AddKey(0, 3);
+                    // Adds a key at time 0 to the curve; a curve that already has a key at time 0
+                    // keeps that key.
+                    myLimitY.curve.AddKey(0, 3);
                     particleSystemShapeModule.radius = 1f;
                     myStartLifetime.constantMax = 2.5f;
                     myStartLifetime.constantMin = 0.5f;
@@ -33,7 +34,7 @@ namespace BelmeRix
                     break;
                 case CNBBrickBase.CNBBrickSize.M:
                     GetComponent<ParticleSystem>().startSpeed = 10;
-                    limitVelocityOverLifetime.limitY.curve.AddKey(0, 12);
+                    myLimitY.curve.AddKey(0, 12);
                     particleSystemShapeModule.radius = 5;
                     myStartLifetime.constantMax = 2.8f;
                     myStartLifetime.constantMin = 0.7f;
@@ -42,7 +43,7 @@ namespace BelmeRix
                     break;
                 case CNBBrickBase.CNBBrickSize.L:
                     GetComponent<ParticleSystem>().startSpeed = 15;
-                    limitVelocityOverLifetime.limitY.curve.AddKey(0, 21);
+                    myLimitY.curve.AddKey(0, 21);
                     particleSystemShapeModule.radius = 10f;
                     myStartLifetime.constantMax = 3f;
                     myStartLifetime.constantMin = 0.7f;
@@ -51,7 +52,7 @@ namespace BelmeRix
                     break;
                 case CNBBrickBase.CNBBrickSize.XL:
                     GetComponent<ParticleSystem>().startSpeed = 22;
-                    limitVelocityOverLifetime.limitY.curve.AddKey(0, 30);
+                    myLimitY.curve.AddKey(0, 30);
                     particleSystemShapeModule.radius = 15f;
                     myStartLifetime.constantMax = 3.5f;
                     myStartLifetime.constantMin = 1f;
@@ -59,6 +60,8 @@ namespace BelmeRix
                     myEmissionMode.SetBurst(0, new ParticleSystem.Burst(0, 9));
                     break;
             }
+            limitVelocityOverLifetime.limitY = myLimitY;
+            myMainMode.startLifetime = myStartLifetime;
 
             GetComponent<ParticleSystem>().Play();
         }

@@ -399,9 +399,13 @@ namespace BelmeRix
 					destroyType = CNBBrickDestroyType.Bullet;
 					doAfterCollisionEnter();
 					ChangeNumber(component);
-					CheckSplit();
+					// The hit still scores, but a brick that was just despawned is not animated.
+					bool despawned = CheckSplit();
 					AddScore();
-					HitBrickAni();
+					if (!despawned)
+					{
+						HitBrickAni();
+					}
 					NormalSlowDown();
 					// Set after NormalSlowDown, which compares against the previous hit time.
 					lastAttackTime = TimeUtils.GetCurrentUTCMilliSeconds();

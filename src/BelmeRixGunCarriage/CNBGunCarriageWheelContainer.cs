@@ -279,14 +279,15 @@ namespace BelmeRixGunCarriage
             // Stops turning once within 1° of the target, so small steps cause no rotation.
             if (Mathf.Abs(_newAngle - _newAngleList) > 1f)
             {
+                float lastAngle = _newAngle;
                 _newAngle = Mathf.SmoothDamp(_newAngle, _newAngleList, ref _curVelocity, _smoothTime);
 
                 for (int i = 0; i < this.transform.childCount; i++)
                 {
                     var child = this.transform.GetChild(i);
-                    // Turns each frame by the damped angle times deltaTime; this is a rate added
-                    // each frame, not a set rotation.
-                    child.transform.Rotate(new Vector3(0, 0, _newAngle) * Time.deltaTime, Space.Self);
+                    // Turns each frame by this frame's step of the damped angle, so every wheel
+                    // reaches the target together with the first one.
+                    child.transform.Rotate(new Vector3(0, 0, _newAngle - lastAngle), Space.Self);
                 }
 
 

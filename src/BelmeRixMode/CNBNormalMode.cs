@@ -112,10 +112,10 @@ namespace BelmeRixMode {
                     _curBrickCount++;
                     Debug.Log ("[CNBBrickLauncher] GrabBricks: _curBrickCount -> " + _curBrickCount);
 					
-                    int brickSplitCount = _levelBricksList[new System.Random ().Next (_levelBricksList.Count)];
-                    // The first brick of a level is always forced to split count 1. Remove then
-                    // takes out one 1 from the pool, or nothing if there is none.
-                    if (_curBrickCount == 1) {
+                    int brickSplitCount = _levelBricksList[UnityEngine.Random.Range (0, _levelBricksList.Count)];
+                    // The first brick of a level is forced to split count 1 when the pool holds
+                    // one, so Remove below always takes out the launched brick.
+                    if (_curBrickCount == 1 && _levelBricksList.Contains (1)) {
                         brickSplitCount = 1;
                     }
                     Debug.Log ("[CNBBrickLauncher] GrabBricks: brick size -> " + brickSplitCount);
@@ -134,7 +134,7 @@ namespace BelmeRixMode {
             // The height is a random fraction between the two list values of the border height,
             // offset so that 0 is the vertical centre.
             var launchHeight = scrBorderSize.y * UnityEngine.Random.Range (BelmeRixDataSetting.BrickLaunchHeightList[0], BelmeRixDataSetting.BrickLaunchHeightList[1]) - scrBorderSize.y / 2f;
-            var isInLeft = new System.Random ().Next (2) == 0;
+            var isInLeft = UnityEngine.Random.Range (0, 2) == 0;
             // The brick spawns just outside the side edge, with half its size past the border. It
             // is launched back toward the centre.
             var xPos = isInLeft ? (scrBorderSize.x + size) / 2f : -(scrBorderSize.x + size) / 2f;
@@ -142,7 +142,7 @@ namespace BelmeRixMode {
             go.transform.SetParent (CNBBrickLauncher.Instance.transform, false);
             BelmeRix.CNBBrick brick = go.GetComponent<BelmeRix.CNBBrick> ();
             var brickInfo = new BelmeRix.CNBBrick.CNBBrickInfo {
-                BrickType = new System.Random ().Next (2) == 0 ? CNBBrickBase.CNBBrickType.PureColor : CNBBrickBase.CNBBrickType.MainBrick,
+                BrickType = UnityEngine.Random.Range (0, 2) == 0 ? CNBBrickBase.CNBBrickType.PureColor : CNBBrickBase.CNBBrickType.MainBrick,
                 InitialNumber = initialNumber,
                 SplitCount = splitCount,
             };
@@ -171,8 +171,8 @@ namespace BelmeRixMode {
                     leftSplitCount--;
                     float posX = 0, posY = 0;
                     // The two halves are pushed apart by half the size difference between the
-                    // parent and child sizes. The position is changed cumulatively, so the first
-                    // half lands at -delat and the second back at the original point.
+                    // parent and child sizes: the first lands at -delat and the second at +delat
+                    // from the original point.
                     var delat = (BelmeRixDataSetting.BrickSizeList[leftSplitCount + 1] - BelmeRixDataSetting.BrickSizeList[leftSplitCount]) / 2f;
                     var speedRadio = BelmeRixDataSetting.BrickSplitInitialSpeed[leftSplitCount] * 1.2f;
                     posX = BelmeRixDataSetting.BrickBouncingSpeed[0].x;
@@ -182,8 +182,7 @@ namespace BelmeRixMode {
                     posY = posX * angleTan * BelmeRixDataSetting.BrickFallDownGravityScale[leftSplitCount + 1] / BelmeRixDataSetting.BrickFallDownGravityScale[1];
                     Loom.QueueOnMainThread (() => {
                         for (int i = 0; i < 2; i++) {
-                            position += new Vector3 (i == 0 ? -delat : delat, 0);
-                            GameObject go = TrashMan.spawn (BelmeRixViewConst.Brick, position);
+                            GameObject go = TrashMan.spawn (BelmeRixViewConst.Brick, position + new Vector3 (i == 0 ? -delat : delat, 0));
                             go.transform.SetParent (CNBBrickLauncher.Instance.gameObject.transform, false);
                             BelmeRix.CNBBrick brick = go.GetComponent<BelmeRix.CNBBrick> ();
                             var brickInfo = new BelmeRix.CNBBrick.CNBBrickInfo {
@@ -195,8 +194,8 @@ namespace BelmeRixMode {
                         }
                     });
                 } else {
-                    BelmeRix.BelmeRixCoinCollectionLauncher.Instance.Launch (position);
                     Loom.QueueOnMainThread (() => {
+                        BelmeRix.BelmeRixCoinCollectionLauncher.Instance.Launch (position);
                         AfterSmallBricksCrash ();
                         BelmeRix.BelmeRixController.Instance.ChangeUpGradeProcess (1, false);
                     });

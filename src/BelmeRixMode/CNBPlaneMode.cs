@@ -158,7 +158,9 @@ namespace BelmeRixMode
             this._maxBrickCount = CNBBrickLauncher.Instance.MaxSmallBrickCount;
             this._curBrickCount = 0;
             // Golden brick: only on levels 6, 9, 12 and so on, and then with a 1 in 5 chance. With
-            // _maxBrickCount 40 it comes after the 20th to 29th small brick.
+            // _maxBrickCount 40 it comes after the 20th to 29th small brick. An index left by an
+            // earlier level is cleared first.
+            goldenBrickIndex = -1;
             if ((BelmeRixController.Instance.CurrentGameLevel - 6) % 3 == 0 &&
                 BelmeRixController.Instance.CurrentGameLevel >= 6 && rand.Next(0, 5) == 0)
             {
@@ -455,7 +457,7 @@ namespace BelmeRixMode
             int needWavTwoBrickNum = _normalBrickCount * 2 / 7 + waveOneOwnNum;
             int waveTwoOwnNum = needWavTwoBrickNum - 2;
             RandomBrick(ref waveTwoOwnNum, waveTwoRandomBrick);
-            waveBrickNumData.Add(2, needWavOneBrickNum + needWavTwoBrickNum - waveTwoOwnNum);
+            waveBrickNumData.Add(2, waveBrickNumData[1] + needWavTwoBrickNum - waveTwoOwnNum);
             waveBrickData.Add(2, waveTwoRandomBrick);
             waveBrickNumData.Add(3, _normalBrickCount);
             // Wave 3 takes every class that waves 1 and 2 did not use. Clearing the list lets the

@@ -76,6 +76,12 @@ namespace DG.Tweening
             return SetLoops(t, loops);
         }
 
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t.target = target;
+            return t;
+        }
+
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
         {
             t.independent = isIndependentUpdate;

@@ -110,6 +110,7 @@ namespace UnityEngine
             public MinMaxCurve limitY
             {
                 get { return new MinMaxCurve { curve = ps.m_LimitY }; }
+                set { ps.m_LimitY = value.curve; }
             }
         }
 
