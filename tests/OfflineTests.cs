@@ -41,6 +41,20 @@ public class OfflineTests
     }
 
     [Fact]
+    public void TheNotPausedCallbackAtTheStartLeavesOneVitalityPointEachThreeMinutes()
+    {
+        using (GameRun game = new GameRun())
+        {
+            AtHome(game);
+            CNBDataMananger.Instance.Vitality = 50;
+            // As Unity does when the app starts, the engine says the app is not paused.
+            EngineHost.Resume();
+            game.Seconds(200f);
+            Assert.Equal(51, CNBDataMananger.Instance.Vitality);
+        }
+    }
+
+    [Fact]
     public void ShortAbsencesAndReturnsFromAnAdPayNoCoins()
     {
         using (GameRun game = new GameRun())

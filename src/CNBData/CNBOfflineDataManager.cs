@@ -99,7 +99,10 @@ namespace CNBData
             }
             else
             {
-                vitADD = StartCoroutine(AddVIT());
+                if (vitADD == null)
+                {
+                    vitADD = StartCoroutine(AddVIT());
+                }
 
                 // Vitality refills on every resume, including returns from an ad; only coin
                 // earnings are skipped after an ad.
