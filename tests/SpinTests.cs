@@ -25,6 +25,22 @@ public class SpinTests
     }
 
     [Fact]
+    public void AStoreStillShortAfterWholeCoolDownsCountsTheNextSpinFromWhatIsLeft()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.Seconds(0.1f);
+            CNBSpinDataManager spin = CNBSpinDataManager.Instance;
+            spin.CurRemainVideoSpinTimes--;
+            spin.CurRemainVideoSpinTimes--;
+            // Four hours and a bit since the first spin was taken: one comes back, one is still missing.
+            CNBPrefsHelper.Instance.SaveValue("UNITY_CNB_PLAY_VIDEO_SPIN_TIME", (TimeUtils.GetCurrentUTSeconds() - 14500).ToString());
+            Assert.InRange(spin.NextVideoSpinTime(), 14298, 14300);
+            Assert.Equal(2, spin.CurRemainVideoSpinTimes);
+        }
+    }
+
+    [Fact]
     public void SpinTypesRunTheFixedOnesOnceThenThreeNormalAndASpecial()
     {
         using (GameRun game = new GameRun())

@@ -291,7 +291,7 @@ namespace CNBData
                       TimeUtils.ConvertUTCSecondToDateTime(PlayVideoSpinTime));
             Debug.Log("[CNBSpinDataManager] : cur time : " + TimeUtils.ConvertUTCSecondToDateTime(curTime));
             float nextVideoSpinTime_float =
-                coolDownSeconds - passedTime;
+                coolDownSeconds - (curTime - PlayVideoSpinTime);
             var nextVideoSpinTime_long = (long) nextVideoSpinTime_float;
             Debug.Log("[CNBSpinDataManager] : nextVideoSpinTime float : " +
                       TimeUtils.GetTimeFormat(nextVideoSpinTime_float) + "; long : " +
