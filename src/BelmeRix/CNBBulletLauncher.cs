@@ -242,7 +242,7 @@ namespace BelmeRix
             GameObject bullet = TrashMan.spawn(BelmeRixViewConst.Bullet, new Vector2(0, 370));
             bullet.transform.SetParent(this.transform, false);
             bullet.GetComponent<CNBBullet>().ChangeSkin(_bulletSkin);
-            bullet.GetComponent<CNBBullet>().Launch(deltaDistance, curBulletIndex, count);
+            bullet.GetComponent<CNBBullet>().Launch(deltaDistance, curBulletIndex, count, true);
         }
 
         public void StartFireInStore()
