@@ -1,4 +1,6 @@
 using BelmeRix;
+using System;
+using System.Reflection;
 using BelmeRixGunCarriage;
 using CNBData;
 using CNBView;
@@ -88,6 +90,29 @@ public class PlaneTests
             game.Click("MapBtn");
             game.Seconds(1f);
             Assert.NotNull(GameObject.Find("PNBMapView"));
+        }
+    }
+
+    private static int FireSpeedHandlers()
+    {
+        FieldInfo field = typeof(BelmeRixData).GetField("OnFireSpeedChange", BindingFlags.Instance | BindingFlags.NonPublic);
+        Delegate handlers = (Delegate)field.GetValue(BelmeRixData.Instance);
+        return handlers == null ? 0 : handlers.GetInvocationList().Length;
+    }
+
+    [Fact]
+    public void ClosedPlaneViewsNoLongerListenToTheFireSpeed()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.Home();
+            int handlers = FireSpeedHandlers();
+            game.Click("UpgradeBtn");
+            game.Seconds(1f);
+            game.Click("BackBtn");
+            game.Seconds(1f);
+            Assert.NotNull(GameRun.Find<CNBHomeView>());
+            Assert.Equal(handlers, FireSpeedHandlers());
         }
     }
 

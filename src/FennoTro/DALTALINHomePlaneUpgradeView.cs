@@ -61,6 +61,8 @@ namespace FennoTro
 
 		public Action OnCloseViewInGame;
 
+		private Action onFireSpeedChange;
+
 		private void Start()
 		{
 			hasShow = true;
@@ -70,10 +72,11 @@ namespace FennoTro
 			// curPlaneId is set here but never read again.
 			InitInPlaneStore();
 			RefreshView();
-			MonoSingleton<BelmeRixData>.Instance.OnFireSpeedChange += delegate
+			onFireSpeedChange = delegate
 			{
 				bulletLauncher.ChangeAdditionFunction(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
 			};
+			MonoSingleton<BelmeRixData>.Instance.OnFireSpeedChange += onFireSpeedChange;
 			StartCoroutine(BtnsAnimation());
 			if (toggle != null)
 			{
@@ -96,6 +99,7 @@ namespace FennoTro
 		{
 			_lockView.GetComponent<DALTALINPlaneUpgradeViewLockView>().OnUnlockNewPlane -= RefreshView;
 			NotificationCenter.DefaultCenter.RemoveObserver(this, "OnMainPlaneChange");
+			MonoSingleton<BelmeRixData>.Instance.OnFireSpeedChange -= onFireSpeedChange;
 			// Bullets fired by the preview are children of the launcher and go back to the pool
 			// when the view closes.
 			for (int i = 0; i < bulletLauncher.transform.childCount; i++)
