@@ -192,6 +192,23 @@ public class PlayTests
     }
 
     [Fact]
+    public void TheMapOpensAtTheLastLevelOfALoopScrolledNoLowerThanAtTheLevelBefore()
+    {
+        using (GameRun game = new GameRun())
+        {
+            float[] level30Height = new float[2];
+            for (int level = 29; level <= 30; level++)
+            {
+                BelmeRixData.Instance.GameLevel = level;
+                game.Restart();
+                OpenMap(game);
+                level30Height[level - 29] = Camera.main.WorldToScreenPoint(GameObject.Find("PNBMapItem4/Level30").transform.position).y;
+            }
+            Assert.True(level30Height[1] <= level30Height[0], "level 30 lies at " + level30Height[1] + ", above " + level30Height[0]);
+        }
+    }
+
+    [Fact]
     public void BulletsLowerABricksNumberUntilItSplitsAndABrokenSmallBrickCountsAndDropsCoins()
     {
         using (GameRun game = new GameRun())

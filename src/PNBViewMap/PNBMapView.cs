@@ -476,11 +476,10 @@ namespace PNBViewMap
         private void MoveItemToCurGameLevel()
         {
             int curLevel = MonoSingleton<BelmeRixData>.Instance.GameLevel;
-            // Levels that are multiples of 30 give a remainder of 0. They map to the next loop's
-            // first item with child index -1, though their slot sits in the previous loop's last
-            // item.
-            int curTotalLoopIndex = curLevel/30;
-            int curLevelIndexInLoop = curLevel%30;
+            // Counted from level 1, so a multiple of 30 stays in its own loop: level 30 is 30th in
+            // loop 0, in the last item.
+            int curTotalLoopIndex = (curLevel - 1)/30;
+            int curLevelIndexInLoop = (curLevel - 1)%30 + 1;
             int curShowIndex;
             int curChildIndex;
             if (curLevelIndexInLoop < 9)
