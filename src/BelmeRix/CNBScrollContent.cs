@@ -72,6 +72,7 @@ namespace BelmeRix
             {
                 startNorPos = 0f;
             }
+            int dragIndex = index;
             // A swipe that never crossed a half slot while dragging still moves one slot toward
             // the swipe direction.
             if (moveIndex == 0)
@@ -96,7 +97,9 @@ namespace BelmeRix
             moveIndex = 0;
             // Longer swipes coast longer: 0.002 seconds per pixel, capped at one second.
             float duringTime = Mathf.Clamp(Mathf.Abs(eventData.position.x - preX) * 0.002f, 0f, 1f);
-            StartCoroutine(MoveObject(duringTime));
+            // That one-slot step goes straight to its slot; other swipes coast, then snap to the
+            // nearest slot.
+            StartCoroutine(index != dragIndex ? MoveToObject(rect.horizontalNormalizedPosition, startNorPos, 0.45f) : MoveObject(duringTime));
         }
 
         IEnumerator MoveObject(float time)
