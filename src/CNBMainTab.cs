@@ -105,6 +105,7 @@ public class CNBMainTab : MonoBehaviour
                 }
             }
             _planePoint.SetActive(false);
+            OnCoinChange();
         }
     }
 }

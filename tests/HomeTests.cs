@@ -56,6 +56,19 @@ public class HomeTests
     }
 
     [Fact]
+    public void ThePlanesDotStaysWhileCoinsCanStillBuyAnUpgradeWhateverTheDiamonds()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.Home();
+            Assert.NotNull(GameObject.Find("PlaneTab/Point"));
+            CNBDataMananger.Instance.Diamond = 10;
+            CNBDataMananger.Instance.Diamond = 5;
+            Assert.NotNull(GameObject.Find("PlaneTab/Point"));
+        }
+    }
+
+    [Fact]
     public void TheSettingsToggleSwitchesVibrationOffForGood()
     {
         using (GameRun game = new GameRun())
