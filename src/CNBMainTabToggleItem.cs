@@ -53,9 +53,9 @@ public class CNBMainTabToggleItem : MonoBehaviour {
         {
             if(pageIndex == (int)data["pageIndex"])
             {
-                // Invokes the listener directly instead of setting isOn. This updates the sprite
-                // and the page but leaves the toggle's own state and its group unchanged.
-                toggle.onValueChanged.Invoke(true);
+                // Turning it on turns the group's other tabs off and runs the listener, which
+                // updates the sprite and the page.
+                toggle.isOn = true;
                 
             }
         }

@@ -56,6 +56,27 @@ public class HomeTests
     }
 
     [Fact]
+    public void SwipingToThePlanesPageSelectsItsTabAloneAndTheHomeTabBringsTheHomePageBack()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.Home();
+            EngineHost.Touch(900, 1200);
+            EngineHost.Drag(700, 1200);
+            EngineHost.Drag(300, 1200);
+            EngineHost.Release();
+            game.Seconds(1f);
+            Assert.Equal(3, GameRun.Find<CNBPageView>().currentPageIndex);
+            Assert.True(GameObject.Find("PlaneTab").GetComponent<Toggle>().isOn);
+            Assert.False(GameObject.Find("HomeTab").GetComponent<Toggle>().isOn);
+            Assert.False(GameObject.Find("HomeTab").GetComponent<Image>().enabled);
+            game.Click("HomeTab");
+            game.Seconds(1f);
+            Assert.Equal(2, GameRun.Find<CNBPageView>().currentPageIndex);
+        }
+    }
+
+    [Fact]
     public void ThePlanesDotStaysWhileCoinsCanStillBuyAnUpgradeWhateverTheDiamonds()
     {
         using (GameRun game = new GameRun())
