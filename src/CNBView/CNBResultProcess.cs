@@ -84,6 +84,7 @@ namespace CNBView
             if(!BelmeRix.BelmeRixController.Instance.IsNewLevel())
             {
                 GameOverResult();
+                return;
             }
 
             // GameLevel - 1 keeps the last level of a block in its own block: level 30 maps to
