@@ -41,8 +41,7 @@ using UnityEngine;
                else
                {
                    isSelf = false;
-                   // In horizontal mode only the page view gets the begin event, but OnDrag and
-                   // OnEndDrag still go to parentScroll, so parentScroll must be assigned.
+                   parentScroll.OnBeginDrag(eventData);
                    parentScrollPV.OnBeginDrag(eventData);
                }
            }
