@@ -101,8 +101,6 @@ namespace CNBView
                     && rateCfg.enable == true
                     && MonoSingleton<BelmeRixData>.Instance.GameLevel == rateCfg.effect_requirement.level)
                 {
-                    mask.gameObject.SetActive(true);
-
                     canShowRateUs = true;
                     _rateUsRewardValue = rateCfg.reward;
                     RateUsReward.text = _rateUsRewardValue.ToString();
