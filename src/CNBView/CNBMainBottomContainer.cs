@@ -265,10 +265,8 @@ namespace CNBView
                     CNBADShowManager.Instance.ShowVideo(_FreeUpgradeVideoShowPlace, delegate (bool reward, bool hasShowVideo)
                     {
                         // The reward is applied 0.2 seconds later in real time, so it still goes
-                        // through when Time.timeScale is 0. The flag is cleared right away, before
-                        // the reward is given.
+                        // through when Time.timeScale is 0. The flag is cleared once it is given.
                         StartCoroutine(DelayReward(reward, statu, curPrice));
-                        hasClickVideo = false;
                     });
 
                 }
@@ -342,6 +340,7 @@ namespace CNBView
             {
                 RealUpgradeItem(statu, curPrice);
             }
+            hasClickVideo = false;
         }
 
         private void RealUpgradeItem(CNBUpgradeManager.GameUpgradeType statu, int curPrice)
