@@ -246,7 +246,7 @@ namespace CNBView
         {
             upgradeBg.sprite = upgradeBgImg;
             coinIcon.sprite = coinImg;
-            typeIcon.color = valueColor;
+            typeIcon.color = typeIconColor;
             curPropertyValue.color = valueColor;
             coinCost.color = costColor;
 		}
