@@ -104,9 +104,8 @@ namespace CNBData
                 }
                 else
                 {
-                    // Instantiate clones the temporary GameObject, so a second bare object named
-                    // like the clone is also left in the scene root.
-                    GameObject go = UnityEngine.Object.Instantiate(new GameObject() { name = "CNBTimeLimitAdditionFunctionManager_" + type }, gameObject.transform, false);
+                    GameObject go = new GameObject() { name = "CNBTimeLimitAdditionFunctionManager_" + type };
+                    go.transform.SetParent(gameObject.transform, false);
                     CountDownUtil countDown = go.AddComponent<CountDownUtil>();
                     // The lambdas capture type, so each timer reports only for its own boost; they
                     // are attached once, when the timer is created.
