@@ -222,7 +222,7 @@ namespace CNBData
             {
                 if (_videoSpinCountDownUtil == null)
                 {
-                    var newCountDownObj = Instantiate(new GameObject() {name = "VideoSpinCountDown"});
+                    var newCountDownObj = new GameObject() {name = "VideoSpinCountDown"};
                     newCountDownObj.transform.SetParent(gameObject.transform, false);
                     _videoSpinCountDownUtil = newCountDownObj.AddComponent<CountDownUtil>();
                     _videoSpinCountDownUtil.OnCountDown += l =>
