@@ -48,8 +48,8 @@ namespace BelmeRix
             // Forces a layout pass so content width is final before setting the normalized
             // position.
             Canvas.ForceUpdateCanvases();
-            // e.g. five children and slot 2 give 2 / 4 = 0.5. A single child divides by zero.
-            rect.horizontalNormalizedPosition = curIndex / ((float)content.childCount - 1f);
+            // e.g. five children and slot 2 give 2 / 4 = 0.5. A single child sits at 0.
+            rect.horizontalNormalizedPosition = content.childCount > 1 ? curIndex / ((float)content.childCount - 1f) : 0f;
             index = curIndex;
             startNorPos = rect.horizontalNormalizedPosition;
         }
