@@ -95,9 +95,8 @@ namespace CNBView
                 }
                 else
                 {
-                    // Without animation the image is hidden by a quick 0.11 s shrink, and the show
-                    // flag is not consulted.
-                    addImg.transform.DOScale(new Vector3(0f, 0f, 0f), 0.11f);
+                    // Without animation the image is shown or hidden by a quick 0.11 s scale.
+                    addImg.transform.DOScale(show ? new Vector3(1f, 1f, 1f) : new Vector3(0f, 0f, 0f), 0.11f);
                 }
             }
         }
