@@ -84,10 +84,10 @@ namespace BelmeRix
                 // of 5 frames.
                 _baseBullets = (int)(_curFireSpeed / BelmeRixDataSetting.BulletLaunchSplitLinesFireSpeed);
                 float percent = _curFireSpeed % BelmeRixDataSetting.BulletLaunchSplitLinesFireSpeed;
-                // An exact multiple leaves a remainder of 0, which makes this infinity. RoundToInt
-                // then overflows, so the extra-line timing is undefined in that case.
+                // An exact multiple leaves a remainder of 0, which makes this infinity, and then
+                // no extra line is fired.
                 _fireDeltaTime = 1f / percent;
-                _skipFrameExtra = Mathf.RoundToInt(_fireDeltaTime / BelmeRixDataSetting.BulletLaunchFixedFrameBaseTime / _skipFrameBase);
+                _skipFrameExtra = percent == 0 ? 0 : Mathf.RoundToInt(_fireDeltaTime / BelmeRixDataSetting.BulletLaunchFixedFrameBaseTime / _skipFrameBase);
                 _skipFrameExtra *= _skipFrameBase;
             }
         }
@@ -202,7 +202,7 @@ namespace BelmeRix
             _baseBullets = (int) (_curFireSpeed / BelmeRixDataSetting.BulletLaunchSplitLinesFireSpeed);
             float percent = _curFireSpeed % BelmeRixDataSetting.BulletLaunchSplitLinesFireSpeed;
             _fireDeltaTime = 1f / percent;
-            _skipFrameExtra = Mathf.RoundToInt(_fireDeltaTime / BelmeRixDataSetting.BulletLaunchFixedFrameBaseTime / _skipFrameBase);
+            _skipFrameExtra = percent == 0 ? 0 : Mathf.RoundToInt(_fireDeltaTime / BelmeRixDataSetting.BulletLaunchFixedFrameBaseTime / _skipFrameBase);
             _skipFrameExtra *= _skipFrameBase;
         }
 

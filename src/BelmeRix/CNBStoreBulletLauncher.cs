@@ -93,14 +93,13 @@ namespace BelmeRix
                 _baseBullets = (int) (_curFireSpeed/BelmeRixDataSetting.BulletLaunchSplitLinesFireSpeed);
                 var surplusUnit = _curFireSpeed%BelmeRixDataSetting.BulletLaunchSplitLinesFireSpeed;
                 // A fire speed that is an exact multiple of the split value leaves a zero
-                // remainder, so this becomes infinity; the rounding then yields a huge or invalid
-                // frame count.
+                // remainder, so this becomes infinity and no extra line is fired.
                 _fireDeltaTime = 1/surplusUnit;
                 // Extra-line period in fixed frames, rounded to a multiple of _skipFrameBase so
                 // the wider volley lands on a regular firing frame. For example, delta 0.5 s over
                 // a 0.02 s base gives 25 frames, divided by 5 and rounded to 5, then times 5 gives
                 // 25.
-                _skipFrameExtra =
+                _skipFrameExtra = surplusUnit == 0 ? 0 :
                     Mathf.RoundToInt(_fireDeltaTime/BelmeRixDataSetting.BulletLaunchFixedFrameBaseTime/_skipFrameBase);
                 _skipFrameExtra = _skipFrameExtra*_skipFrameBase;
             }
@@ -245,7 +244,7 @@ namespace BelmeRix
             _baseBullets = (int)(_curFireSpeed / BelmeRixDataSetting.BulletLaunchSplitLinesFireSpeed);
             var surplusUnit = _curFireSpeed % BelmeRixDataSetting.BulletLaunchSplitLinesFireSpeed;
             _fireDeltaTime = 1 / surplusUnit;
-            _skipFrameExtra =
+            _skipFrameExtra = surplusUnit == 0 ? 0 :
                 Mathf.RoundToInt(_fireDeltaTime / BelmeRixDataSetting.BulletLaunchFixedFrameBaseTime / _skipFrameBase);
             _skipFrameExtra = _skipFrameExtra * _skipFrameBase;
 
