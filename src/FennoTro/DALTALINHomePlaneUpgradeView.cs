@@ -207,6 +207,7 @@ namespace FennoTro
 
 		private void AssignValue(List<int> cannonIdList, int curCannonIdIndex)
 		{
+			bool firing = bulletLauncher.ShowFireInStore;
 			// The old plane stops firing before the index and skin change.
 			planeContainer.StopFire();
 			planeContainer.CurPlaneIdIndex = curCannonIdIndex;
@@ -227,8 +228,11 @@ namespace FennoTro
 			RefreshView();
 			bulletLauncher.StopFireInStore();
 			planeContainer.setPlane(num);
-			// Firing restarts on every switch, even when the toggle is off.
-			StartFire();
+			// Firing restarts on a switch only when it was on before it.
+			if (firing)
+			{
+				StartFire();
+			}
 			SetBtnStatu();
 		}
 
