@@ -265,7 +265,7 @@ namespace CNBView
                     CNBADShowManager.Instance.ShowVideo(_FreeUpgradeVideoShowPlace, delegate (bool reward, bool hasShowVideo)
                     {
                         // The reward is applied 0.2 seconds later in real time, so it still goes
-                        // through when Time.timeScale is 0. The flag is cleared once it is given.
+                        // through when Time.timeScale is 0. The flag is cleared after that delay.
                         StartCoroutine(DelayReward(reward, statu, curPrice));
                     });
 
