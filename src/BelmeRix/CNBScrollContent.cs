@@ -48,8 +48,8 @@ namespace BelmeRix
             // Forces a layout pass so content width is final before setting the normalized
             // position.
             Canvas.ForceUpdateCanvases();
-            // e.g. five children and slot 2 give 2 / 4 = 0.5. A single child divides by zero.
-            rect.horizontalNormalizedPosition = curIndex / ((float)content.childCount - 1f);
+            // e.g. five children and slot 2 give 2 / 4 = 0.5. A single child sits at 0.
+            rect.horizontalNormalizedPosition = content.childCount > 1 ? curIndex / ((float)content.childCount - 1f) : 0f;
             index = curIndex;
             startNorPos = rect.horizontalNormalizedPosition;
         }
@@ -72,6 +72,7 @@ namespace BelmeRix
             {
                 startNorPos = 0f;
             }
+            int dragIndex = index;
             // A swipe that never crossed a half slot while dragging still moves one slot toward
             // the swipe direction.
             if (moveIndex == 0)
@@ -96,7 +97,9 @@ namespace BelmeRix
             moveIndex = 0;
             // Longer swipes coast longer: 0.002 seconds per pixel, capped at one second.
             float duringTime = Mathf.Clamp(Mathf.Abs(eventData.position.x - preX) * 0.002f, 0f, 1f);
-            StartCoroutine(MoveObject(duringTime));
+            // That one-slot step goes straight to its slot; other swipes coast, then snap to the
+            // nearest slot.
+            StartCoroutine(index != dragIndex ? MoveToObject(rect.horizontalNormalizedPosition, startNorPos, 0.45f) : MoveObject(duringTime));
         }
 
         IEnumerator MoveObject(float time)

@@ -222,7 +222,7 @@ namespace CNBData
             {
                 if (_videoSpinCountDownUtil == null)
                 {
-                    var newCountDownObj = Instantiate(new GameObject() {name = "VideoSpinCountDown"});
+                    var newCountDownObj = new GameObject() {name = "VideoSpinCountDown"};
                     newCountDownObj.transform.SetParent(gameObject.transform, false);
                     _videoSpinCountDownUtil = newCountDownObj.AddComponent<CountDownUtil>();
                     _videoSpinCountDownUtil.OnCountDown += l =>
@@ -291,7 +291,7 @@ namespace CNBData
                       TimeUtils.ConvertUTCSecondToDateTime(PlayVideoSpinTime));
             Debug.Log("[CNBSpinDataManager] : cur time : " + TimeUtils.ConvertUTCSecondToDateTime(curTime));
             float nextVideoSpinTime_float =
-                coolDownSeconds - passedTime;
+                coolDownSeconds - (curTime - PlayVideoSpinTime);
             var nextVideoSpinTime_long = (long) nextVideoSpinTime_float;
             Debug.Log("[CNBSpinDataManager] : nextVideoSpinTime float : " +
                       TimeUtils.GetTimeFormat(nextVideoSpinTime_float) + "; long : " +

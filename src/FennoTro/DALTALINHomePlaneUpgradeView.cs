@@ -61,6 +61,8 @@ namespace FennoTro
 
 		public Action OnCloseViewInGame;
 
+		private Action onFireSpeedChange;
+
 		private void Start()
 		{
 			hasShow = true;
@@ -70,10 +72,11 @@ namespace FennoTro
 			// curPlaneId is set here but never read again.
 			InitInPlaneStore();
 			RefreshView();
-			MonoSingleton<BelmeRixData>.Instance.OnFireSpeedChange += delegate
+			onFireSpeedChange = delegate
 			{
 				bulletLauncher.ChangeAdditionFunction(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
 			};
+			MonoSingleton<BelmeRixData>.Instance.OnFireSpeedChange += onFireSpeedChange;
 			StartCoroutine(BtnsAnimation());
 			if (toggle != null)
 			{
@@ -96,6 +99,7 @@ namespace FennoTro
 		{
 			_lockView.GetComponent<DALTALINPlaneUpgradeViewLockView>().OnUnlockNewPlane -= RefreshView;
 			NotificationCenter.DefaultCenter.RemoveObserver(this, "OnMainPlaneChange");
+			MonoSingleton<BelmeRixData>.Instance.OnFireSpeedChange -= onFireSpeedChange;
 			// Bullets fired by the preview are children of the launcher and go back to the pool
 			// when the view closes.
 			for (int i = 0; i < bulletLauncher.transform.childCount; i++)
@@ -203,6 +207,7 @@ namespace FennoTro
 
 		private void AssignValue(List<int> cannonIdList, int curCannonIdIndex)
 		{
+			bool firing = bulletLauncher.ShowFireInStore;
 			// The old plane stops firing before the index and skin change.
 			planeContainer.StopFire();
 			planeContainer.CurPlaneIdIndex = curCannonIdIndex;
@@ -223,8 +228,11 @@ namespace FennoTro
 			RefreshView();
 			bulletLauncher.StopFireInStore();
 			planeContainer.setPlane(num);
-			// Firing restarts on every switch, even when the toggle is off.
-			StartFire();
+			// Firing restarts on a switch only when it was on before it.
+			if (firing)
+			{
+				StartFire();
+			}
 			SetBtnStatu();
 		}
 
