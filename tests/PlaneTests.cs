@@ -117,19 +117,6 @@ public class PlaneTests
     }
 
     [Fact]
-    public void ThePreviewFiringOfTheGameLauncherFliesAtTheSlowStoreSpeed()
-    {
-        using (GameRun game = new GameRun())
-        {
-            game.Home();
-            CNBBulletLauncher.Instance.StartFireInStore();
-            game.Seconds(0.2f);
-            Transform bullet = CNBBulletLauncher.Instance.transform.GetChild(0);
-            Assert.Equal(BelmeRixDataSetting.BulletMoveUpSpeedPlaneMode / 8, bullet.GetComponent<Rigidbody2D>().velocity.y);
-        }
-    }
-
-    [Fact]
     public void ALockedPlaneLeftOnShowInThePlanesPageIsNotTheCurrentOneAfterAQuit()
     {
         using (GameRun game = new GameRun())

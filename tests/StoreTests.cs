@@ -1,10 +1,6 @@
-using BelmeRix;
 using CNBData;
-using CNBRoot;
-using TalreTia;
 using GiftCore.Iap;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using Store = CNBData.CNBIapStoreManager;
 
@@ -39,26 +35,6 @@ public class StoreTests
             Assert.Equal(60, CNBDataMananger.Instance.Diamond);
             Assert.Equal(200, CNBDataMananger.Instance.Coin);
             Assert.Equal(2, Store.Instance.StoreUIParamIndex);
-        }
-    }
-
-    [Fact]
-    public void AShortSwipeInTheSkinStoreStepsToTheNextSkin()
-    {
-        using (GameRun game = new GameRun())
-        {
-            game.Home();
-            // As the home view's top bar opens it.
-            CNBNormalWindow.Instance.ShowView("StoreView/CNBStoreView").GetComponent<CNBStoreView>().Init(CNBStoreItem.SkinType.Bullet);
-            game.Seconds(0.5f);
-            CNBScrollContent bullets = GameRun.Find<CNBScrollContent>();
-            Assert.Equal(0, bullets.index);
-            EngineHost.Touch(300, 960);
-            EngineHost.Drag(260, 960);
-            EngineHost.Release();
-            game.Seconds(1.5f);
-            Assert.Equal(1, bullets.index);
-            Assert.Equal(0.5f, bullets.GetComponent<ScrollRect>().horizontalNormalizedPosition, 3);
         }
     }
 

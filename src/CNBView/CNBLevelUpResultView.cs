@@ -101,6 +101,10 @@ namespace CNBView
                     && rateCfg.enable == true
                     && MonoSingleton<BelmeRixData>.Instance.GameLevel == rateCfg.effect_requirement.level)
                 {
+                    mask.gameObject.SetActive(true);
+                    // Clear until the open fade ends, when it fades in to 0.8.
+                    mask.color = new Color(mask.color.r, mask.color.g, mask.color.b, 0f);
+
                     canShowRateUs = true;
                     _rateUsRewardValue = rateCfg.reward;
                     RateUsReward.text = _rateUsRewardValue.ToString();
