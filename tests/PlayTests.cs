@@ -255,6 +255,9 @@ public class PlayTests
         using (GameRun game = new GameRun())
         {
             StartLevel(game);
+            // No brick ends the round, which would stop the time.
+            game.Seconds(0.1f);
+            CNBGunCarriage.Instance.ChangeLayer(BelmeRixController.CNBGunCarriageInvincibleLayer);
             CNBPlaneBrick piece = Brick(-400, 600, 50, 1, Vector2.zero, "CNBPlaneSateliteBallBrick");
             Assert.Equal("150", piece.transform.Find("Number").GetComponent<Text>().text);
             Assert.Equal("50", piece.transform.Find("SubBrick/Satelite2/Num").GetComponent<Text>().text);
