@@ -1,19 +1,11 @@
 using CNBData;
 using BelmeRixModel;
+using CNBRoot;
 using CNBUtil;
 using CNBView;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DALTALINDivideGroupManager = BelmeRix.CNBDivideGroupManager;
-using DALTALINLevelBrickCountControllModel = BelmeRixModel.CNBLevelBrickCountControllModel;
-using DALTALINLevelBrickSizeControllModel = BelmeRixModel.CNBLevelBrickSizeControllModel;
-using DALTALINBrickLaunchOpportunityStageCountModel = BelmeRixModel.CNBBrickLaunchOpportunityStageCountModel;
-using DALTALINBrickSplitDropCoinStageDensityModel = BelmeRixModel.CNBBrickSplitDropCoinStageDensityModel;
-using DALTALINUpgradeManager = CNBData.CNBUpgradeManager;
-using DALTALINSkinManager = CNBView.CNBSkinManager;
-using DALTALINDataMananger = CNBData.CNBDataMananger;
-using DALTALINGlobalFunctionSwitchManager = CNBRoot.CNBGlobalFunctionSwitchManager;
 
 namespace BelmeRix
 {
@@ -111,7 +103,7 @@ namespace BelmeRix
 
         #endregion
         #region Config
-        public static Dictionary<int, DALTALINLevelBrickCountControllModel> LevelBrickCountControllDic;
+        public static Dictionary<int, CNBLevelBrickCountControllModel> LevelBrickCountControllDic;
         public static readonly List<float> BrickLaunchHeightList = new List<float> { 0.6f, 0.8f }; 
         public static readonly List<float> BrickSizeList = new List<float> { 130, 200, 300, 400 };
         private static List<DALTALINSingleBrickScoreStageCountModel> SingleBrickScoreStageCountConfig;
@@ -127,12 +119,12 @@ namespace BelmeRix
         public static float BrickLaunchWaitForSecondsForLast = 3;
         public static float BrickLaunchWaitForSecondsForLastBrickCrash = 2;
 
-        private static List<DALTALINBrickLaunchOpportunityStageCountModel> BrickLaunchOpportunityStageCountConfig;
+        private static List<CNBBrickLaunchOpportunityStageCountModel> BrickLaunchOpportunityStageCountConfig;
         private static Dictionary<int, BrickLaunchOpportunityAfterCrashBrickAppearDensityModel> BrickLaunchOpportunityAfterCrashBrickAppearDensityConfig;
         private static Dictionary<int, BrickLaunchOpportunityNotCrashBrickInTimeAppearDensityModel> BrickLaunchOpportunityNotCrashBrickInTimeAppearDensityConfig; 
 
-        private static List<DALTALINBrickSplitDropCoinStageDensityModel> DropCoinStageDensityConfig;
-        private static List<DALTALINBrickSplitDropCoinStageDensityModel> PopodinoDropCoinStageDensityConfig;
+        private static List<CNBBrickSplitDropCoinStageDensityModel> DropCoinStageDensityConfig;
+        private static List<CNBBrickSplitDropCoinStageDensityModel> PopodinoDropCoinStageDensityConfig;
         private static List<DALTALINBrickSplitDropGemStageProbabilityModel> DropGemStageProbabilityConfig;
         private static Dictionary<int, DALTALINBrickSplitDropCoinTypeModel> DropCoinTypeConfig;
         private static Dictionary<int, DALTALINBrickSplitDropCoinTypeModel> PopodinoDropCoinTypeConfig;
@@ -168,7 +160,7 @@ namespace BelmeRix
 
         public static Dictionary<string, bool> PlaneModeBrickPrefabNames;
 
-        public static Dictionary<int, DALTALINLevelBrickSizeControllModel> PlaneModeBrickSizeArrangeModelConfig;
+        public static Dictionary<int, CNBLevelBrickSizeControllModel> PlaneModeBrickSizeArrangeModelConfig;
 
         private static Action<DALTALINCurFailTimesLevelDifficultyDynamicChangeModel> CurFailTimesLevelDifficultyDynamicChangeConfigAction;
 
@@ -188,8 +180,8 @@ namespace BelmeRix
             float mHeightScale = Screen.height / WindowManager.GetDesignResolution().y;
             ScreenBorderSize = new Vector2(Screen.width / mHeightScale, WindowManager.GetDesignResolution().y);
 
-            var levelBrickCountConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINLevelBricksConfig");
-            LevelBrickCountControllDic = DALTALINLevelBrickCountControllModel.GetLevelBrickCountControllModels(levelBrickCountConfigFileName);
+            var levelBrickCountConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINLevelBricksConfig");
+            LevelBrickCountControllDic = CNBLevelBrickCountControllModel.GetLevelBrickCountControllModels(levelBrickCountConfigFileName);
             // 读取砖块随关卡涨的配置表
             foreach (var item in LevelBrickCountControllDic)
             {
@@ -197,49 +189,49 @@ namespace BelmeRix
 
             #region Single Brick Score Stage Count 
             // 砖块在百分比内其分值发展的 "阶段" 配置表
-            var singleBrickScoreStageCountConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINSingleBrickScoreStageCountConfig");
+            var singleBrickScoreStageCountConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINSingleBrickScoreStageCountConfig");
             SingleBrickScoreStageCountConfig = DALTALINSingleBrickScoreStageCountModel.GetSingleBrickScoreStageCountConfig(singleBrickScoreStageCountConfigFileName);
 
-            var singlePopodinoScoreStageCountConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINSinglePopodinoScoreStageCountConfig");
+            var singlePopodinoScoreStageCountConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINSinglePopodinoScoreStageCountConfig");
             SinglePopodinoScoreStageCountConfig = DALTALINSingleBrickScoreStageCountModel.GetSingleBrickScoreStageCountConfig(singlePopodinoScoreStageCountConfigFileName);
 
-            var planeScoreStageCountConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPlaneModeSingleBrickScoreStageCountConfig");
+            var planeScoreStageCountConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPlaneModeSingleBrickScoreStageCountConfig");
             PlaneModeSingleBrickScoreStageCountConfig = DALTALINSingleBrickScoreStageCountModel.GetSingleBrickScoreStageCountConfig(planeScoreStageCountConfigFileName);
             #endregion
             #region Single Brick Score Level Param
             // 百分比内各阶段计分值公式1参数 和 公式2参数 配置表
-            var singleBrickScoreStageLevelParameterCountConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINSingleBrickScoreLevelParameterConfig");
+            var singleBrickScoreStageLevelParameterCountConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINSingleBrickScoreLevelParameterConfig");
             SingleBrickScoreStageLevelParameterCountConfig = DALTALINSingleBrickScoreLevelParameterModel.GetSingleBrickScoreLevelParameterConfig(singleBrickScoreStageLevelParameterCountConfigFileName);
             foreach (var item in SingleBrickScoreStageLevelParameterCountConfig)
             {
             }
-            var popodinoModeBrickScoreStageLevelParameterCountConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPopodinoModeBrickScoreStageLevelParameterConfig");
+            var popodinoModeBrickScoreStageLevelParameterCountConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPopodinoModeBrickScoreStageLevelParameterConfig");
             PopodinoModeBrickScoreStageLevelParameterCountConfig = DALTALINSingleBrickScoreLevelParameterModel.GetSingleBrickScoreLevelParameterConfig(popodinoModeBrickScoreStageLevelParameterCountConfigFileName);
             foreach (var item in PopodinoModeBrickScoreStageLevelParameterCountConfig)
             {
 
             }
-            var popodinoModeBrickArrangeModelConfigName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPopodinoModeBrickArrangeModelConfig");
+            var popodinoModeBrickArrangeModelConfigName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPopodinoModeBrickArrangeModelConfig");
             PopodinoModeBrickArrangeModelConfig = DALTALINPopodinoModeBrickArrangeModel.GetDALTALINPopodinoModeBrickArrangeModelConfig(popodinoModeBrickArrangeModelConfigName);
             foreach (var item in PopodinoModeBrickArrangeModelConfig)
             {
 
             }
 
-            var planeModeBrickScoreStageLevelParameterCountConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPlaneModeBrickScoreStageLevelParameterConfig");
+            var planeModeBrickScoreStageLevelParameterCountConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPlaneModeBrickScoreStageLevelParameterConfig");
             PlaneModeBrickScoreStageLevelParameterCountConfig = DALTALINSingleBrickScoreLevelParameterModel.GetSingleBrickScoreLevelParameterConfig(planeModeBrickScoreStageLevelParameterCountConfigFileName);
             foreach (var item in PlaneModeBrickScoreStageLevelParameterCountConfig)
             {
 
             }
-            var planeModeBrickDownSpeedArrangeModelConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPlaneModeDownSpeedStageLevelParameterConfig");
+            var planeModeBrickDownSpeedArrangeModelConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPlaneModeDownSpeedStageLevelParameterConfig");
             PlaneModeBrickDownSpeedArrangeModelConfig = DALTALINSingleBrickScoreLevelParameterModel.GetSingleBrickScoreLevelParameterConfig(planeModeBrickDownSpeedArrangeModelConfigFileName);
             foreach (var item in PlaneModeBrickDownSpeedArrangeModelConfig)
             {
 
             }
-            var planeModeBrickSizeArrangeModelConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPlaneModeBrickSizeArrangeConfig");
-            PlaneModeBrickSizeArrangeModelConfig = DALTALINLevelBrickSizeControllModel.GetLevelBrickSizeControllModels(planeModeBrickSizeArrangeModelConfigFileName);
+            var planeModeBrickSizeArrangeModelConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPlaneModeBrickSizeArrangeConfig");
+            PlaneModeBrickSizeArrangeModelConfig = CNBLevelBrickSizeControllModel.GetLevelBrickSizeControllModels(planeModeBrickSizeArrangeModelConfigFileName);
             foreach (var item in PlaneModeBrickSizeArrangeModelConfig)
             {
 
@@ -247,24 +239,24 @@ namespace BelmeRix
             #endregion
             #region Coins、Gems
 
-            var coinsStageDensityConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINBrickSplitDropCoinStageDensityConfig");
-            DropCoinStageDensityConfig = DALTALINBrickSplitDropCoinStageDensityModel.GetBrickSplitDropCoinStageDensityConfig(coinsStageDensityConfigFileName);
+            var coinsStageDensityConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINBrickSplitDropCoinStageDensityConfig");
+            DropCoinStageDensityConfig = CNBBrickSplitDropCoinStageDensityModel.GetBrickSplitDropCoinStageDensityConfig(coinsStageDensityConfigFileName);
 
-            var popodinoCoinsStageDensityConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPopodinoSplitDropCoinStageDensityConfig");
-            PopodinoDropCoinStageDensityConfig= DALTALINBrickSplitDropCoinStageDensityModel.GetBrickSplitDropCoinStageDensityConfig(popodinoCoinsStageDensityConfigFileName);
+            var popodinoCoinsStageDensityConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPopodinoSplitDropCoinStageDensityConfig");
+            PopodinoDropCoinStageDensityConfig= CNBBrickSplitDropCoinStageDensityModel.GetBrickSplitDropCoinStageDensityConfig(popodinoCoinsStageDensityConfigFileName);
 
 
-            var gemsStageProbabilityConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINBrickSplitDropGemStageProbabilityConfig");
+            var gemsStageProbabilityConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINBrickSplitDropGemStageProbabilityConfig");
             DropGemStageProbabilityConfig = DALTALINBrickSplitDropGemStageProbabilityModel.GetBrickSplitDropGemStageProbabilityConfig(gemsStageProbabilityConfigFileName);
 
-            var dropCoinTypeConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINBrickSplitDropCoinTypeConfig");
+            var dropCoinTypeConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINBrickSplitDropCoinTypeConfig");
             DropCoinTypeConfig = DALTALINBrickSplitDropCoinTypeModel.GetBrickSplitDropCoinTypeConfig(dropCoinTypeConfigFileName);
             foreach (var item in DropCoinTypeConfig)
             {
 
             }
 
-            var popodinoDropCoinTypeConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPopodinoSplitDropCoinTypeConfig");
+            var popodinoDropCoinTypeConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPopodinoSplitDropCoinTypeConfig");
             PopodinoDropCoinTypeConfig = DALTALINBrickSplitDropCoinTypeModel.GetBrickSplitDropCoinTypeConfig(popodinoDropCoinTypeConfigFileName);
             foreach (var item in PopodinoDropCoinTypeConfig)
             {
@@ -275,23 +267,23 @@ namespace BelmeRix
 
             #region BrickStronger
 
-            var brickLaunchOpportunityAfterCrashBrickAppearDensityConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINBrickLaunchOpportunityAfterCrashBrickAppearDensityConfig");
+            var brickLaunchOpportunityAfterCrashBrickAppearDensityConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINBrickLaunchOpportunityAfterCrashBrickAppearDensityConfig");
             BrickLaunchOpportunityAfterCrashBrickAppearDensityConfig =  BelmeRixModel.BrickLaunchOpportunityAfterCrashBrickAppearDensityModel.GetBrickLaunchOpportunityAfterCrashBrickAppearDensityConfig(brickLaunchOpportunityAfterCrashBrickAppearDensityConfigFileName);
 
-            var brickLaunchOpportunityNotCrashBrickInTimeAppearDensityConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINBrickLaunchOpportunityNotCrashBrickInTimeAppearDensityConfig");
+            var brickLaunchOpportunityNotCrashBrickInTimeAppearDensityConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINBrickLaunchOpportunityNotCrashBrickInTimeAppearDensityConfig");
             BrickLaunchOpportunityNotCrashBrickInTimeAppearDensityConfig = BelmeRixModel.BrickLaunchOpportunityNotCrashBrickInTimeAppearDensityModel.GetBrickLaunchOpportunityNotCrashBrickInTimeAppearDensityConfig(brickLaunchOpportunityNotCrashBrickInTimeAppearDensityConfigFileName);
 
-            var brickLaunchOpportunityStageCountConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINBrickLaunchOpportunityStageCountConfig");
-            BrickLaunchOpportunityStageCountConfig = DALTALINBrickLaunchOpportunityStageCountModel.GetBrickLaunchOpportunityStageCountConfig(brickLaunchOpportunityStageCountConfigFileName);
+            var brickLaunchOpportunityStageCountConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINBrickLaunchOpportunityStageCountConfig");
+            BrickLaunchOpportunityStageCountConfig = CNBBrickLaunchOpportunityStageCountModel.GetBrickLaunchOpportunityStageCountConfig(brickLaunchOpportunityStageCountConfigFileName);
 
             #endregion
             #region Control Game Difficulty
             // 连续失败动态改变关卡难度
-            var curFailTimesLevelDifficultyDynamicChangeConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINCurFailTimesLevelDifficultyDynamicChangeConfig");
+            var curFailTimesLevelDifficultyDynamicChangeConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINCurFailTimesLevelDifficultyDynamicChangeConfig");
             CurFailTimesLevelDifficultyDynamicChangeConfig = DALTALINCurFailTimesLevelDifficultyDynamicChangeModel.GetCurFailTimesLevelDifficultyDynamicChangeConfig(curFailTimesLevelDifficultyDynamicChangeConfigFileName);
 
             // 关卡完成奖励值倍率
-            var gameResultRewardMultipleTypeConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("BelmeRixResultRewardMultipleTypeConfig");
+            var gameResultRewardMultipleTypeConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("BelmeRixResultRewardMultipleTypeConfig");
             GameResultRewardMultipleTypeConfig = BelmeRixResultRewardMultipleTypeModel.GetGameResultRewardMultipleTypeConfig(gameResultRewardMultipleTypeConfigFileName);
             #endregion
             // Add throws on a duplicate key, so every name in this list must be distinct. Init
@@ -345,7 +337,7 @@ namespace BelmeRix
             PlaneModeBrickPrefabNames.Add("CNBPlaneBoss005", true);
             PlaneModeBrickPrefabNames.Add("CNBPlaneBoss006", true);
 
-            PlaneBrickShowLevelConfigModel = DALTALINPlaneBrickShowLevelConfigModel.GetPlaneBrickShowLevelConfigModel(Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPlaneBrickShowLevelConfig"));
+            PlaneBrickShowLevelConfigModel = DALTALINPlaneBrickShowLevelConfigModel.GetPlaneBrickShowLevelConfigModel(Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINPlaneBrickShowLevelConfig"));
 
             // Runs last because it indexes every table loaded above by the current level.
             PreLoadDataStartLevel();
@@ -539,7 +531,7 @@ namespace BelmeRix
                 // Reloads the stage table on demand if Init has not filled it yet.
                 if (SingleBrickScoreStageCountConfig == null)
                 {
-                    var singleBrickScoreStageCountConfigFileName = Singleton<DALTALINDivideGroupManager>.Instance.AdjustResourcePath("DALTALINSingleBrickScoreStageCountConfig");
+                    var singleBrickScoreStageCountConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINSingleBrickScoreStageCountConfig");
                     SingleBrickScoreStageCountConfig = DALTALINSingleBrickScoreStageCountModel.GetSingleBrickScoreStageCountConfig(singleBrickScoreStageCountConfigFileName);
                 }
             }
@@ -630,7 +622,7 @@ namespace BelmeRix
         {
             // The drop level is the upgraded coin property raised by the current cannon's Coins
             // percent. For example, property 10 with Coins 20 gives 10 * 1.2 = 12.
-            float coinLevelValue = Singleton<DALTALINUpgradeManager>.Instance.CurCoinProperty() * (1f + Singleton<DALTALINSkinManager>.Instance.CannonConditionDic[Singleton<DALTALINDataMananger>.Instance.CurrentCannonIDIndex].Coins * 0.01f);
+            float coinLevelValue = Singleton<CNBUpgradeManager>.Instance.CurCoinProperty() * (1f + Singleton<CNBSkinManager>.Instance.CannonConditionDic[Singleton<CNBDataMananger>.Instance.CurrentCannonIDIndex].Coins * 0.01f);
             float coins = 0;
             // Popodino has its own stage table, as it has its own type table.
             var curModeDropCoinStageDensityConfig = MonoSingleton<BelmeRixController>.Instance.CurGameMode == BelmeRixModeConfig.BelmeRixModeType.Popodino ? PopodinoDropCoinStageDensityConfig : DropCoinStageDensityConfig;
@@ -724,7 +716,7 @@ namespace BelmeRix
         /// <param name="percent"></param>
         public static List<float> GetBrickSplitDropGemByPercent(float percent)
         {
-            float gemLevelValue = Singleton<DALTALINUpgradeManager>.Instance.CurCoinProperty() * (1f + Singleton<DALTALINSkinManager>.Instance.CannonConditionDic[Singleton<DALTALINDataMananger>.Instance.CurrentCannonIDIndex].Coins * 0.01f);
+            float gemLevelValue = Singleton<CNBUpgradeManager>.Instance.CurCoinProperty() * (1f + Singleton<CNBSkinManager>.Instance.CannonConditionDic[Singleton<CNBDataMananger>.Instance.CurrentCannonIDIndex].Coins * 0.01f);
             List<float> gmes = new List<float>();
             string logStr = string.Empty;
             DropGemStageProbabilityConfig.ForEach(dropGemStageProbabilityModel =>
@@ -763,11 +755,11 @@ namespace BelmeRix
             float curLevelUpDiamondMultiple = 4f;
             // With the matching feature switch off, the defaults of 2x (video) and 4x (diamond)
             // are returned without consulting the table.
-            if (!Singleton<DALTALINGlobalFunctionSwitchManager>.Instance.GameOverMultipleRewardSwotch && !hasLevelUp)
+            if (!Singleton<CNBGlobalFunctionSwitchManager>.Instance.GameOverMultipleRewardSwotch && !hasLevelUp)
             {
                 return new Vector2(curLevelUpVideoMultiple, curLevelUpDiamondMultiple);
             }
-            if (!Singleton<DALTALINGlobalFunctionSwitchManager>.Instance.LevelUpMultipleRewardSwotch && hasLevelUp)
+            if (!Singleton<CNBGlobalFunctionSwitchManager>.Instance.LevelUpMultipleRewardSwotch && hasLevelUp)
             {
                 return new Vector2(curLevelUpVideoMultiple, curLevelUpDiamondMultiple);
             }
@@ -829,7 +821,7 @@ namespace BelmeRix
             }
             return probalility;
         }
-        private static int GetDropCoinTypeCurStageDensity(int id, DALTALINBrickSplitDropCoinStageDensityModel model)
+        private static int GetDropCoinTypeCurStageDensity(int id, CNBBrickSplitDropCoinStageDensityModel model)
         {
             int density = 0;
             // Coin type IDs 1 to 7 map to columns 1 to 7. Any other ID gets weight 0, so that type
