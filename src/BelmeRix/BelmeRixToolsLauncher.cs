@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using CNBData;
-using DALTALINTimeLimitAdditionFunctionManager = CNBData.CNBTimeLimitAdditionFunctionManager;
-using DALTALINSpinDataManager = CNBData.CNBSpinDataManager;
 
 namespace BelmeRix
 {
@@ -35,40 +33,40 @@ namespace BelmeRix
             _allObjects = GameUIUtils.CollectAllGameObjects(this.gameObject);
             // Reads the current magnet state before the Start subscription, so pickups launched
             // before any start or finish event still follow the magnet.
-            OnAdditionFunctionFinish(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.MagnetForce);
+            OnAdditionFunctionFinish(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.MagnetForce);
         }
 
         void Start()
         {
-            DALTALINTimeLimitAdditionFunctionManager.Instance.OnAdditionFunctionFinish += OnAdditionFunctionFinish;           
-            DALTALINTimeLimitAdditionFunctionManager.Instance.OnAdditionFunctionStart += OnAdditionFunctionStart;
+            CNBTimeLimitAdditionFunctionManager.Instance.OnAdditionFunctionFinish += OnAdditionFunctionFinish;           
+            CNBTimeLimitAdditionFunctionManager.Instance.OnAdditionFunctionStart += OnAdditionFunctionStart;
         }
 
         void OnDestroy()
         {
-            DALTALINTimeLimitAdditionFunctionManager.Instance.OnAdditionFunctionFinish -= OnAdditionFunctionFinish;
-            DALTALINTimeLimitAdditionFunctionManager.Instance.OnAdditionFunctionStart -= OnAdditionFunctionStart;
+            CNBTimeLimitAdditionFunctionManager.Instance.OnAdditionFunctionFinish -= OnAdditionFunctionFinish;
+            CNBTimeLimitAdditionFunctionManager.Instance.OnAdditionFunctionStart -= OnAdditionFunctionStart;
         }
 
-        private void OnAdditionFunctionStart(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType type, long time)
+        private void OnAdditionFunctionStart(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType type, long time)
         {
             ChangeAdditionFunction(type);
         }
 
-        private void OnAdditionFunctionFinish(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType type)
+        private void OnAdditionFunctionFinish(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType type)
         {
             ChangeAdditionFunction(type);
         }
 
-        private void ChangeAdditionFunction(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType type)
+        private void ChangeAdditionFunction(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType type)
         {
             //暂时磁铁特殊处理
-            if (type == DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.MagnetForce)
+            if (type == CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.MagnetForce)
             {
                 // The magnet follow flag is on only while the manager reports exactly 2 for
                 // MagnetForce. Any other value turns it off.
-                _additionFunctionValueHasMagnet = DALTALINTimeLimitAdditionFunctionManager.Instance.
-                                  AdditionFunctionValue(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.MagnetForce) == 2;
+                _additionFunctionValueHasMagnet = CNBTimeLimitAdditionFunctionManager.Instance.
+                                  AdditionFunctionValue(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.MagnetForce) == 2;
                 Debug.Log("[GameCoinCollectionLauncher] : _additionFunctionValueHasMagnet -> " + _additionFunctionValueHasMagnet);
             }
         }
@@ -133,7 +131,7 @@ namespace BelmeRix
                         // With worldPositionStays false, the spawn position ends up as a local
                         // offset under this transform.
                         gameTool.transform.SetParent(this.transform, false);
-                        gameTool.GetComponent<BelmeRixTool>().Launch(DALTALINSpinDataManager.SpinContentType.sheild, isLeft, _additionFunctionValueHasMagnet, gravityScale);
+                        gameTool.GetComponent<BelmeRixTool>().Launch(CNBSpinDataManager.SpinContentType.sheild, isLeft, _additionFunctionValueHasMagnet, gravityScale);
                     });
                     
                     return;
@@ -145,7 +143,7 @@ namespace BelmeRix
                     {
                         GameObject gameTool = TrashMan.spawn(BelmeRixViewConst.GameTool, position);
                         gameTool.transform.SetParent(this.transform, false);
-                        gameTool.GetComponent<BelmeRixTool>().Launch(DALTALINSpinDataManager.SpinContentType.sheild, isLeft, _additionFunctionValueHasMagnet, gravityScale);
+                        gameTool.GetComponent<BelmeRixTool>().Launch(CNBSpinDataManager.SpinContentType.sheild, isLeft, _additionFunctionValueHasMagnet, gravityScale);
                     });
                     
                     return;
@@ -157,7 +155,7 @@ namespace BelmeRix
                     {
                         GameObject gameTool = TrashMan.spawn(BelmeRixViewConst.GameTool, position);
                         gameTool.transform.SetParent(this.transform, false);
-                        gameTool.GetComponent<BelmeRixTool>().Launch(DALTALINSpinDataManager.SpinContentType.double_fire_speed, isLeft, _additionFunctionValueHasMagnet, gravityScale);
+                        gameTool.GetComponent<BelmeRixTool>().Launch(CNBSpinDataManager.SpinContentType.double_fire_speed, isLeft, _additionFunctionValueHasMagnet, gravityScale);
                     });
                     
                     return;
@@ -169,7 +167,7 @@ namespace BelmeRix
                     {
                         GameObject gameTool = TrashMan.spawn(BelmeRixViewConst.GameTool, position);
                         gameTool.transform.SetParent(this.transform, false);
-                        gameTool.GetComponent<BelmeRixTool>().Launch(DALTALINSpinDataManager.SpinContentType.double_coins, isLeft, _additionFunctionValueHasMagnet, gravityScale);
+                        gameTool.GetComponent<BelmeRixTool>().Launch(CNBSpinDataManager.SpinContentType.double_coins, isLeft, _additionFunctionValueHasMagnet, gravityScale);
                     });
                     
 
@@ -185,7 +183,7 @@ namespace BelmeRix
                     {
                         GameObject gameTool = TrashMan.spawn(BelmeRixViewConst.GameTool, position);
                         gameTool.transform.SetParent(this.transform, false);
-                        gameTool.GetComponent<BelmeRixTool>().Launch(DALTALINSpinDataManager.SpinContentType.bomb, isLeft, _additionFunctionValueHasMagnet, gravityScale);
+                        gameTool.GetComponent<BelmeRixTool>().Launch(CNBSpinDataManager.SpinContentType.bomb, isLeft, _additionFunctionValueHasMagnet, gravityScale);
                     });
                     
 
@@ -206,7 +204,7 @@ namespace BelmeRix
                         {
                             GameObject gameTool = TrashMan.spawn(BelmeRixViewConst.GameTool, position);
                             gameTool.transform.SetParent(this.transform, false);
-                            gameTool.GetComponent<BelmeRixTool>().Launch(DALTALINSpinDataManager.SpinContentType.double_coins, isLeft, _additionFunctionValueHasMagnet, gravityScale);
+                            gameTool.GetComponent<BelmeRixTool>().Launch(CNBSpinDataManager.SpinContentType.double_coins, isLeft, _additionFunctionValueHasMagnet, gravityScale);
                         });
                         
                         break;
@@ -215,7 +213,7 @@ namespace BelmeRix
                         {
                             GameObject gameTool = TrashMan.spawn(BelmeRixViewConst.GameTool, position);
                             gameTool.transform.SetParent(this.transform, false);
-                            gameTool.GetComponent<BelmeRixTool>().Launch(DALTALINSpinDataManager.SpinContentType.double_fire_speed, isLeft, _additionFunctionValueHasMagnet, gravityScale);
+                            gameTool.GetComponent<BelmeRixTool>().Launch(CNBSpinDataManager.SpinContentType.double_fire_speed, isLeft, _additionFunctionValueHasMagnet, gravityScale);
                         });
                         
                         break;
@@ -225,7 +223,7 @@ namespace BelmeRix
                         {
                             GameObject gameTool = TrashMan.spawn(BelmeRixViewConst.GameTool, position);
                             gameTool.transform.SetParent(this.transform, false);
-                            gameTool.GetComponent<BelmeRixTool>().Launch(DALTALINSpinDataManager.SpinContentType.magnet_force, isLeft, _additionFunctionValueHasMagnet, gravityScale);
+                            gameTool.GetComponent<BelmeRixTool>().Launch(CNBSpinDataManager.SpinContentType.magnet_force, isLeft, _additionFunctionValueHasMagnet, gravityScale);
                         });
                         
                         break;
