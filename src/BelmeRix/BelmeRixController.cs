@@ -25,9 +25,9 @@ namespace BelmeRix {
         public static readonly int CNBIsolateLayer = 13;
         public static readonly int CNBBrickInitialLayer = 14;
         public static readonly int CNBGunCarriageInvincibleLayer = 15;
-        public static readonly int CNBTopBorderLayer = 0x10;
-        public static readonly int CNBTopBrickLayer = 0x11;
-        public static readonly int CNBCollisionBrickLayer = 0x12;
+        public static readonly int CNBTopBorderLayer = 16;
+        public static readonly int CNBTopBrickLayer = 17;
+        public static readonly int CNBCollisionBrickLayer = 18;
         public const string CNBRevivalTimes = "CNBRevivalTimes";
         public const int PNBEachGameNeedEnergy = 3;
         private bool firstStart = true;
