@@ -240,7 +240,7 @@ namespace BelmeRix {
                 this._curUpGradeProcessBrickCount = 0;
                 // Called with zero only to post the progress-change notification after the reset.
                 this.ChangeUpGradeProcess(0, false);
-                Singleton<CNBDataMananger>.Instance.Vitality -= 3;
+                Singleton<CNBDataMananger>.Instance.Vitality -= PNBEachGameNeedEnergy;
             }
         }
 
@@ -327,9 +327,8 @@ namespace BelmeRix {
                 MonoSingleton<CNBBrickLauncher>.Instance.StartLaunch();
                 NotificationCenter.DefaultCenter.PostNotification(this, BelmeRixNotificationConst.OnGameStart);
                 MonoSingleton<CNBBulletLauncher>.Instance.StartFire();
-                // Each game spends PNBEachGameNeedEnergy worth of vitality; the literal 3 here
-                // must match that constant.
-                Singleton<CNBDataMananger>.Instance.Vitality -= 3;
+                // Each game spends PNBEachGameNeedEnergy worth of vitality.
+                Singleton<CNBDataMananger>.Instance.Vitality -= PNBEachGameNeedEnergy;
             }
         }
 
