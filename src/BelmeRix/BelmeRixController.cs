@@ -378,7 +378,7 @@ namespace BelmeRix {
             AssetUtils.AddViewByPrefab(AssetUtils.GetView("BelmeRixView", null, true), base.gameObject, -1);
             Com.LuisPedroFonseca.ProCamera2D.ProCamera2DShake.Instance.OnShakePositionChanged = new Action<Vector2>(this.OnShakePositionChanged);
             this.CurGameMode = MonoSingleton<BelmeRixSetUp>.Instance.CurGameMode;
-            HQSound.PlayMusic("CNBMainBgAudio", 0.6f, true);
+            HQSound.PlayMusic("CNBMainBgAudio", MainBgAudioVolume, true);
         }
 
         /// <summary>
@@ -457,7 +457,7 @@ namespace BelmeRix {
         {
             if (CurGameStatus != BelmeRixStatus.Gaming)
             {
-                HQSound.PlayMusic("CNBMainBgAudio", 0.6f, true);
+                HQSound.PlayMusic("CNBMainBgAudio", MainBgAudioVolume, true);
                 CurGameStatus = BelmeRixStatus.Idle;
                 MonoSingleton<CNBBrickLauncher>.Instance.ClearScene();
                 switch (this.CurGameMode)
