@@ -173,7 +173,7 @@ namespace BelmeRix
         {
             // Phones taller than 2:1 fit 8 Popodino balls per row, others 9. This must run before
             // GetCurLevelPopodinoBricksCount, which reads the value.
-            oneLineMaxPopodinoCount = (float)Screen.height / (float)Screen.width > 2f ? 8 : 9;
+            oneLineMaxPopodinoCount = (float)Screen.height / Screen.width > 2f ? 8 : 9;
             // Scales the screen so its height equals the design height, then expresses the width
             // in design units. For example, a 1080x2340 screen with a design height of 1920 gives
             // a scale of 1.21875 and a border width of about 886.
