@@ -70,7 +70,7 @@ namespace BelmeRix {
                     // the splitting call gets the position in the space the brick lived in.
                     if (rectTransform != null)
                     {
-                        position = (Vector3) rectTransform.anchoredPosition;
+                        position = rectTransform.anchoredPosition;
                     }
                     else
                     {
@@ -582,7 +582,7 @@ namespace BelmeRix {
                 // animation starts once the tip has shown.
                 int animationTime = 2;
                 WindowManager.ShowView("BelmeRixTipView", 10).GetComponent<BelmeRixTipView>().Init("VICTORY", animationTime, false, null);
-                this.LevelUpGrade((float) animationTime);
+                this.LevelUpGrade(animationTime);
                 this._readyToLevelUp = false;
             }
         }
