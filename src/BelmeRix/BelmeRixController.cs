@@ -376,7 +376,7 @@ namespace BelmeRix {
         public void LoadGame()
         {
             AssetUtils.AddViewByPrefab(AssetUtils.GetView("BelmeRixView", null, true), base.gameObject, -1);
-            Com.LuisPedroFonseca.ProCamera2D.ProCamera2DShake.Instance.OnShakePositionChanged = new Action<Vector2>(this.OnShakePositionChanged);
+            Com.LuisPedroFonseca.ProCamera2D.ProCamera2DShake.Instance.OnShakePositionChanged = this.OnShakePositionChanged;
             this.CurGameMode = MonoSingleton<BelmeRixSetUp>.Instance.CurGameMode;
             HQSound.PlayMusic("CNBMainBgAudio", MainBgAudioVolume, true);
         }
@@ -429,7 +429,7 @@ namespace BelmeRix {
                 TrashMan.instance.recycleBinCollection.ForEach(delegate (TrashManRecycleBin bin) {
                     if (BelmeRixDataSetting.PlaneModeBrickPrefabNames.ContainsKey(bin.prefab.name))
                     {
-                        bin.onDespawnedEvent = (Action<GameObject>) Delegate.Combine(bin.onDespawnedEvent, new Action<GameObject>(this.BinOnDespawnedEvent));
+                        bin.onDespawnedEvent += this.BinOnDespawnedEvent;
                     }
                 });
             }
@@ -444,7 +444,7 @@ namespace BelmeRix {
                     {
                         // Delegate.Remove matches by target and method, so a new delegate for the
                         // same method removes the one added in RegisterEvent.
-                        bin.onDespawnedEvent = (Action<GameObject>) Delegate.Remove(bin.onDespawnedEvent, new Action<GameObject>(this.BinOnDespawnedEvent));
+                        bin.onDespawnedEvent -= this.BinOnDespawnedEvent;
                     }
                 });
             }
