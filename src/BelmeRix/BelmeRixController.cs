@@ -94,8 +94,7 @@ namespace BelmeRix {
         {
             // The bonus needs coins this level and either progress at the trigger percent or at
             // least one level-up already done in this session.
-            bool canShow = ((CurUpGradeProcess >= BelmeRixDataSetting.ResultBonusTriggerPercent) || (_curLevelUpTimes > 0)) && (_curLevelCoin > 0);
-            return canShow;
+            return ((CurUpGradeProcess >= BelmeRixDataSetting.ResultBonusTriggerPercent) || (_curLevelUpTimes > 0)) && (_curLevelCoin > 0);
         }
 
         public void ChangeUpGradeProcess(int dealtCount, bool hasBoss = false)
