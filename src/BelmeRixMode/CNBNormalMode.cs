@@ -26,19 +26,19 @@ namespace BelmeRixMode {
             if (_levelBricksList.Count > 0) {
                 _levelBricksList.Clear ();
             }
-            var smBrickSize = data.SmallBricksCount;
-            var mmBrickSize = data.MiddleBricksCount;
-            var lmBrickSize = data.LargeBricksCount;
-            var vmBrickSize = data.VeryLargeBricksCount;
+            var smallBrickCount = data.SmallBricksCount;
+            var middleBrickCount = data.MiddleBricksCount;
+            var largeBrickCount = data.LargeBricksCount;
+            var veryLargeBrickCount = data.VeryLargeBricksCount;
             // The pool holds one split count per brick, 0 to 3. Picking from it at random and
             // removing each pick spends every brick exactly once.
-            MakeRandomGrab (smBrickSize, 0);
-            MakeRandomGrab (mmBrickSize, 1);
-            MakeRandomGrab (lmBrickSize, 2);
-            MakeRandomGrab (vmBrickSize, 3);
+            MakeRandomGrab (smallBrickCount, 0);
+            MakeRandomGrab (middleBrickCount, 1);
+            MakeRandomGrab (largeBrickCount, 2);
+            MakeRandomGrab (veryLargeBrickCount, 3);
             // A brick with split count n breaks into 2^n small bricks. For example, 1 small, 1
             // middle and 1 large give 1 + 2 + 4 = 7.
-            CNBBrickLauncher.Instance.MaxSmallBrickCount = smBrickSize + mmBrickSize * 2 + lmBrickSize * 4 + vmBrickSize * 8;
+            CNBBrickLauncher.Instance.MaxSmallBrickCount = smallBrickCount + middleBrickCount * 2 + largeBrickCount * 4 + veryLargeBrickCount * 8;
             _maxBrickCount = _levelBricksList.Count;
             _curBrickCount = 0;
 
