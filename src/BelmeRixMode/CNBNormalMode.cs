@@ -169,17 +169,17 @@ namespace BelmeRixMode {
                 var leftSplitCount = cnbBrick.LeftSplitCount;
                 if (leftSplitCount > 0) {
                     leftSplitCount--;
-                    float posX = 0, posY = 0;
+                    float speedX = 0, speedY = 0;
                     // The two halves are pushed apart by half the size difference between the
                     // parent and child sizes: the first lands at -delat and the second at +delat
                     // from the original point.
                     var delat = (BelmeRixDataSetting.BrickSizeList[leftSplitCount + 1] - BelmeRixDataSetting.BrickSizeList[leftSplitCount]) / 2f;
                     var speedRadio = BelmeRixDataSetting.BrickSplitInitialSpeed[leftSplitCount] * 1.2f;
-                    posX = BelmeRixDataSetting.BrickBouncingSpeed[0].x;
+                    speedX = BelmeRixDataSetting.BrickBouncingSpeed[0].x;
                     var angleTan = Mathf.Tan (BelmeRixDataSetting.BrickSplitInitialAngle[leftSplitCount] * Mathf.PI / 180);
                     // The vertical speed comes from the split angle, scaled by the child's gravity
                     // relative to the gravity of split level 1.
-                    posY = posX * angleTan * BelmeRixDataSetting.BrickFallDownGravityScale[leftSplitCount + 1] / BelmeRixDataSetting.BrickFallDownGravityScale[1];
+                    speedY = speedX * angleTan * BelmeRixDataSetting.BrickFallDownGravityScale[leftSplitCount + 1] / BelmeRixDataSetting.BrickFallDownGravityScale[1];
                     Loom.QueueOnMainThread (() => {
                         for (int i = 0; i < 2; i++) {
                             GameObject go = TrashMan.spawn (BelmeRixViewConst.Brick, position + new Vector3 (i == 0 ? -delat : delat, 0));
@@ -190,7 +190,7 @@ namespace BelmeRixMode {
                                 InitialNumber = Mathf.Max (curBrickInfo.InitialNumber / 2f, 1f),
                                 SplitCount = leftSplitCount,
                             };
-                            brick.Launch (brickInfo, new Vector2 (i == 0 ? -posX : posX, posY), false, RigidbodyType2D.Dynamic);
+                            brick.Launch (brickInfo, new Vector2 (i == 0 ? -speedX : speedX, speedY), false, RigidbodyType2D.Dynamic);
                         }
                     });
                 } else {
