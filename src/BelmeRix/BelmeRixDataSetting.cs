@@ -177,8 +177,8 @@ namespace BelmeRix
             // Scales the screen so its height equals the design height, then expresses the width
             // in design units. For example, a 1080x2340 screen with a design height of 1920 gives
             // a scale of 1.21875 and a border width of about 886.
-            float mHeightScale = Screen.height / WindowManager.GetDesignResolution().y;
-            ScreenBorderSize = new Vector2(Screen.width / mHeightScale, WindowManager.GetDesignResolution().y);
+            float heightScale = Screen.height / WindowManager.GetDesignResolution().y;
+            ScreenBorderSize = new Vector2(Screen.width / heightScale, WindowManager.GetDesignResolution().y);
 
             var levelBrickCountConfigFileName = Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("DALTALINLevelBricksConfig");
             LevelBrickCountControllDic = CNBLevelBrickCountControllModel.GetLevelBrickCountControllModels(levelBrickCountConfigFileName);
@@ -1002,7 +1002,7 @@ namespace BelmeRix
 
             int total = 0;
             
-            for (int curminerRow = CurLevelPopodinoModeBrickArrangeCountConfig.Row, row = 0; row < curminerRow; row++)
+            for (int rowCount = CurLevelPopodinoModeBrickArrangeCountConfig.Row, row = 0; row < rowCount; row++)
             {
                 int curBallCount = row + 1;
                 // Rows grow by one ball until they reach the row maximum, then wrap. With 9 per
