@@ -236,19 +236,19 @@ namespace BelmeRix
         
         void OnCollisionEnter2D(Collision2D other)
         {
-            var obj = other.gameObject.GetComponent<BelmeRixBaseObject>();
-            if(obj != null)
+            var baseObj = other.gameObject.GetComponent<BelmeRixBaseObject>();
+            if(baseObj != null)
             {
-                if (obj.GameObjectType == BelmeRixObjectType.GunCarriage)
+                if (baseObj.GameObjectType == BelmeRixObjectType.GunCarriage)
                 {
                     AddCoin();
                 }
 
-                if (obj.GameObjectType == BelmeRixObjectType.Border)
+                if (baseObj.GameObjectType == BelmeRixObjectType.Border)
                 {
-                    var box = obj as CNBBorder;
+                    var border = baseObj as CNBBorder;
                     
-                    if (box != null && box.BorderType == CNBBorderType.Bottom)
+                    if (border != null && border.BorderType == CNBBorderType.Bottom)
                     {
                         // Disarms the timeout so a despawned instance cannot trigger the flash
                         // later.
