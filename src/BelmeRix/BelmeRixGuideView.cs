@@ -42,7 +42,7 @@ namespace BelmeRix
             _swipeLeft = swipeLeft;
             // The brick copy is parented under Content, so it appears and hides together with the
             // message and hand.
-            GameObject b = Instantiate(brick, _content.transform, false);
+            GameObject brickCopy = Instantiate(brick, _content.transform, false);
             _guideMessage.GetComponent<Text>().text = "Swipe " + (swipeLeft ? "left" : "right") + " to survive.";
             GameObject charriage = _allObjects["GunCarriage"];
             charriage.GetComponent<Image>().sprite = CNBUtil.CNBSpriteLoadHelper.LoadSprite("StoreView", "cnb_cannon_icon_" + Singleton<CNBData.CNBDataMananger>.Instance.CurrentCannonSkinID);
