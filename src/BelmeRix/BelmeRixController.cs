@@ -122,17 +122,17 @@ namespace BelmeRix {
             foreach (GameObject brickObject in MonoSingleton<CNBBrickLauncher>.Instance.GetAllBrick())
             {
                 CNBBrick brick = brickObject.GetComponent<CNBBrick>();
-                Vector2 anchoredPosition = ((RectTransform) MonoSingleton<CNBGunCarriage>.Instance.gameObject.transform).anchoredPosition;
+                Vector2 gunCarriagePosition = ((RectTransform) MonoSingleton<CNBGunCarriage>.Instance.gameObject.transform).anchoredPosition;
                 Vector2 brickPosition = ((RectTransform) brickObject.transform).anchoredPosition;
                 // The brick's anchored position is shifted up by 357 before the distance is
                 // measured.
                 brickPosition += new Vector2(0f, 357f);
-                float distanceX = Mathf.Abs(anchoredPosition.x - brickPosition.x);
+                float distanceX = Mathf.Abs(gunCarriagePosition.x - brickPosition.x);
                 // Half the brick size for its remaining split count is taken off each axis, so the
                 // distance is roughly gap to edge, not to centre; a negative gap still squares to
                 // a positive value.
                 distanceX -= BelmeRixDataSetting.BrickSizeList[brick.LeftSplitCount] / 2f;
-                float distanceY = Mathf.Abs(brickPosition.y - anchoredPosition.y);
+                float distanceY = Mathf.Abs(brickPosition.y - gunCarriagePosition.y);
                 distanceY -= BelmeRixDataSetting.BrickSizeList[brick.LeftSplitCount] / 2f;
                 float distance = Mathf.Sqrt(Mathf.Pow(distanceX, 2f) + Mathf.Pow(distanceY, 2f));
                 if (((distance < BelmeRixDataSetting.GuideBrickGunCarriageTriggerDistance) && (CurGameStatus == BelmeRixStatus.Gaming)) && (!brick.HasCheckGuide && brick.IsFallingDown))
@@ -142,20 +142,20 @@ namespace BelmeRix {
                     // Marking the brick stops it from triggering the guide again after play
                     // resumes.
                     brick.HasCheckGuide = true;
-                    bool isLeft = anchoredPosition.x < brickPosition.x;
+                    bool isLeft = gunCarriagePosition.x < brickPosition.x;
                     // Near either screen edge the side is forced toward the middle, so a carriage
                     // left of minus a quarter of the border width always gets isLeft false and one
                     // right of plus a quarter gets true.
                     float sideThreshold = BelmeRixDataSetting.ScreenBorderSize.x / 4f;
-                    if (anchoredPosition.x < -sideThreshold)
+                    if (gunCarriagePosition.x < -sideThreshold)
                     {
                         isLeft = false;
                     }
-                    if (anchoredPosition.x > sideThreshold)
+                    if (gunCarriagePosition.x > sideThreshold)
                     {
                         isLeft = true;
                     }
-                    Singleton<CNBTopWindow>.Instance.ShowPlayGameGuide(anchoredPosition, brick.gameObject, isLeft);
+                    Singleton<CNBTopWindow>.Instance.ShowPlayGameGuide(gunCarriagePosition, brick.gameObject, isLeft);
                     break;
                 }
             }
