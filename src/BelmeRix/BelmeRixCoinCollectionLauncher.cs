@@ -80,12 +80,12 @@ namespace BelmeRix
             }
         }
 
-        public void BaseLaunch(Vector2 position, int param = 1)
+        public void BaseLaunch(Vector2 position, int multiple = 1)
         {
-            // A result of 0 falls back to param, so each call drops at least one coin's worth.
-            var totalCoinValue = BelmeRixDataSetting.GetBrickSplitDropCoinTotalValueByPercent(MonoSingleton<CNBBrickLauncher>.Instance.SmallBrickCrashProcess()) * param;
+            // A result of 0 falls back to multiple, so each call drops at least one coin's worth.
+            var totalCoinValue = BelmeRixDataSetting.GetBrickSplitDropCoinTotalValueByPercent(MonoSingleton<CNBBrickLauncher>.Instance.SmallBrickCrashProcess()) * multiple;
 
-            totalCoinValue = totalCoinValue == 0 ? param : totalCoinValue;
+            totalCoinValue = totalCoinValue == 0 ? multiple : totalCoinValue;
             
             Debug.Log("[GameCoinCollectionLauncher] : drop coin :-> " + totalCoinValue);
 
@@ -96,7 +96,7 @@ namespace BelmeRix
             {
                 int forCount, forValue, collectionCount;
 
-                if (param == 1)
+                if (multiple == 1)
                 {
                     forCount = totalCoinValue / _coinValueList[i];
                     // When the total is below the denomination, one coin carries the whole total;
