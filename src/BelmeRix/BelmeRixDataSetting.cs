@@ -644,7 +644,7 @@ namespace BelmeRix
                     // and 2 select the first type and 3 selects the second. When the total is 0,
                     // grab is 0, nothing is selected and the result is 0 coins.
                     int grab = random.Next(0, curLevelTotalDropCoinDesity);
-                    int temp = 0;
+                    int densitySum = 0;
                     foreach (KeyValuePair<int, DALTALINBrickSplitDropCoinTypeModel> item in MeetRequirementsDropCoinTypeModels)
                     {
                         DALTALINBrickSplitDropCoinTypeModel typeModel = item.Value;
@@ -652,8 +652,8 @@ namespace BelmeRix
                         // never exceeds the max formula.
                         var drops = Mathf.Min(typeModel.DropCountMinBase + coinLevelValue * typeModel.DropCountMinMagnification, typeModel.DropCountMaxBase + coinLevelValue * typeModel.DropCountMaxMagnification);
                         int curStageDensity = GetDropCoinTypeCurStageDensity(typeModel.ID, model);
-                        temp += curStageDensity;
-                        if (grab < temp)
+                        densitySum += curStageDensity;
+                        if (grab < densitySum)
                         {
                             coins = drops;
                             break;
