@@ -57,7 +57,7 @@ namespace BelmeRix {
         /// Despawn hook for plane-mode brick prefabs; it only acts while gaming or in the guide, so
         /// bricks cleared by a reset or level change add no blast stats and spawn no splits.
         /// </summary>
-        private void BinOnDespawnedEvent(GameObject obj)
+        private void BinOnDespawnedEvent(GameObject brickObject)
         {
             // This locks a fresh object each call, so no two calls ever share the lock.
             lock (new object())
@@ -65,7 +65,7 @@ namespace BelmeRix {
                 if ((CurGameStatus == BelmeRixStatus.Gaming) || (CurGameStatus == BelmeRixStatus.Guide))
                 {
                     Vector3 position;
-                    RectTransform rectTransform = obj.transform as RectTransform;
+                    RectTransform rectTransform = brickObject.transform as RectTransform;
                     // UI bricks report their anchored position and others their local position, so
                     // the splitting call gets the position in the space the brick lived in.
                     if (rectTransform != null)
@@ -74,9 +74,9 @@ namespace BelmeRix {
                     }
                     else
                     {
-                        position = obj.transform.localPosition;
+                        position = brickObject.transform.localPosition;
                     }
-                    CNBBrickBase brick = obj.GetComponent<CNBBrickBase>();
+                    CNBBrickBase brick = brickObject.GetComponent<CNBBrickBase>();
                     if (brick != null)
                     {
                         Singleton<EventLogger>.Instance.LogEvent("ball_blast", "size", brick.CurBrickInfo.BrickSize.ToString(), null);
