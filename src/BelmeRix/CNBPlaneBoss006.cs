@@ -89,7 +89,7 @@ namespace BelmeRix
 		{
 			// Half of 45 degrees: angles (1+2i)*baseAngle for i = 0..7 give 22.5, 67.5, ... 337.5
 			// degrees, eight shots evenly around the circle.
-			float baseAngle = 0.3926991f;
+			float baseAngle = 22.5f * Mathf.Deg2Rad;
 			// One coin flip per volley, so every ball in it is either normal or stone.
 			bool isNormal = rand.Next(2) == 0;
 			for (int j = 0; j < 2; j++)
@@ -105,7 +105,7 @@ namespace BelmeRix
 		private IEnumerator Skill7(Vector2 startPosition)
 		{
 			// Half of 30 degrees: twelve shots at 15, 45, ... 345 degrees cover the full circle.
-			float baseAngle = 0.2617994f;
+			float baseAngle = 15f * Mathf.Deg2Rad;
 			// About one frame at 30 fps between shots, so the twelve balls come out as a spinning
 			// sweep.
 			float waitSeconds = 0.033333335f;
