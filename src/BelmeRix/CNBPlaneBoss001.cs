@@ -210,7 +210,7 @@ namespace BelmeRix {
             var baseAngle = 15f * Mathf.Deg2Rad;
             // About one thirtieth of a second between bricks, so the 12-brick ring sweeps around
             // in about 0.4s.
-            var waitSeconds = 0.033333335f;
+            var waitSeconds = 1f / 30;
             for (var i = 0; i < 2; i++) {
                 for (var a = 0; a < 12; a++) {
                     LaunchNormalBrick(startPosition, BelmeRixDataSetting.GetSinglePlaneScoreByPart(basePart), 1, 100, new Vector2(baseBulletSpeed * Mathf.Sin((1 + a * 2) * baseAngle), baseBulletSpeed * Mathf.Cos((1 + a * 2) * baseAngle)), RigidbodyType2D.Kinematic);

@@ -78,7 +78,7 @@ namespace BelmeRix {
 
         private IEnumerator Skill7(Vector2 startPosition) {
             var baseAngle = 15f * Mathf.Deg2Rad;
-            var waitSeconds = 0.033333335f;
+            var waitSeconds = 1f / 30;
             for (var i = 0; i < 2; i++) {
                 for (var a = 0; a < 12; a++) {
                     // Each brick in the ring rolls separately for golden.

@@ -108,7 +108,7 @@ namespace BelmeRix
 			float baseAngle = 15f * Mathf.Deg2Rad;
 			// About one frame at 30 fps between shots, so the twelve balls come out as a spinning
 			// sweep.
-			float waitSeconds = 0.033333335f;
+			float waitSeconds = 1f / 30;
 			bool isNormal = rand.Next(2) == 0;
 			for (int j = 0; j < 2; j++)
 			{
