@@ -94,8 +94,8 @@ namespace BelmeRix
         {
             // The x range is kept inside the screen so the whole boss stays visible. The y range
             // runs from a tenth to a quarter of the screen height.
-            Vector2 vector2 = new Vector2(rand.Next((int)minX + 1, (int)maxX), rand.Next((int)(screenSize.y / 10), (int)(screenSize.y / 4)));
-            this.transform.DOLocalMove(vector2, 1);
+            Vector2 randomPoint = new Vector2(rand.Next((int)minX + 1, (int)maxX), rand.Next((int)(screenSize.y / 10), (int)(screenSize.y / 4)));
+            this.transform.DOLocalMove(randomPoint, 1);
         }
 
         protected override bool CheckSplit()
@@ -238,7 +238,7 @@ namespace BelmeRix
             }
         }
 
-        protected void LaunchNormalBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2, RigidbodyType2D rbType = RigidbodyType2D.Dynamic)
+        protected void LaunchNormalBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed, RigidbodyType2D rbType = RigidbodyType2D.Dynamic)
         {
             GameObject prefab = TrashMan.spawn(BelmeRixViewConst.PlaneBrick, position);
             // Worldspace positioning is dropped, so the spawn position is treated as local to the
@@ -252,7 +252,7 @@ namespace BelmeRix
                     SplitCount = splitCount,
                     BrickSizeNum = brickSize,
                     NoLoop = true,
-                }, vector2, rbType: rbType);
+                }, initialSpeed, rbType: rbType);
         }
         public override void ChangeNumberColor(Color changeColor, bool needChangeImmediately = true)
         {

@@ -306,17 +306,17 @@ namespace BelmeRix {
             }
         }
 
-        private void LaunchBrick(bool isNormal, Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2, RigidbodyType2D rbType = RigidbodyType2D.Dynamic) {
+        private void LaunchBrick(bool isNormal, Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed, RigidbodyType2D rbType = RigidbodyType2D.Dynamic) {
             if (isNormal) {
                 LaunchNormalBrick(position, initialNumber, splitCount, brickSize,
-                vector2, rbType);
+                initialSpeed, rbType);
             } else {
                 LaunchStoneBrick(position, initialNumber, splitCount, brickSize,
-               vector2);
+               initialSpeed);
             }
         }
 
-        private void LaunchStoneBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2) {
+        private void LaunchStoneBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed) {
             var mold = TrashMan.spawn(BelmeRixViewConst.PlaneStoneBrick, position);
 
             mold.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.transform, false);
@@ -331,7 +331,7 @@ namespace BelmeRix {
             };
             // Stone bricks always launch Kinematic, and the ones from Skill2/3/4 are always size
             // 100, whatever rbType or brickSize the caller passes.
-            cnbBrickBase.Launch(initialData, vector2, false, RigidbodyType2D.Kinematic);
+            cnbBrickBase.Launch(initialData, initialSpeed, false, RigidbodyType2D.Kinematic);
         }
     }
 }

@@ -117,18 +117,18 @@ namespace BelmeRix {
         }
 
 
-        private void LaunchBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2, RigidbodyType2D rbType = RigidbodyType2D.Dynamic) {
+        private void LaunchBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed, RigidbodyType2D rbType = RigidbodyType2D.Dynamic) {
             // Next(10) != 0: nine in ten normal, one in ten golden.
             if (rand.Next(10) != 0) {
                 LaunchNormalBrick(position, initialNumber, splitCount, brickSize,
-                vector2, rbType);
+                initialSpeed, rbType);
             } else {
                 LaunchGoldenBrick(position, initialNumber, splitCount, brickSize,
-               vector2);
+               initialSpeed);
             }
         }
 
-        private void LaunchGoldenBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2) {
+        private void LaunchGoldenBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed) {
             var mold = TrashMan.spawn(BelmeRixViewConst.PlaneGoldenBrick, position);
 
             mold.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.transform, false);
@@ -142,7 +142,7 @@ namespace BelmeRix {
                 BrickSizeNum = brickSize // ***方块尺寸，时刻保持为100方便计算和外层容器resize
             };
             // Golden bricks are always Kinematic whatever rbType the caller passes.
-            cnbBrickBase.Launch(initialData, vector2, false, RigidbodyType2D.Kinematic);
+            cnbBrickBase.Launch(initialData, initialSpeed, false, RigidbodyType2D.Kinematic);
         }
     }
 }

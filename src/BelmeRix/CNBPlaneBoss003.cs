@@ -146,20 +146,20 @@ namespace BelmeRix
         /// isNormal picks the brick kind; rbType only reaches normal bricks, since defence bricks
         /// are always Kinematic.
         /// </summary>
-        void LaunchBrick(bool isNormal, Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2
+        void LaunchBrick(bool isNormal, Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed
             , RigidbodyType2D rbType = RigidbodyType2D.Dynamic)
         {
             if (isNormal)
             {
-                LaunchNormalBrick(position, initialNumber, splitCount, brickSize, vector2, rbType);
+                LaunchNormalBrick(position, initialNumber, splitCount, brickSize, initialSpeed, rbType);
             }
             else
             {
-                LaunchDefenseBrick(position, initialNumber, splitCount, brickSize, vector2);
+                LaunchDefenseBrick(position, initialNumber, splitCount, brickSize, initialSpeed);
             }
         }
         
-        void LaunchDefenseBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector)
+        void LaunchDefenseBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed)
         {
             var brick = TrashMan.spawn(BelmeRixViewConst.PlaneDefenseBrick, position, default(Quaternion));
             // Passing false keeps the spawn position as a local position under the launcher, so
@@ -172,7 +172,7 @@ namespace BelmeRix
                 SplitCount = splitCount,
                 PlaneBrickTypeType = CNBRoot.CNBBrickBase.CNBPlaneBrickType.Defense,
                 BrickSizeNum = brickSize
-            }, vector, false, RigidbodyType2D.Kinematic);
+            }, initialSpeed, false, RigidbodyType2D.Kinematic);
         }
     }
 }

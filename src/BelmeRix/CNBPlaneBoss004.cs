@@ -149,21 +149,21 @@ namespace BelmeRix
             }
         }
         
-        void LaunchBrick(bool isNormal, Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2
+        void LaunchBrick(bool isNormal, Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed
             , RigidbodyType2D rbType = RigidbodyType2D.Dynamic)
         {
             if (isNormal)
             {
-                LaunchNormalBrick(position, initialNumber, splitCount, brickSize, vector2, rbType);
+                LaunchNormalBrick(position, initialNumber, splitCount, brickSize, initialSpeed, rbType);
             }
             else
             {
                 // Non-normal bricks here use the unknown brick prefab, launched as Stone type.
-                LaunchUnknownBrick(position, initialNumber, splitCount, brickSize, vector2);
+                LaunchUnknownBrick(position, initialNumber, splitCount, brickSize, initialSpeed);
             }
         }
         
-        void LaunchUnknownBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector)
+        void LaunchUnknownBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed)
         {
             var brick = TrashMan.spawn(BelmeRixViewConst.PlaneUnknownBrick, position, default(Quaternion));
             brick.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.transform, false);
@@ -174,7 +174,7 @@ namespace BelmeRix
                 SplitCount = splitCount,
                 PlaneBrickTypeType = CNBRoot.CNBBrickBase.CNBPlaneBrickType.Stone,
                 BrickSizeNum = brickSize
-            }, vector, false, RigidbodyType2D.Kinematic);
+            }, initialSpeed, false, RigidbodyType2D.Kinematic);
         }
     }
 }

@@ -121,7 +121,7 @@ namespace BelmeRix
             _rb.velocity = new Vector2(0, 0);
         }
         
-        void LaunchIceBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector)
+        void LaunchIceBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed)
         {
             // Ice bricks are always Kinematic, since this path takes no body type argument.
             var brick = TrashMan.spawn(BelmeRixViewConst.PlaneIceBrick, position, default(Quaternion));
@@ -133,7 +133,7 @@ namespace BelmeRix
                 SplitCount = splitCount,
                 PlaneBrickTypeType = CNBRoot.CNBBrickBase.CNBPlaneBrickType.Ice,
                 BrickSizeNum = brickSize
-            }, vector, false, RigidbodyType2D.Kinematic);
+            }, initialSpeed, false, RigidbodyType2D.Kinematic);
         }
     }
 }

@@ -146,22 +146,22 @@ namespace BelmeRix
 			DOTween.Sequence().Append(base.transform.DOLocalMoveY(-screenSize.y / 2f + 300f, 0.2f)).AppendInterval(1f).Append(base.transform.DOLocalMoveY(base.transform.localPosition.y, 1f));
 		}
 
-		private void LaunchBrick(bool isNormal, Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2, RigidbodyType2D rbType = RigidbodyType2D.Dynamic)
+		private void LaunchBrick(bool isNormal, Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed, RigidbodyType2D rbType = RigidbodyType2D.Dynamic)
 		{
 			if (isNormal)
 			{
-				LaunchNormalBrick(position, initialNumber, splitCount, brickSize, vector2, rbType);
+				LaunchNormalBrick(position, initialNumber, splitCount, brickSize, initialSpeed, rbType);
 			}
 			else
 			{
-				LaunchStoneBrick(position, initialNumber, splitCount, brickSize, vector2);
+				LaunchStoneBrick(position, initialNumber, splitCount, brickSize, initialSpeed);
 			}
 		}
 
 		/// <summary>
 		/// Stone balls ignore brickSize and rbType: they are always 100 units and kinematic.
 		/// </summary>
-		private void LaunchStoneBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2)
+		private void LaunchStoneBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed)
 		{
 			GameObject gameObject = TrashMan.spawn(BelmeRixViewConst.PlaneStoneBrick, position, default(Quaternion));
 			gameObject.transform.SetParent(CNBBrickLauncher.Instance.transform, false);
@@ -172,7 +172,7 @@ namespace BelmeRix
 				SplitCount = splitCount,
 				PlaneBrickTypeType = CNBBrickBase.CNBPlaneBrickType.Stone,
 				BrickSizeNum = 100
-			}, vector2, outLaunch: false, RigidbodyType2D.Kinematic);
+			}, initialSpeed, outLaunch: false, RigidbodyType2D.Kinematic);
 		}
 	}
 }
