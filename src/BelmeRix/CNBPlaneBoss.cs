@@ -240,11 +240,11 @@ namespace BelmeRix
 
         protected void LaunchNormalBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed, RigidbodyType2D rbType = RigidbodyType2D.Dynamic)
         {
-            GameObject prefab = TrashMan.spawn(BelmeRixViewConst.PlaneBrick, position);
+            GameObject brick = TrashMan.spawn(BelmeRixViewConst.PlaneBrick, position);
             // Worldspace positioning is dropped, so the spawn position is treated as local to the
             // brick launcher.
-            prefab.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.transform, false);
-            prefab.GetComponent<CNBPlaneBrick>().Launch(
+            brick.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.transform, false);
+            brick.GetComponent<CNBPlaneBrick>().Launch(
                 new CNBRoot.CNBBrickBase.CNBBrickBaseInfo()
                 {
                     BrickType = rand.Next(0, 2) == 0 ? CNBRoot.CNBBrickBase.CNBBrickType.PlaneNormal : CNBRoot.CNBBrickBase.CNBBrickType.PlaneNormalVertical,

@@ -317,10 +317,10 @@ namespace BelmeRix {
         }
 
         private void LaunchStoneBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed) {
-            var mold = TrashMan.spawn(BelmeRixViewConst.PlaneStoneBrick, position);
+            var brick = TrashMan.spawn(BelmeRixViewConst.PlaneStoneBrick, position);
 
-            mold.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.transform, false);
-            var cnbBrickBase = mold.GetComponent<CNBPlaneBrick>();
+            brick.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.transform, false);
+            var cnbBrickBase = brick.GetComponent<CNBPlaneBrick>();
 
             var initialData = new CNBRoot.CNBBrickBase.CNBBrickBaseInfo() {
                 BrickType = CNBRoot.CNBBrickBase.CNBBrickType.Ball,

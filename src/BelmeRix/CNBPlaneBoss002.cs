@@ -129,10 +129,10 @@ namespace BelmeRix {
         }
 
         private void LaunchGoldenBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed) {
-            var mold = TrashMan.spawn(BelmeRixViewConst.PlaneGoldenBrick, position);
+            var brick = TrashMan.spawn(BelmeRixViewConst.PlaneGoldenBrick, position);
 
-            mold.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.transform, false);
-            var cnbBrickBase = mold.GetComponent<CNBPlaneBrick>();
+            brick.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.transform, false);
+            var cnbBrickBase = brick.GetComponent<CNBPlaneBrick>();
 
             var initialData = new CNBRoot.CNBBrickBase.CNBBrickBaseInfo() {
                 BrickType = CNBRoot.CNBBrickBase.CNBBrickType.Diamond,

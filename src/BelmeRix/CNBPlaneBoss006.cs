@@ -163,9 +163,9 @@ namespace BelmeRix
 		/// </summary>
 		private void LaunchStoneBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed)
 		{
-			GameObject gameObject = TrashMan.spawn(BelmeRixViewConst.PlaneStoneBrick, position, default(Quaternion));
-			gameObject.transform.SetParent(CNBBrickLauncher.Instance.transform, false);
-			gameObject.GetComponent<CNBPlaneBrick>().Launch(new CNBBrickBase.CNBBrickBaseInfo
+			GameObject brick = TrashMan.spawn(BelmeRixViewConst.PlaneStoneBrick, position, default(Quaternion));
+			brick.transform.SetParent(CNBBrickLauncher.Instance.transform, false);
+			brick.GetComponent<CNBPlaneBrick>().Launch(new CNBBrickBase.CNBBrickBaseInfo
 			{
 				BrickType = CNBBrickBase.CNBBrickType.Ball,
 				InitialNumber = initialNumber,
