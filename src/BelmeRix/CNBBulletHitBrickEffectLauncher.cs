@@ -34,11 +34,11 @@ namespace BelmeRix
                 // direction.
                 hitPosition = new Vector2(hitPosition.x, hitPosition.y - 380);
                 
-                GameObject gameObject = TrashMan.spawn(BelmeRixViewConst.BulletHitBrickEffect, hitPosition);
-                gameObject.transform.SetParent(this.transform, false);
-                gameObject.transform.Rotate(Vector3.forward * (angle - 45));
+                GameObject effect = TrashMan.spawn(BelmeRixViewConst.BulletHitBrickEffect, hitPosition);
+                effect.transform.SetParent(this.transform, false);
+                effect.transform.Rotate(Vector3.forward * (angle - 45));
                 // The hit colour argument is ignored here, so brick hits are always white.
-                gameObject.GetComponent<CNBBulletHitBrickEffect>().Launch(Color.white, size);
+                effect.GetComponent<CNBBulletHitBrickEffect>().Launch(Color.white, size);
             }
         }
         public void LaunchBulletHitBossEffect(Vector3 hitPosition, Vector3 brickPosition, CNBBrickBase.CNBBrickSize size, Color color, string index)
@@ -58,10 +58,10 @@ namespace BelmeRix
                 
                 // The prefab name is BulletHitBossEffect with index appended, so every index value
                 // needs a pooled prefab of that name.
-                GameObject gameObject = TrashMan.spawn(BelmeRixViewConst.BulletHitBossEffect+index, brickPosition);
-                gameObject.transform.SetParent(this.transform, false);
-                gameObject.transform.Rotate(Vector3.forward * (angle - 45));
-                gameObject.GetComponent<CNBBulletHitBrickEffect>().Launch(color, size);
+                GameObject effect = TrashMan.spawn(BelmeRixViewConst.BulletHitBossEffect+index, brickPosition);
+                effect.transform.SetParent(this.transform, false);
+                effect.transform.Rotate(Vector3.forward * (angle - 45));
+                effect.GetComponent<CNBBulletHitBrickEffect>().Launch(color, size);
             }
         }
     }

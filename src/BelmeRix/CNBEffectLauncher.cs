@@ -26,15 +26,15 @@ namespace BelmeRix
             // otherwise.
             if (CNBSkinManager.Instance.BGIsBlack(CNBDataMananger.Instance.CurrentMapSkinID))
             {
-                GameObject gameObject = TrashMan.spawn(BelmeRixViewConst.BrickSplitWhiteEffect, position);
-                gameObject.transform.SetParent(this.transform, false);
-                gameObject.GetComponent<CNBBrickSplitBlackWhiteEffect>().Launch(size);
+                GameObject effect = TrashMan.spawn(BelmeRixViewConst.BrickSplitWhiteEffect, position);
+                effect.transform.SetParent(this.transform, false);
+                effect.GetComponent<CNBBrickSplitBlackWhiteEffect>().Launch(size);
             }
             else
             {
-                GameObject gameObject = TrashMan.spawn(BelmeRixViewConst.BrickSplitBlackEffect, position);
-                gameObject.transform.SetParent(this.transform, false);
-                gameObject.GetComponent<CNBBrickSplitBlackWhiteEffect>().Launch(size);
+                GameObject effect = TrashMan.spawn(BelmeRixViewConst.BrickSplitBlackEffect, position);
+                effect.transform.SetParent(this.transform, false);
+                effect.GetComponent<CNBBrickSplitBlackWhiteEffect>().Launch(size);
             }
             
         }
@@ -47,8 +47,8 @@ namespace BelmeRix
         /// <param name="color">棒棒糖的颜色</param>
         public void LaunchBulletHitBrickEffect(Vector3 hitPosition, Vector3 brickPosition, CNBBrickBase.CNBBrickSize size, Color color)
         {
-            GameObject gameObject = TrashMan.spawn(BelmeRixViewConst.BulletHitBrickEffect, brickPosition);
-            gameObject.transform.SetParent(this.transform, false);
+            GameObject effect = TrashMan.spawn(BelmeRixViewConst.BulletHitBrickEffect, brickPosition);
+            effect.transform.SetParent(this.transform, false);
             // Same angle maths as CNBBulletHitBrickEffectLauncher, but spawned at the brick with
             // no throttling.
             Vector3 dir = (hitPosition + Vector3.down*420 - brickPosition).normalized;
@@ -57,8 +57,8 @@ namespace BelmeRix
             {
                 angle = angle - 180;
             }
-            gameObject.transform.Rotate(Vector3.forward * (angle - 45));
-            gameObject.GetComponent<CNBBulletHitBrickEffect>().Launch(color, size);
+            effect.transform.Rotate(Vector3.forward * (angle - 45));
+            effect.GetComponent<CNBBulletHitBrickEffect>().Launch(color, size);
         }
 
         //从发生位置直接掉落到地面上
@@ -71,9 +71,9 @@ namespace BelmeRix
 
         public void LaunchBombToolEffect(Vector3 position)
         {
-            GameObject gameObject = TrashMan.spawn(BelmeRixViewConst.BombToolEffect, position);
-            gameObject.transform.SetParent(this.transform, false);
-            gameObject.GetComponent<ParticleSystem>().Play();
+            GameObject effect = TrashMan.spawn(BelmeRixViewConst.BombToolEffect, position);
+            effect.transform.SetParent(this.transform, false);
+            effect.GetComponent<ParticleSystem>().Play();
         }
 
 
