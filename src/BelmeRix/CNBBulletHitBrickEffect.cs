@@ -19,8 +19,8 @@ namespace BelmeRix
         /// </summary>
         public void Launch(Color color, CNBBrickBase.CNBBrickSize size)
         {
-            var main = this.GetComponent<ParticleSystem>();
-            main.startColor = color;
+            var particle = this.GetComponent<ParticleSystem>();
+            particle.startColor = color;
             switch (size)
             {
                 case CNBBrickBase.CNBBrickSize.S:
