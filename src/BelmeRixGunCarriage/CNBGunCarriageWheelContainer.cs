@@ -19,7 +19,7 @@ namespace BelmeRixGunCarriage
 
 
 
-        private float _newAngleList;
+        private float _targetAngle;
         float _smoothTime = 0.4f;
         float _curVelocity;
         bool _needRotateSmooth = false;
@@ -90,7 +90,7 @@ namespace BelmeRixGunCarriage
                 // and distance 10 give 10*360/(π*40), about 28.6°.
                 float deltaAngle = deltaDistance * 360 / (Mathf.PI * ((RectTransform)child.transform).sizeDelta.x);
                 // Only the first child sets the target angle; Update turns all children with it.
-                _newAngleList = child.transform.localEulerAngles.z - deltaAngle;
+                _targetAngle = child.transform.localEulerAngles.z - deltaAngle;
 
                 _newAngle = child.transform.localEulerAngles.z;
             }
@@ -277,10 +277,10 @@ namespace BelmeRixGunCarriage
             if (!_needRotateSmooth)
                 return;
             // Stops turning once within 1° of the target, so small steps cause no rotation.
-            if (Mathf.Abs(_newAngle - _newAngleList) > 1f)
+            if (Mathf.Abs(_newAngle - _targetAngle) > 1f)
             {
                 float lastAngle = _newAngle;
-                _newAngle = Mathf.SmoothDamp(_newAngle, _newAngleList, ref _curVelocity, _smoothTime);
+                _newAngle = Mathf.SmoothDamp(_newAngle, _targetAngle, ref _curVelocity, _smoothTime);
 
                 for (int i = 0; i < this.transform.childCount; i++)
                 {
