@@ -44,7 +44,7 @@ namespace BelmeRixGunCarriage
 
             // Added here because Invincible fades this CanvasGroup; GetComponent there would find
             // nothing without it.
-            var canvasGroup = gameObject.AddComponent<CanvasGroup>();
+            gameObject.AddComponent<CanvasGroup>();
 
             _shield=_allObjects["Shield"];
     }
