@@ -210,7 +210,7 @@ namespace BelmeRix {
             var baseAngle = 15f * Mathf.Deg2Rad;
             // About one thirtieth of a second between bricks, so the 12-brick ring sweeps around
             // in about 0.4s.
-            var waitSeconds = 0.033333335f;
+            var waitSeconds = 1f / 30;
             for (var i = 0; i < 2; i++) {
                 for (var a = 0; a < 12; a++) {
                     LaunchNormalBrick(startPosition, BelmeRixDataSetting.GetSinglePlaneScoreByPart(basePart), 1, 100, new Vector2(baseBulletSpeed * Mathf.Sin((1 + a * 2) * baseAngle), baseBulletSpeed * Mathf.Cos((1 + a * 2) * baseAngle)), RigidbodyType2D.Kinematic);
@@ -306,21 +306,21 @@ namespace BelmeRix {
             }
         }
 
-        private void LaunchBrick(bool isNormal, Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2, RigidbodyType2D rbType = RigidbodyType2D.Dynamic) {
+        private void LaunchBrick(bool isNormal, Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed, RigidbodyType2D rbType = RigidbodyType2D.Dynamic) {
             if (isNormal) {
                 LaunchNormalBrick(position, initialNumber, splitCount, brickSize,
-                vector2, rbType);
+                initialSpeed, rbType);
             } else {
                 LaunchStoneBrick(position, initialNumber, splitCount, brickSize,
-               vector2);
+               initialSpeed);
             }
         }
 
-        private void LaunchStoneBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2) {
-            var mold = TrashMan.spawn(BelmeRixViewConst.PlaneStoneBrick, position);
+        private void LaunchStoneBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed) {
+            var brick = TrashMan.spawn(BelmeRixViewConst.PlaneStoneBrick, position);
 
-            mold.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.transform, false);
-            var cnbBrickBase = mold.GetComponent<CNBPlaneBrick>();
+            brick.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.transform, false);
+            var cnbBrickBase = brick.GetComponent<CNBPlaneBrick>();
 
             var initialData = new CNBRoot.CNBBrickBase.CNBBrickBaseInfo() {
                 BrickType = CNBRoot.CNBBrickBase.CNBBrickType.Ball,
@@ -331,7 +331,7 @@ namespace BelmeRix {
             };
             // Stone bricks always launch Kinematic, and the ones from Skill2/3/4 are always size
             // 100, whatever rbType or brickSize the caller passes.
-            cnbBrickBase.Launch(initialData, vector2, false, RigidbodyType2D.Kinematic);
+            cnbBrickBase.Launch(initialData, initialSpeed, false, RigidbodyType2D.Kinematic);
         }
     }
 }

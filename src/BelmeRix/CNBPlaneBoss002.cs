@@ -78,7 +78,7 @@ namespace BelmeRix {
 
         private IEnumerator Skill7(Vector2 startPosition) {
             var baseAngle = 15f * Mathf.Deg2Rad;
-            var waitSeconds = 0.033333335f;
+            var waitSeconds = 1f / 30;
             for (var i = 0; i < 2; i++) {
                 for (var a = 0; a < 12; a++) {
                     // Each brick in the ring rolls separately for golden.
@@ -117,22 +117,22 @@ namespace BelmeRix {
         }
 
 
-        private void LaunchBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2, RigidbodyType2D rbType = RigidbodyType2D.Dynamic) {
+        private void LaunchBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed, RigidbodyType2D rbType = RigidbodyType2D.Dynamic) {
             // Next(10) != 0: nine in ten normal, one in ten golden.
             if (rand.Next(10) != 0) {
                 LaunchNormalBrick(position, initialNumber, splitCount, brickSize,
-                vector2, rbType);
+                initialSpeed, rbType);
             } else {
                 LaunchGoldenBrick(position, initialNumber, splitCount, brickSize,
-               vector2);
+               initialSpeed);
             }
         }
 
-        private void LaunchGoldenBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2) {
-            var mold = TrashMan.spawn(BelmeRixViewConst.PlaneGoldenBrick, position);
+        private void LaunchGoldenBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed) {
+            var brick = TrashMan.spawn(BelmeRixViewConst.PlaneGoldenBrick, position);
 
-            mold.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.transform, false);
-            var cnbBrickBase = mold.GetComponent<CNBPlaneBrick>();
+            brick.transform.SetParent(MonoSingleton<CNBBrickLauncher>.Instance.transform, false);
+            var cnbBrickBase = brick.GetComponent<CNBPlaneBrick>();
 
             var initialData = new CNBRoot.CNBBrickBase.CNBBrickBaseInfo() {
                 BrickType = CNBRoot.CNBBrickBase.CNBBrickType.Diamond,
@@ -142,7 +142,7 @@ namespace BelmeRix {
                 BrickSizeNum = brickSize // ***方块尺寸，时刻保持为100方便计算和外层容器resize
             };
             // Golden bricks are always Kinematic whatever rbType the caller passes.
-            cnbBrickBase.Launch(initialData, vector2, false, RigidbodyType2D.Kinematic);
+            cnbBrickBase.Launch(initialData, initialSpeed, false, RigidbodyType2D.Kinematic);
         }
     }
 }

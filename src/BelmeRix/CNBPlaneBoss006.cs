@@ -89,7 +89,7 @@ namespace BelmeRix
 		{
 			// Half of 45 degrees: angles (1+2i)*baseAngle for i = 0..7 give 22.5, 67.5, ... 337.5
 			// degrees, eight shots evenly around the circle.
-			float baseAngle = 0.3926991f;
+			float baseAngle = 22.5f * Mathf.Deg2Rad;
 			// One coin flip per volley, so every ball in it is either normal or stone.
 			bool isNormal = rand.Next(2) == 0;
 			for (int j = 0; j < 2; j++)
@@ -105,10 +105,10 @@ namespace BelmeRix
 		private IEnumerator Skill7(Vector2 startPosition)
 		{
 			// Half of 30 degrees: twelve shots at 15, 45, ... 345 degrees cover the full circle.
-			float baseAngle = 0.2617994f;
+			float baseAngle = 15f * Mathf.Deg2Rad;
 			// About one frame at 30 fps between shots, so the twelve balls come out as a spinning
 			// sweep.
-			float waitSeconds = 0.033333335f;
+			float waitSeconds = 1f / 30;
 			bool isNormal = rand.Next(2) == 0;
 			for (int j = 0; j < 2; j++)
 			{
@@ -146,33 +146,33 @@ namespace BelmeRix
 			DOTween.Sequence().Append(base.transform.DOLocalMoveY(-screenSize.y / 2f + 300f, 0.2f)).AppendInterval(1f).Append(base.transform.DOLocalMoveY(base.transform.localPosition.y, 1f));
 		}
 
-		private void LaunchBrick(bool isNormal, Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2, RigidbodyType2D rbType = RigidbodyType2D.Dynamic)
+		private void LaunchBrick(bool isNormal, Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed, RigidbodyType2D rbType = RigidbodyType2D.Dynamic)
 		{
 			if (isNormal)
 			{
-				LaunchNormalBrick(position, initialNumber, splitCount, brickSize, vector2, rbType);
+				LaunchNormalBrick(position, initialNumber, splitCount, brickSize, initialSpeed, rbType);
 			}
 			else
 			{
-				LaunchStoneBrick(position, initialNumber, splitCount, brickSize, vector2);
+				LaunchStoneBrick(position, initialNumber, splitCount, brickSize, initialSpeed);
 			}
 		}
 
 		/// <summary>
 		/// Stone balls ignore brickSize and rbType: they are always 100 units and kinematic.
 		/// </summary>
-		private void LaunchStoneBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 vector2)
+		private void LaunchStoneBrick(Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed)
 		{
-			GameObject gameObject = TrashMan.spawn(BelmeRixViewConst.PlaneStoneBrick, position, default(Quaternion));
-			gameObject.transform.SetParent(CNBBrickLauncher.Instance.transform, false);
-			gameObject.GetComponent<CNBPlaneBrick>().Launch(new CNBBrickBase.CNBBrickBaseInfo
+			GameObject brick = TrashMan.spawn(BelmeRixViewConst.PlaneStoneBrick, position, default(Quaternion));
+			brick.transform.SetParent(CNBBrickLauncher.Instance.transform, false);
+			brick.GetComponent<CNBPlaneBrick>().Launch(new CNBBrickBase.CNBBrickBaseInfo
 			{
 				BrickType = CNBBrickBase.CNBBrickType.Ball,
 				InitialNumber = initialNumber,
 				SplitCount = splitCount,
 				PlaneBrickTypeType = CNBBrickBase.CNBPlaneBrickType.Stone,
 				BrickSizeNum = 100
-			}, vector2, outLaunch: false, RigidbodyType2D.Kinematic);
+			}, initialSpeed, outLaunch: false, RigidbodyType2D.Kinematic);
 		}
 	}
 }
