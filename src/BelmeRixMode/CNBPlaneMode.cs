@@ -575,8 +575,8 @@ namespace BelmeRixMode
 
             // The brick falls at an angle of up to 45 degrees either side of straight down, at the
             // speed for its size. The factor scales degrees for Mathf.Sin and Mathf.Cos.
-            vector2.x = Mathf.Sin((float) 0.0174532923847 * randomDeg) * downSpeedByPart;
-            vector2.y = -Mathf.Cos((float) 0.0174532923847 * randomDeg) * downSpeedByPart;
+            vector2.x = Mathf.Sin(Mathf.Deg2Rad * randomDeg) * downSpeedByPart;
+            vector2.y = -Mathf.Cos(Mathf.Deg2Rad * randomDeg) * downSpeedByPart;
 
             // A split piece below the top spawn band is sent upward.
             if (isSplit && position.y < (screenSize.y - brickSize - 50) / 2f)
@@ -618,8 +618,8 @@ namespace BelmeRixMode
                     if (rand.Next(0, 3) == 0)
                     {
                         var degree = rand.Next(-45, 46);
-                        vector2.x = Mathf.Sin((float) 0.0174532923847 * degree) * speedTopY;
-                        vector2.y = -Mathf.Cos((float) 0.0174532923847 * degree) * speedTopY;
+                        vector2.x = Mathf.Sin(Mathf.Deg2Rad * degree) * speedTopY;
+                        vector2.y = -Mathf.Cos(Mathf.Deg2Rad * degree) * speedTopY;
                     }
                     else
                     {
