@@ -1095,12 +1095,12 @@ namespace BelmeRixMode
                 switch (cnbBrick.CurBrickInfo.PlaneBrickTypeType)
                 {
                     case CNBBrickBase.CNBPlaneBrickType.Golden:
-                        BelmeRixCoinCollectionLauncher.Instance.GoldenLaunch((Vector2) position);
+                        BelmeRixCoinCollectionLauncher.Instance.GoldenLaunch(position);
                         break;
                     case CNBBrickBase.CNBPlaneBrickType.Tool:
                         // Tool bricks run the wave and special-brick checks without raising
                         // _curBrickCount.
-                        BelmeRixToolsLauncher.Instance.Launch((Vector2) position);
+                        BelmeRixToolsLauncher.Instance.Launch(position);
                         //直接碎片删除，并发射下一个
                         AfterSmallBricksCrash();
                         break;
@@ -1131,7 +1131,7 @@ namespace BelmeRixMode
                     case CNBBrickBase.CNBPlaneBrickType.Normal:
                         if (cnbBrick.CurBrickInfo.SplitCount == 0)
                         {
-                            BelmeRixToolsLauncher.Instance.LaunchFromNormalBrick((Vector2) position);
+                            BelmeRixToolsLauncher.Instance.LaunchFromNormalBrick(position);
                         }
 
                         // While the boss is out, normal bricks neither split nor count towards the
@@ -1155,7 +1155,7 @@ namespace BelmeRixMode
                             else
                             {
                                 _curBrickCount++;
-                                BelmeRixCoinCollectionLauncher.Instance.Launch((Vector2) position);
+                                BelmeRixCoinCollectionLauncher.Instance.Launch(position);
                                 AfterSmallBricksCrash();
                                 BelmeRixController.Instance.ChangeUpGradeProcess(1, hasBoss);
                             }
@@ -1163,10 +1163,10 @@ namespace BelmeRixMode
 
                         break;
                     default:
-                        BelmeRixToolsLauncher.Instance.LaunchFromNormalBrick((Vector2) position);
+                        BelmeRixToolsLauncher.Instance.LaunchFromNormalBrick(position);
                         if (!bossHasShow)
                         {
-                            BelmeRixCoinCollectionLauncher.Instance.Launch((Vector2) position);
+                            BelmeRixCoinCollectionLauncher.Instance.Launch(position);
                             AfterSmallBricksCrash();
                         }
 
