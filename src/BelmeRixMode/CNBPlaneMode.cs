@@ -548,7 +548,7 @@ namespace BelmeRixMode
             float y = (screenSize.y + brickSize) / 2f;
             float x = rand.Next((int) ((screenSize.x - brickSize - 25) / 2f));
             x = rand.Next(0, 2) == 0 ? x : -x;
-            Vector2 vector2 = new Vector2();
+            Vector2 velocity = new Vector2();
             int currentPart = 1;
             // Part sets the starting number. An explicit oPart wins, the largest class always uses
             // part 4, and the others follow the wave.
@@ -569,26 +569,26 @@ namespace BelmeRixMode
             }
 
             float initialNumber = BelmeRixDataSetting.GetSinglePlaneScoreByPart(currentPart);
-            float downSpeedByPart = BelmeRixDataSetting.GetSinglePlaneBrickSpeedBySize(splitCount);
+            float downSpeedBySize = BelmeRixDataSetting.GetSinglePlaneBrickSpeedBySize(splitCount);
 
             int randomDeg = rand.Next(-45, 46);
 
             // The brick falls at an angle of up to 45 degrees either side of straight down, at the
             // speed for its size. The factor scales degrees for Mathf.Sin and Mathf.Cos.
-            vector2.x = Mathf.Sin(Mathf.Deg2Rad * randomDeg) * downSpeedByPart;
-            vector2.y = -Mathf.Cos(Mathf.Deg2Rad * randomDeg) * downSpeedByPart;
+            velocity.x = Mathf.Sin(Mathf.Deg2Rad * randomDeg) * downSpeedBySize;
+            velocity.y = -Mathf.Cos(Mathf.Deg2Rad * randomDeg) * downSpeedBySize;
 
             // A split piece below the top spawn band is sent upward.
             if (isSplit && position.y < (screenSize.y - brickSize - 50) / 2f)
             {
-                vector2.y = -vector2.y;
+                velocity.y = -velocity.y;
             }
 
 
-            OperateSpeed(ref vector2);
+            OperateSpeed(ref velocity);
             // The position argument matters only for split pieces. New bricks use the random spot
             // at the top.
-            LaunchNormalBrick(isSplit ? position : new Vector2(x, y), initialNumber, splitCount, brickSize, vector2, true, brickType);
+            LaunchNormalBrick(isSplit ? position : new Vector2(x, y), initialNumber, splitCount, brickSize, velocity, true, brickType);
         }
 
         private void Launch(int splitCount, BrickPosition brickPosition = BrickPosition.Top,
@@ -600,7 +600,7 @@ namespace BelmeRixMode
             float y = (screenSize.y + brickSize) / 2f;
             float x = rand.Next((int) ((screenSize.x - brickSize) / 2f));
             x = rand.Next(0, 2) == 0 ? x : -x;
-            Vector2 vector2 = new Vector2();
+            Vector2 velocity = new Vector2();
 
             // Starting number and fall speed follow the share of small bricks already destroyed.
             int currentPart = BelmeRixDataSetting.GetSinglePlanePartByPercent(this._curBrickCount, _maxBrickCount);
@@ -618,13 +618,13 @@ namespace BelmeRixMode
                     if (rand.Next(0, 3) == 0)
                     {
                         var degree = rand.Next(-45, 46);
-                        vector2.x = Mathf.Sin(Mathf.Deg2Rad * degree) * speedTopY;
-                        vector2.y = -Mathf.Cos(Mathf.Deg2Rad * degree) * speedTopY;
+                        velocity.x = Mathf.Sin(Mathf.Deg2Rad * degree) * speedTopY;
+                        velocity.y = -Mathf.Cos(Mathf.Deg2Rad * degree) * speedTopY;
                     }
                     else
                     {
-                        vector2.x = 0;
-                        vector2.y = -speedTopY;
+                        velocity.x = 0;
+                        velocity.y = -speedTopY;
                     }
 
                     break;
@@ -634,14 +634,14 @@ namespace BelmeRixMode
             // below overwrite the roll so it lands in their range.
             int randomV = rand.Next(1, 201);
 
-            OperateSpeed(ref vector2);
+            OperateSpeed(ref velocity);
 
             if (brickType == CNBBrickBase.CNBPlaneBrickType.Golden)
             {
                 LaunchBrick(
                     BelmeRixViewConst.PlaneGoldenBrick, new Vector3(x, y, 0), initialNumber,
                     splitCount, brickSize,
-                    vector2, CNBBrickBase.CNBPlaneBrickType.Golden, spawnFromLeft);
+                    velocity, CNBBrickBase.CNBPlaneBrickType.Golden, spawnFromLeft);
             }
             else if (brickType == CNBBrickBase.CNBPlaneBrickType.SateliteAround)
             {
@@ -711,16 +711,16 @@ namespace BelmeRixMode
                 // prefab picked at random.
                 if (brickPosition == BrickPosition.Top)
                 {
-                    int a = rand.Next(-(int) screenSize.x / 4, (int) screenSize.x / 4);
-                    vector2.x = 0;
+                    int middleX = rand.Next(-(int) screenSize.x / 4, (int) screenSize.x / 4);
+                    velocity.x = 0;
 
-                    OperateSpeed(ref vector2);
+                    OperateSpeed(ref velocity);
                     LaunchBrick(
                         SateliteBrickList[rand.Next(SateliteBrickList.Length)],
-                        new Vector3(a, y, 0),
+                        new Vector3(middleX, y, 0),
                         initialNumber,
                         splitCount, brickSize,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.SateliteAround, spawnFromLeft);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.SateliteAround, spawnFromLeft);
                 }
             }
             //陨石
@@ -734,7 +734,7 @@ namespace BelmeRixMode
                         BelmeRixViewConst.PlaneStoneBrick, new Vector3(x, y, 0),
                         initialNumber,
                         splitCount, 176,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.Stone, spawnFromLeft);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.Stone, spawnFromLeft);
                 }
             }
             //雪球
@@ -742,12 +742,12 @@ namespace BelmeRixMode
             {
                 if (BelmeRixController.Instance.CurrentGameLevel >= 8 && brickPosition == BrickPosition.Top)
                 {
-                    OperateSpeed(ref vector2);
+                    OperateSpeed(ref velocity);
                     LaunchBrick(
                         BelmeRixViewConst.PlaneSnowBrick, new Vector3(x, y, 0),
                         initialNumber,
                         splitCount, 190,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.Snow, spawnFromLeft);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.Snow, spawnFromLeft);
                 }
             }
             //未知
@@ -755,12 +755,12 @@ namespace BelmeRixMode
             {
                 if (BelmeRixController.Instance.CurrentGameLevel >= 9 && brickPosition == BrickPosition.Top)
                 {
-                    OperateSpeed(ref vector2);
+                    OperateSpeed(ref velocity);
                     LaunchBrick(
                         BelmeRixViewConst.PlaneUnknownBrick, new Vector3(x, y, 0),
                         initialNumber,
                         splitCount, 140,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.Unknown, spawnFromLeft);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.Unknown, spawnFromLeft);
                 }
             }
             //可传送 
@@ -772,12 +772,12 @@ namespace BelmeRixMode
             {
                 if (BelmeRixController.Instance.CurrentGameLevel >= 4 && brickPosition == BrickPosition.Top)
                 {
-                    OperateSpeed(ref vector2);
+                    OperateSpeed(ref velocity);
                     LaunchBrick(
                         BelmeRixViewConst.PlaneIceBrick, new Vector3(x, y, 0),
                         initialNumber,
                         splitCount, 176,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.Ice, spawnFromLeft);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.Ice, spawnFromLeft);
                 }
             }
             //防御
@@ -789,7 +789,7 @@ namespace BelmeRixMode
                         BelmeRixViewConst.PlaneDefenseBrick, new Vector3(x, y, 0),
                         initialNumber,
                         splitCount, brickSize,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.Defense, spawnFromLeft);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.Defense, spawnFromLeft);
                 }
             }
             //双胞胎
@@ -802,7 +802,7 @@ namespace BelmeRixMode
                         BelmeRixViewConst.PlaneTwinsBrick, new Vector3(0, y, 0),
                         initialNumber,
                         splitCount, 69,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.Twins, spawnFromLeft);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.Twins, spawnFromLeft);
                 }
             }
             //炸弹
@@ -816,7 +816,7 @@ namespace BelmeRixMode
                         BelmeRixViewConst.PlaneBombBreakBrick, new Vector3(x, y, 0),
                         initialNumber,
                         splitCount, brickSize,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.BombSplit, spawnFromLeft);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.BombSplit, spawnFromLeft);
                 }
             }
             //病毒
@@ -829,7 +829,7 @@ namespace BelmeRixMode
                         BelmeRixViewConst.PlaneVirusBrick, new Vector3(x, y, 0),
                         initialNumber,
                         splitCount, 170,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.Virus, spawnFromLeft);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.Virus, spawnFromLeft);
                 }
             }
             //火
@@ -841,7 +841,7 @@ namespace BelmeRixMode
                         BelmeRixViewConst.PlaneFireBrick, new Vector3(x, y, 0),
                         initialNumber,
                         splitCount, 250,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.Fire, spawnFromLeft);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.Fire, spawnFromLeft);
                 }
             }
             //机器人 
@@ -854,7 +854,7 @@ namespace BelmeRixMode
                         BelmeRixViewConst.PlaneRobotBrick, new Vector3(x, y, 0),
                         10f,
                         splitCount, brickSize,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.Robot, spawnFromLeft, 0);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.Robot, spawnFromLeft, 0);
                 }
             }
             //泡泡罩
@@ -866,7 +866,7 @@ namespace BelmeRixMode
                         BelmeRixViewConst.PlanePopoShieldBrick, new Vector3(x, y, 0),
                         initialNumber,
                         splitCount, brickSize,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.PopoShield, spawnFromLeft);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.PopoShield, spawnFromLeft);
                 }
             }
             //护盾
@@ -878,7 +878,7 @@ namespace BelmeRixMode
                         BelmeRixViewConst.PlaneShieldBrick, new Vector3(x, y, 0),
                         initialNumber,
                         splitCount, brickSize,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.Shield, spawnFromLeft);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.Shield, spawnFromLeft);
                 }
             }
             else
@@ -891,7 +891,7 @@ namespace BelmeRixMode
                         BelmeRixViewConst.PlaneToolBrick, new Vector3(x, y, 0),
                         initialNumber,
                         splitCount, brickSize,
-                        vector2, CNBBrickBase.CNBPlaneBrickType.Tool, spawnFromLeft);
+                        velocity, CNBBrickBase.CNBPlaneBrickType.Tool, spawnFromLeft);
                 }
             }
         }
@@ -899,13 +899,13 @@ namespace BelmeRixMode
         /// <summary>
         /// 雪花buff生效时，速度减半
         /// </summary>
-        /// <param name="vector2"></param>
-        private void OperateSpeed(ref Vector2 vector2)
+        /// <param name="velocity"></param>
+        private void OperateSpeed(ref Vector2 velocity)
         {
             if (hasSnow)
             {
-                vector2.x = vector2.x / 2;
-                vector2.y = vector2.y / 2;
+                velocity.x = velocity.x / 2;
+                velocity.y = velocity.y / 2;
             }
         }
 
@@ -916,14 +916,14 @@ namespace BelmeRixMode
         /// <param name="initialNumber"></param>
         /// <param name="splitCount"></param>
         /// <param name="brickSize"></param>
-        /// <param name="vector2"></param>
+        /// <param name="velocity"></param>
         /// <param name="outLaunch"></param>
         /// <param name="brickType"></param>
         private void LaunchNormalBrick(Vector2 position,
             float initialNumber,
             int splitCount,
             int brickSize,
-            Vector2 vector2,
+            Vector2 velocity,
             bool outLaunch,
             CNBBrickBase.CNBBrickType brickType = CNBBrickBase.CNBBrickType.None)
         {
@@ -945,7 +945,7 @@ namespace BelmeRixMode
                     InitialNumber = initialNumber,
                     SplitCount = splitCount,
                     BrickSizeNum = brickSize
-                }, vector2, outLaunch, RigidbodyType2D.Dynamic);
+                }, velocity, outLaunch, RigidbodyType2D.Dynamic);
         }
 
         private void LaunchBrick(string name,
@@ -953,7 +953,7 @@ namespace BelmeRixMode
             float initialNumber,
             int splitCount,
             int brickSize,
-            Vector2 vector2,
+            Vector2 velocity,
             CNBBrickBase.CNBPlaneBrickType brickType,
             bool outLaunch,
             int type = -1)
@@ -972,7 +972,7 @@ namespace BelmeRixMode
                     SplitCount = splitCount,
                     PlaneBrickTypeType = brickType,
                     BrickSizeNum = brickSize
-                }, vector2, outLaunch, RigidbodyType2D.Dynamic);
+                }, velocity, outLaunch, RigidbodyType2D.Dynamic);
         }
 
         private IEnumerator LaunchFromTop()
