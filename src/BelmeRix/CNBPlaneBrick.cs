@@ -192,10 +192,10 @@ namespace BelmeRix
 		private void RefreshBrickPhysicsInfo()
 		{
 			(base.transform as RectTransform).sizeDelta = Vector2.one * CurBrickInfo.BrickSizeNum;
-			(SubBrick.transform as RectTransform).sizeDelta = Vector2.one * (float)CurBrickInfo.BrickSizeNum * 1.25f;
+			(SubBrick.transform as RectTransform).sizeDelta = Vector2.one * CurBrickInfo.BrickSizeNum * 1.25f;
 			if (_collider != null)
 			{
-				_collider.radius = (float)CurBrickInfo.BrickSizeNum / 2f;
+				_collider.radius = CurBrickInfo.BrickSizeNum / 2f;
 			}
 			_rb.gravityScale = 0f;
 			base.gameObject.layer = curBrickLayer;
@@ -223,7 +223,7 @@ namespace BelmeRix
 			base.gameObject.layer = BelmeRixController.CNBTopBrickLayer;
 			// Waits until the ball's whole width plus a 10-unit margin is inside the border; e.g.
 			// screen height 1920 and size 100 gives |y| < 905.
-			while (Mathf.Abs(base.transform.localPosition.y) >= (BelmeRixDataSetting.ScreenBorderSize.y - (float)CurBrickInfo.BrickSizeNum - 10f) / 2f)
+			while (Mathf.Abs(base.transform.localPosition.y) >= (BelmeRixDataSetting.ScreenBorderSize.y - CurBrickInfo.BrickSizeNum - 10f) / 2f)
 			{
 				yield return null;
 			}
@@ -266,7 +266,7 @@ namespace BelmeRix
 				{
 					ShowBrickScore();
 				}
-				CNBBulletHitBrickEffectLauncher.Instance.LaunchBulletHitBrickEffect((Vector3)(belmeRixBaseObject.transform as RectTransform).anchoredPosition, (Vector3)(base.transform as RectTransform).anchoredPosition, CurBrickInfo.BrickSize, _baseImg.color);
+				CNBBulletHitBrickEffectLauncher.Instance.LaunchBulletHitBrickEffect((belmeRixBaseObject.transform as RectTransform).anchoredPosition, (base.transform as RectTransform).anchoredPosition, CurBrickInfo.BrickSize, _baseImg.color);
 			}
 		}
 
@@ -380,10 +380,10 @@ namespace BelmeRix
 					// Two colliding balls push apart at their size's speed, and the vertical part
 					// is kept to at least 2/5 of it so they do not end up sliding sideways.
 					int speed = BelmeRixDataSetting.GetSinglePlaneBrickSpeedBySize(CurBrickInfo.SplitCount);
-					Vector2 bounceVelocity = -offset.normalized * (float)speed;
+					Vector2 bounceVelocity = -offset.normalized * speed;
 					if (Mathf.Abs(bounceVelocity.y) < speed / 4f)
 					{
-						bounceVelocity.y = ((bounceVelocity.y > 0f) ? ((float)speed * 2f / 5f) : ((float)(-speed) * 2f / 5f));
+						bounceVelocity.y = ((bounceVelocity.y > 0f) ? (speed * 2f / 5f) : (-speed * 2f / 5f));
 					}
 					_rb.velocity = bounceVelocity;
 				}
