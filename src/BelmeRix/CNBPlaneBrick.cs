@@ -369,8 +369,7 @@ namespace BelmeRix
 
 		private void OnCollisionEnter2D(Collision2D other)
 		{
-			object obj = new object();
-			lock (obj)
+			lock (new object())
 			{
 				if (other.gameObject.layer == BelmeRixController.CNBCollisionBrickLayer && base.gameObject.layer == BelmeRixController.CNBCollisionBrickLayer)
 				{
@@ -442,7 +441,7 @@ namespace BelmeRix
 					}
 					else if (CurBrickInfo.PlaneBrickTypeType == CNBPlaneBrickType.Normal && ((CNBBorder)component).BorderType == CNBBorderType.Top && _rb.velocity.y > 0f)
 					{
-						_rb.velocity = new Vector2(_rb.velocity.x, 0f - _rb.velocity.y);
+						_rb.velocity = new Vector2(_rb.velocity.x, -_rb.velocity.y);
 					}
 				}
 			}
@@ -452,11 +451,11 @@ namespace BelmeRix
 		{
 			BelmeRixBaseObject component = other.gameObject.GetComponent<BelmeRixBaseObject>();
 			CNBBorder border = component as CNBBorder;
-			if (!(border == null) && CurBrickInfo.PlaneBrickTypeType == CNBPlaneBrickType.Normal && border.BorderType == CNBBorderType.Top && _rb.velocity.y >= 0f)
+			if (border != null && CurBrickInfo.PlaneBrickTypeType == CNBPlaneBrickType.Normal && border.BorderType == CNBBorderType.Top && _rb.velocity.y >= 0f)
 			{
 				// A normal ball leaving the top while moving up is sent down, at least 10 units
 				// per second when its speed is below 2.
-				_rb.velocity = new Vector2(_rb.velocity.x, (_rb.velocity.y < 2f) ? (-10f) : (0f - _rb.velocity.y));
+				_rb.velocity = new Vector2(_rb.velocity.x, (_rb.velocity.y < 2f) ? (-10f) : (-_rb.velocity.y));
 			}
 		}
 	}

@@ -362,8 +362,7 @@ namespace BelmeRix
         private void OnCollisionEnter2D(Collision2D other)
         {
             // A new object per call, so this lock never blocks anything.
-            object obj = new UnityEngine.Object();
-            lock (obj)
+            lock (new UnityEngine.Object())
             {
                 BelmeRixBaseObject belmeRixBaseObject = other.gameObject.GetComponent<BelmeRixBaseObject>();
                 if (belmeRixBaseObject != null && belmeRixBaseObject.GameObjectType == BelmeRixObjectType.Bullet)
