@@ -359,8 +359,8 @@ namespace BelmeRix
 
 		private void OnParticleCollision(GameObject other)
 		{
-			BelmeRixBaseObject component = other.gameObject.GetComponent<BelmeRixBaseObject>();
-			if (component != null && component.GameObjectType == BelmeRixObjectType.GunCarriage)
+			BelmeRixBaseObject belmeRixBaseObject = other.gameObject.GetComponent<BelmeRixBaseObject>();
+			if (belmeRixBaseObject != null && belmeRixBaseObject.GameObjectType == BelmeRixObjectType.GunCarriage)
 			{
 				CNBGunCarriage.Instance.ChangeLayer(BelmeRixController.CNBGunCarriageInvincibleLayer);
 				CNBGunCarriage.Instance.Show(false);
@@ -386,8 +386,8 @@ namespace BelmeRix
 					}
 					_rb.velocity = bounceVelocity;
 				}
-				BelmeRixBaseObject component = other.gameObject.GetComponent<BelmeRixBaseObject>();
-				if (component != null && component.GameObjectType == BelmeRixObjectType.Bullet)
+				BelmeRixBaseObject belmeRixBaseObject = other.gameObject.GetComponent<BelmeRixBaseObject>();
+				if (belmeRixBaseObject != null && belmeRixBaseObject.GameObjectType == BelmeRixObjectType.Bullet)
 				{
 					if (BelmeRixController.Instance.CurGameStatus != BelmeRixStatus.Gaming)
 					{
@@ -397,7 +397,7 @@ namespace BelmeRix
 					// no score.
 					destroyType = CNBBrickDestroyType.Bullet;
 					doAfterCollisionEnter();
-					ChangeNumber(component);
+					ChangeNumber(belmeRixBaseObject);
 					// The hit still scores, but a brick that was just despawned is not animated.
 					bool despawned = CheckSplit();
 					AddScore();
@@ -409,12 +409,12 @@ namespace BelmeRix
 					// Set after NormalSlowDown, which compares against the previous hit time.
 					lastAttackTime = TimeUtils.GetCurrentUTCMilliSeconds();
 				}
-				else if (component != null && component.GameObjectType == BelmeRixObjectType.GunCarriage)
+				else if (belmeRixBaseObject != null && belmeRixBaseObject.GameObjectType == BelmeRixObjectType.GunCarriage)
 				{
 					CNBGunCarriage.Instance.ChangeLayer(BelmeRixController.CNBGunCarriageInvincibleLayer);
 					CNBGunCarriage.Instance.Show(false);
 				}
-				if (!(component is CNBBorder))
+				if (!(belmeRixBaseObject is CNBBorder))
 				{
 					return;
 				}
@@ -422,7 +422,7 @@ namespace BelmeRix
 				{
 					// Kinematic balls, balls that cannot be attacked, and no-loop balls leave
 					// through the bottom and are despawned instead of wrapping.
-					if ((!canAttack && ((CNBBorder)component).BorderType == CNBBorderType.Bottom) || _rb.bodyType == RigidbodyType2D.Kinematic || (CurBrickInfo.NoLoop && ((CNBBorder)component).BorderType == CNBBorderType.Bottom))
+					if ((!canAttack && ((CNBBorder)belmeRixBaseObject).BorderType == CNBBorderType.Bottom) || _rb.bodyType == RigidbodyType2D.Kinematic || (CurBrickInfo.NoLoop && ((CNBBorder)belmeRixBaseObject).BorderType == CNBBorderType.Bottom))
 					{
 						destroyType = CNBBrickDestroyType.Outside;
 						if (attackCoroutine != null)
@@ -432,14 +432,14 @@ namespace BelmeRix
 						}
 						TrashMan.despawn(base.gameObject);
 					}
-					else if (((CNBBorder)component).BorderType == CNBBorderType.Bottom)
+					else if (((CNBBorder)belmeRixBaseObject).BorderType == CNBBorderType.Bottom)
 					{
 						// Wraps a ball leaving at the bottom to just above the top edge, then lets
 						// it fall back in on the top layer.
 						base.transform.localPosition = new Vector3(base.transform.localPosition.x, CurBrickInfo.BrickSizeNum / 2 + BelmeRixDataSetting.ScreenBorderSize.y / 2f);
 						StartCoroutine(OverLookGravityInTime(isLoop: true));
 					}
-					else if (CurBrickInfo.PlaneBrickTypeType == CNBPlaneBrickType.Normal && ((CNBBorder)component).BorderType == CNBBorderType.Top && _rb.velocity.y > 0f)
+					else if (CurBrickInfo.PlaneBrickTypeType == CNBPlaneBrickType.Normal && ((CNBBorder)belmeRixBaseObject).BorderType == CNBBorderType.Top && _rb.velocity.y > 0f)
 					{
 						_rb.velocity = new Vector2(_rb.velocity.x, -_rb.velocity.y);
 					}
@@ -449,8 +449,8 @@ namespace BelmeRix
 
 		private void OnCollisionExit2D(Collision2D other)
 		{
-			BelmeRixBaseObject component = other.gameObject.GetComponent<BelmeRixBaseObject>();
-			CNBBorder border = component as CNBBorder;
+			BelmeRixBaseObject belmeRixBaseObject = other.gameObject.GetComponent<BelmeRixBaseObject>();
+			CNBBorder border = belmeRixBaseObject as CNBBorder;
 			if (border != null && CurBrickInfo.PlaneBrickTypeType == CNBPlaneBrickType.Normal && border.BorderType == CNBBorderType.Top && _rb.velocity.y >= 0f)
 			{
 				// A normal ball leaving the top while moving up is sent down, at least 10 units
