@@ -250,8 +250,7 @@ namespace BelmeRix
 			RefreshBrickTextSize();
 			// 1000 and above shows one decimal with a k, so 1530 becomes "1.5k"; below that the
 			// value is truncated and never shown as 0.
-			string text = ((_curNumber >= 1000f) ? (_curNumber / 1000f).ToString("F1") + "k" : (Mathf.Max((int)_curNumber, 1) + string.Empty));
-			_numberText.text = text;
+			_numberText.text = ((_curNumber >= 1000f) ? (_curNumber / 1000f).ToString("F1") + "k" : (Mathf.Max((int)_curNumber, 1) + string.Empty));
 		}
 
 		private void ChangeNumber(BelmeRixBaseObject belmeRixBaseObject)

@@ -94,8 +94,7 @@ namespace BelmeRix
             }
 
             // 1500 shows as "1.5k"; values below 1, such as 0.4, still show "1".
-            string _s = _curNumber >= 1000 ? (_curNumber / 1000f).ToString("F1") + "k" : Mathf.Max((int)_curNumber, 1) + string.Empty;
-            _subBrickNum.text = _s;
+            _subBrickNum.text = _curNumber >= 1000 ? (_curNumber / 1000f).ToString("F1") + "k" : Mathf.Max((int)_curNumber, 1) + string.Empty;
         }
 
 

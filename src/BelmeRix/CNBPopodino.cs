@@ -289,10 +289,9 @@ namespace BelmeRix
         {
             // Numbers of 1000 and up show in thousands with one decimal, e.g. 2350 shows as
             // "2.4k"; lower values never show below 1.
-            string _numberStr = _curNumber >= 1000
+            _numberText.text = _curNumber >= 1000
                 ? (_curNumber / 1000).ToString("F1") + "k"
                 : (Mathf.Max((int)_curNumber, 1) + string.Empty);
-            _numberText.text = _numberStr;
         }
 
         private void ChangeNumber(BelmeRixBaseObject belmeRixBaseObject)
