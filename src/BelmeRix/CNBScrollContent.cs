@@ -49,7 +49,7 @@ namespace BelmeRix
             // position.
             Canvas.ForceUpdateCanvases();
             // e.g. five children and slot 2 give 2 / 4 = 0.5. A single child sits at 0.
-            rect.horizontalNormalizedPosition = content.childCount > 1 ? curIndex / ((float)content.childCount - 1f) : 0f;
+            rect.horizontalNormalizedPosition = content.childCount > 1 ? curIndex / (content.childCount - 1f) : 0f;
             index = curIndex;
             startNorPos = rect.horizontalNormalizedPosition;
         }
@@ -82,7 +82,7 @@ namespace BelmeRix
                     if (index > 0)
                     {
                         index--;
-                        startNorPos = index / ((float)content.childCount - 1f);
+                        startNorPos = index / (content.childCount - 1f);
                     }
                 }
                 else if (eventData.position.x - preX < 0)
@@ -90,7 +90,7 @@ namespace BelmeRix
                     if (index < content.childCount - 1)
                     {
                         index++;
-                        startNorPos = index / ((float)content.childCount - 1f);
+                        startNorPos = index / (content.childCount - 1f);
                     }
                 }
             }
@@ -117,13 +117,13 @@ namespace BelmeRix
             int curPreIndex = (int)(curChildCount * rect.horizontalNormalizedPosition);
             // Rounds to the nearest slot: past half a slot beyond curPreIndex it snaps to the next
             // one.
-            if (Mathf.Abs(rect.horizontalNormalizedPosition - ((float)curPreIndex / curChildCount)) > 0.5f / curChildCount)
+            if (Mathf.Abs(rect.horizontalNormalizedPosition - (curPreIndex / curChildCount)) > 0.5f / curChildCount)
             {
-                startNorPos = ((float)(curPreIndex + 1) / curChildCount);
+                startNorPos = ((curPreIndex + 1) / curChildCount);
             }
             else
             {
-                startNorPos = ((float)(curPreIndex) / curChildCount);
+                startNorPos = (curPreIndex / curChildCount);
             }
             startNorPos = Mathf.Clamp01(startNorPos);
             index = Mathf.RoundToInt(startNorPos * curChildCount);
@@ -146,24 +146,24 @@ namespace BelmeRix
         {
             // Crossing half a slot from the last snap point moves the index by one; at most one
             // step per drag event.
-            if (rect.horizontalNormalizedPosition - startNorPos > 1f / (2f * ((float)content.childCount - 1f)) &&
+            if (rect.horizontalNormalizedPosition - startNorPos > 1f / (2f * (content.childCount - 1f)) &&
                 index < content.childCount - 1)
             {
                 moveIndex++;
                 index++;
-                startNorPos = index / ((float)content.childCount - 1f);
+                startNorPos = index / (content.childCount - 1f);
             }
-            else if (rect.horizontalNormalizedPosition - startNorPos < -1f / (2f * ((float)content.childCount - 1f)) &&
+            else if (rect.horizontalNormalizedPosition - startNorPos < -1f / (2f * (content.childCount - 1f)) &&
                 index > 0)
             {
                 moveIndex++;
                 index--;
-                startNorPos = index / ((float)content.childCount - 1f);
+                startNorPos = index / (content.childCount - 1f);
             }
         }
         public void MoveScroll()
         {
-            startNorPos = index / ((float)content.childCount - 1f);
+            startNorPos = index / (content.childCount - 1f);
             StartCoroutine(MoveToObject(rect.horizontalNormalizedPosition, startNorPos, 0.5f));
         }
     }
