@@ -130,7 +130,7 @@ namespace BelmeRix
             HasCheckGuide = true;
             RefreshPopodinoUI();
             bottomShadow.gameObject.SetActive(false);
-            (transform as RectTransform).sizeDelta = Vector2.one * 104;
+            (transform as RectTransform).sizeDelta = Vector2.one * BelmeRixDataSetting.PopodinoModeBrickSize;
             _collider.radius = 52;
             gameObject.layer = BelmeRixController.CNBBrickLayer;
             _shadowImg.transform.localRotation = Quaternion.identity;
