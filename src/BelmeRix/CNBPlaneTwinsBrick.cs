@@ -34,7 +34,7 @@ namespace BelmeRix
 
         private void Update()
         {
-            bool shouldDestroy = false;
+            bool hasActiveChild = false;
             for (int i = 0; i < SubBrick.transform.childCount; i++)
             {
                 if (!SubBrick.transform.GetChild(i).gameObject.activeSelf)
@@ -45,12 +45,12 @@ namespace BelmeRix
                 else
                 {
                     // Ends true if at least one child is still active.
-                    shouldDestroy = SubBrick.transform.GetChild(i).gameObject.activeSelf;
+                    hasActiveChild = SubBrick.transform.GetChild(i).gameObject.activeSelf;
                 }
             }
 
             // Also true when SubBrick has no children, so the piece leaves at once.
-            if (!shouldDestroy)
+            if (!hasActiveChild)
             {
                 destroyType = CNBRoot.CNBBrickBase.CNBBrickDestroyType.Outside;
                 // The attack coroutine is stopped before despawning so it cannot run on a pooled
