@@ -192,10 +192,10 @@ namespace BelmeRix
 		private void RefreshBrickPhysicsInfo()
 		{
 			(base.transform as RectTransform).sizeDelta = Vector2.one * CurBrickInfo.BrickSizeNum;
-			(SubBrick.transform as RectTransform).sizeDelta = Vector2.one * (float)CurBrickInfo.BrickSizeNum * 1.25f;
+			(SubBrick.transform as RectTransform).sizeDelta = Vector2.one * CurBrickInfo.BrickSizeNum * 1.25f;
 			if (_collider != null)
 			{
-				_collider.radius = (float)CurBrickInfo.BrickSizeNum / 2f;
+				_collider.radius = CurBrickInfo.BrickSizeNum / 2f;
 			}
 			_rb.gravityScale = 0f;
 			base.gameObject.layer = curBrickLayer;
@@ -223,7 +223,7 @@ namespace BelmeRix
 			base.gameObject.layer = BelmeRixController.CNBTopBrickLayer;
 			// Waits until the ball's whole width plus a 10-unit margin is inside the border; e.g.
 			// screen height 1920 and size 100 gives |y| < 905.
-			while (Mathf.Abs(base.transform.localPosition.y) >= (BelmeRixDataSetting.ScreenBorderSize.y - (float)CurBrickInfo.BrickSizeNum - 10f) / 2f)
+			while (Mathf.Abs(base.transform.localPosition.y) >= (BelmeRixDataSetting.ScreenBorderSize.y - CurBrickInfo.BrickSizeNum - 10f) / 2f)
 			{
 				yield return null;
 			}
@@ -250,8 +250,7 @@ namespace BelmeRix
 			RefreshBrickTextSize();
 			// 1000 and above shows one decimal with a k, so 1530 becomes "1.5k"; below that the
 			// value is truncated and never shown as 0.
-			string text = ((_curNumber >= 1000f) ? (_curNumber / 1000f).ToString("F1") + "k" : (Mathf.Max((int)_curNumber, 1) + string.Empty));
-			_numberText.text = text;
+			_numberText.text = ((_curNumber >= 1000f) ? (_curNumber / 1000f).ToString("F1") + "k" : (Mathf.Max((int)_curNumber, 1) + string.Empty));
 		}
 
 		private void ChangeNumber(BelmeRixBaseObject belmeRixBaseObject)
@@ -266,7 +265,7 @@ namespace BelmeRix
 				{
 					ShowBrickScore();
 				}
-				CNBBulletHitBrickEffectLauncher.Instance.LaunchBulletHitBrickEffect((Vector3)(belmeRixBaseObject.transform as RectTransform).anchoredPosition, (Vector3)(base.transform as RectTransform).anchoredPosition, CurBrickInfo.BrickSize, _baseImg.color);
+				CNBBulletHitBrickEffectLauncher.Instance.LaunchBulletHitBrickEffect((belmeRixBaseObject.transform as RectTransform).anchoredPosition, (base.transform as RectTransform).anchoredPosition, CurBrickInfo.BrickSize, _baseImg.color);
 			}
 		}
 
@@ -359,8 +358,8 @@ namespace BelmeRix
 
 		private void OnParticleCollision(GameObject other)
 		{
-			BelmeRixBaseObject component = other.gameObject.GetComponent<BelmeRixBaseObject>();
-			if (component != null && component.GameObjectType == BelmeRixObjectType.GunCarriage)
+			BelmeRixBaseObject belmeRixBaseObject = other.gameObject.GetComponent<BelmeRixBaseObject>();
+			if (belmeRixBaseObject != null && belmeRixBaseObject.GameObjectType == BelmeRixObjectType.GunCarriage)
 			{
 				CNBGunCarriage.Instance.ChangeLayer(BelmeRixController.CNBGunCarriageInvincibleLayer);
 				CNBGunCarriage.Instance.Show(false);
@@ -369,8 +368,7 @@ namespace BelmeRix
 
 		private void OnCollisionEnter2D(Collision2D other)
 		{
-			object obj = new object();
-			lock (obj)
+			lock (new object())
 			{
 				if (other.gameObject.layer == BelmeRixController.CNBCollisionBrickLayer && base.gameObject.layer == BelmeRixController.CNBCollisionBrickLayer)
 				{
@@ -380,15 +378,15 @@ namespace BelmeRix
 					// Two colliding balls push apart at their size's speed, and the vertical part
 					// is kept to at least 2/5 of it so they do not end up sliding sideways.
 					int speed = BelmeRixDataSetting.GetSinglePlaneBrickSpeedBySize(CurBrickInfo.SplitCount);
-					Vector2 bounceVelocity = -offset.normalized * (float)speed;
+					Vector2 bounceVelocity = -offset.normalized * speed;
 					if (Mathf.Abs(bounceVelocity.y) < speed / 4f)
 					{
-						bounceVelocity.y = ((bounceVelocity.y > 0f) ? ((float)speed * 2f / 5f) : ((float)(-speed) * 2f / 5f));
+						bounceVelocity.y = ((bounceVelocity.y > 0f) ? (speed * 2f / 5f) : (-speed * 2f / 5f));
 					}
 					_rb.velocity = bounceVelocity;
 				}
-				BelmeRixBaseObject component = other.gameObject.GetComponent<BelmeRixBaseObject>();
-				if (component != null && component.GameObjectType == BelmeRixObjectType.Bullet)
+				BelmeRixBaseObject belmeRixBaseObject = other.gameObject.GetComponent<BelmeRixBaseObject>();
+				if (belmeRixBaseObject != null && belmeRixBaseObject.GameObjectType == BelmeRixObjectType.Bullet)
 				{
 					if (BelmeRixController.Instance.CurGameStatus != BelmeRixStatus.Gaming)
 					{
@@ -398,7 +396,7 @@ namespace BelmeRix
 					// no score.
 					destroyType = CNBBrickDestroyType.Bullet;
 					doAfterCollisionEnter();
-					ChangeNumber(component);
+					ChangeNumber(belmeRixBaseObject);
 					// The hit still scores, but a brick that was just despawned is not animated.
 					bool despawned = CheckSplit();
 					AddScore();
@@ -410,12 +408,12 @@ namespace BelmeRix
 					// Set after NormalSlowDown, which compares against the previous hit time.
 					lastAttackTime = TimeUtils.GetCurrentUTCMilliSeconds();
 				}
-				else if (component != null && component.GameObjectType == BelmeRixObjectType.GunCarriage)
+				else if (belmeRixBaseObject != null && belmeRixBaseObject.GameObjectType == BelmeRixObjectType.GunCarriage)
 				{
 					CNBGunCarriage.Instance.ChangeLayer(BelmeRixController.CNBGunCarriageInvincibleLayer);
 					CNBGunCarriage.Instance.Show(false);
 				}
-				if (!(component is CNBBorder))
+				if (!(belmeRixBaseObject is CNBBorder))
 				{
 					return;
 				}
@@ -423,7 +421,7 @@ namespace BelmeRix
 				{
 					// Kinematic balls, balls that cannot be attacked, and no-loop balls leave
 					// through the bottom and are despawned instead of wrapping.
-					if ((!canAttack && ((CNBBorder)component).BorderType == CNBBorderType.Bottom) || _rb.bodyType == RigidbodyType2D.Kinematic || (CurBrickInfo.NoLoop && ((CNBBorder)component).BorderType == CNBBorderType.Bottom))
+					if ((!canAttack && ((CNBBorder)belmeRixBaseObject).BorderType == CNBBorderType.Bottom) || _rb.bodyType == RigidbodyType2D.Kinematic || (CurBrickInfo.NoLoop && ((CNBBorder)belmeRixBaseObject).BorderType == CNBBorderType.Bottom))
 					{
 						destroyType = CNBBrickDestroyType.Outside;
 						if (attackCoroutine != null)
@@ -433,16 +431,16 @@ namespace BelmeRix
 						}
 						TrashMan.despawn(base.gameObject);
 					}
-					else if (((CNBBorder)component).BorderType == CNBBorderType.Bottom)
+					else if (((CNBBorder)belmeRixBaseObject).BorderType == CNBBorderType.Bottom)
 					{
 						// Wraps a ball leaving at the bottom to just above the top edge, then lets
 						// it fall back in on the top layer.
 						base.transform.localPosition = new Vector3(base.transform.localPosition.x, CurBrickInfo.BrickSizeNum / 2 + BelmeRixDataSetting.ScreenBorderSize.y / 2f);
 						StartCoroutine(OverLookGravityInTime(isLoop: true));
 					}
-					else if (CurBrickInfo.PlaneBrickTypeType == CNBPlaneBrickType.Normal && ((CNBBorder)component).BorderType == CNBBorderType.Top && _rb.velocity.y > 0f)
+					else if (CurBrickInfo.PlaneBrickTypeType == CNBPlaneBrickType.Normal && ((CNBBorder)belmeRixBaseObject).BorderType == CNBBorderType.Top && _rb.velocity.y > 0f)
 					{
-						_rb.velocity = new Vector2(_rb.velocity.x, 0f - _rb.velocity.y);
+						_rb.velocity = new Vector2(_rb.velocity.x, -_rb.velocity.y);
 					}
 				}
 			}
@@ -450,13 +448,13 @@ namespace BelmeRix
 
 		private void OnCollisionExit2D(Collision2D other)
 		{
-			BelmeRixBaseObject component = other.gameObject.GetComponent<BelmeRixBaseObject>();
-			CNBBorder border = component as CNBBorder;
-			if (!(border == null) && CurBrickInfo.PlaneBrickTypeType == CNBPlaneBrickType.Normal && border.BorderType == CNBBorderType.Top && _rb.velocity.y >= 0f)
+			BelmeRixBaseObject belmeRixBaseObject = other.gameObject.GetComponent<BelmeRixBaseObject>();
+			CNBBorder border = belmeRixBaseObject as CNBBorder;
+			if (border != null && CurBrickInfo.PlaneBrickTypeType == CNBPlaneBrickType.Normal && border.BorderType == CNBBorderType.Top && _rb.velocity.y >= 0f)
 			{
 				// A normal ball leaving the top while moving up is sent down, at least 10 units
 				// per second when its speed is below 2.
-				_rb.velocity = new Vector2(_rb.velocity.x, (_rb.velocity.y < 2f) ? (-10f) : (0f - _rb.velocity.y));
+				_rb.velocity = new Vector2(_rb.velocity.x, (_rb.velocity.y < 2f) ? (-10f) : (-_rb.velocity.y));
 			}
 		}
 	}

@@ -130,7 +130,7 @@ namespace BelmeRix
             HasCheckGuide = true;
             RefreshPopodinoUI();
             bottomShadow.gameObject.SetActive(false);
-            (transform as RectTransform).sizeDelta = Vector2.one * 104;
+            (transform as RectTransform).sizeDelta = Vector2.one * BelmeRixDataSetting.PopodinoModeBrickSize;
             _collider.radius = 52;
             gameObject.layer = BelmeRixController.CNBBrickLayer;
             _shadowImg.transform.localRotation = Quaternion.identity;
@@ -289,10 +289,9 @@ namespace BelmeRix
         {
             // Numbers of 1000 and up show in thousands with one decimal, e.g. 2350 shows as
             // "2.4k"; lower values never show below 1.
-            string _numberStr = _curNumber >= 1000
+            _numberText.text = _curNumber >= 1000
                 ? (_curNumber / 1000).ToString("F1") + "k"
                 : (Mathf.Max((int)_curNumber, 1) + string.Empty);
-            _numberText.text = _numberStr;
         }
 
         private void ChangeNumber(BelmeRixBaseObject belmeRixBaseObject)
@@ -362,8 +361,7 @@ namespace BelmeRix
         private void OnCollisionEnter2D(Collision2D other)
         {
             // A new object per call, so this lock never blocks anything.
-            object obj = new UnityEngine.Object();
-            lock (obj)
+            lock (new UnityEngine.Object())
             {
                 BelmeRixBaseObject belmeRixBaseObject = other.gameObject.GetComponent<BelmeRixBaseObject>();
                 if (belmeRixBaseObject != null && belmeRixBaseObject.GameObjectType == BelmeRixObjectType.Bullet)
