@@ -4,7 +4,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using FennoTro;
-using DALTALINUserPackage = CNBRoot.CNBUserPackage;
+using CNBRoot;
 
 namespace TalreTia
 {
@@ -57,16 +57,16 @@ namespace TalreTia
 			_coinView.CoinScaleAnimation();
 		}
 
-		public Image GetIcon(DALTALINUserPackage.PackageType type)
+		public Image GetIcon(CNBUserPackage.PackageType type)
 		{
 			// Any type other than Diamond falls back to the coin icon.
 			Image icon = _coinView.Icon;
 			switch (type)
 			{
-			case DALTALINUserPackage.PackageType.Coin:
+			case CNBUserPackage.PackageType.Coin:
 				icon = _coinView.Icon;
 				break;
-			case DALTALINUserPackage.PackageType.Diamond:
+			case CNBUserPackage.PackageType.Diamond:
 				icon = _diamondView.Icon;
 				break;
 			}
