@@ -76,7 +76,7 @@ namespace CNBData
             {
                 // Levels 1 to 5 give x2, each further five levels add one, and the result is
                 // capped at 10. Level 41 gives 40 / 5 + 2 = 10.
-                rewardMul = (int)(BelmeRixData.Instance.GameLevel - 1)/5 + 2;
+                rewardMul = (BelmeRixData.Instance.GameLevel - 1)/5 + 2;
                 rewardMul = rewardMul > 10 ? 10 : rewardMul;
             }
             // The second component is always 2.
@@ -214,7 +214,7 @@ namespace CNBData
             long currentUTSeconds = TimeUtils.GetCurrentUTSeconds();
             long offlineTime = long.Parse(PlayerPrefs.GetString(UNITY_CNB_OFFLINE_TIME, currentUTSeconds.ToString()));
             // One point per 180 seconds, so 1000 seconds away gives 5 points.
-            int addvit = (int) Mathf.FloorToInt((currentUTSeconds - offlineTime) / 180);
+            int addvit = Mathf.FloorToInt((currentUTSeconds - offlineTime) / 180);
             int hasVit = CNBDataMananger.Instance.Vitality;
             // Vitality is only raised up to 100; a value already at or above 100 is left as it is.
             if (hasVit < 100)
