@@ -34,9 +34,9 @@ namespace CNBData
 
             originCoin = (int)(originCoin * originMultiple);
 
-            int remainder = originCoin / ForceShowMultiple;
-            int result = originCoin % ForceShowMultiple;
-            return result == 0 ? remainder : remainder + 1;
+            int quotient = originCoin / ForceShowMultiple;
+            int remainder = originCoin % ForceShowMultiple;
+            return remainder == 0 ? quotient : quotient + 1;
         }
     }
 }
