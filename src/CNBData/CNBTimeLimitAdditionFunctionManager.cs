@@ -204,8 +204,7 @@ namespace CNBData
         {
             // Not a pure read: while a timer exists, every call also writes the timer's value to
             // PlayerPrefs.
-            long remain = CheckStorageAndDiscRemainTimes(type);
-            return remain;
+            return CheckStorageAndDiscRemainTimes(type);
         }
 
         //额外功能增益倍数
