@@ -539,7 +539,7 @@ namespace PNBViewMap
 
         void OnCurMapLevelIsVisible(NotificationCenter.Notification notification)
         {
-            Hashtable hs = notification.data as Hashtable;
+            Hashtable hs = notification.data;
             if (hs != null)
             {
                 if (hs.ContainsKey(CurLevelIsDown))
