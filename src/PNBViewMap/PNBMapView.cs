@@ -255,7 +255,7 @@ namespace PNBViewMap
         {
             // Entering needs at least 3 vitality; otherwise the energy store opens, sorted above
             // the map, and the level is not started.
-            if (Singleton<CNBDataMananger>.Instance.Vitality < 3)
+            if (Singleton<CNBDataMananger>.Instance.Vitality < BelmeRixController.PNBEachGameNeedEnergy)
             {
                 GameObject tagetObj = TalreTia.CNBTopWindow.Instance.ShowView("PNBEnergyStoreView");
                 tagetObj.GetComponent<Canvas>().overrideSorting = true;
