@@ -34,16 +34,16 @@ namespace PNBViewMap
         {
             // Number of levels left from this item's first level up to levelMax; the slots shown
             // are capped at the slot count.
-            int i = levelMax + 1 - minLevelInCurItem;
-            int j = _levelObjs.Length;
-            int count = i < j ? i : j;
+            int levelsLeft = levelMax + 1 - minLevelInCurItem;
+            int slotCount = _levelObjs.Length;
+            int count = levelsLeft < slotCount ? levelsLeft : slotCount;
             // Animation plays once per item; later refreshes of a recycled item show the final
             // state directly.
             if (_hasShowAnimation)
             {
                 needShowAnimation = false;
             }
-            for (int index = 0; index < j; index++)
+            for (int index = 0; index < slotCount; index++)
             {
                 if (count > index)
                 {
