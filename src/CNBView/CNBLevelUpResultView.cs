@@ -15,7 +15,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using PNBViewMap;
 using FennoTro;
-using CNBHomePlaneUpgradeView = FennoTro.DALTALINHomePlaneUpgradeView;
 
 namespace CNBView
 {
@@ -303,7 +302,7 @@ namespace CNBView
                     // selected that is not in the unlocked list, it is restored on close.
                     int curCannonId = CNBDataMananger.Instance.CurrentCannonSkinID;
                     GameObject obj = Singleton<CNBNormalWindow>.Instance.ShowView("HomeView/CNBPlaneUpgradeView");
-                    obj.GetComponent<CNBHomePlaneUpgradeView>().OnCloseViewInGame = () =>
+                    obj.GetComponent<DALTALINHomePlaneUpgradeView>().OnCloseViewInGame = () =>
                     {
                         gameObject.SetActive(true);
                         if (!Singleton<CNBSkinManager>.Instance.GetCannonUnlockId().Contains(CNBDataMananger.Instance.CurrentCannonSkinID))
@@ -311,7 +310,7 @@ namespace CNBView
                             CNBDataMananger.Instance.CurrentCannonSkinID = curCannonId;
                         }
                     };
-                    obj.GetComponent<CNBHomePlaneUpgradeView>().StartFire();
+                    obj.GetComponent<DALTALINHomePlaneUpgradeView>().StartFire();
                 });
             };
             _bottom.OnGoToPlay = () =>

@@ -10,7 +10,7 @@ using TalreTia;
 using PNBRank;
 using GiftClient;
 using GiftUnityNetwork;
-using CNBHomePlaneUpgradeView = FennoTro.DALTALINHomePlaneUpgradeView;
+using FennoTro;
 
 namespace CNBView
 {
@@ -256,7 +256,7 @@ namespace CNBView
                     gameObject.SetActive(false);
                     int curCannonId = Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID;
                     var upgradeView = Singleton<CNBNormalWindow>.Instance.ShowView("HomeView/CNBPlaneUpgradeView");
-                    upgradeView.GetComponent<CNBHomePlaneUpgradeView>().OnCloseViewInGame = () =>
+                    upgradeView.GetComponent<DALTALINHomePlaneUpgradeView>().OnCloseViewInGame = () =>
                     {
                         gameObject.SetActive(true);
                         // If the player left the upgrade view with a locked skin selected, the
@@ -266,7 +266,7 @@ namespace CNBView
                             Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID = curCannonId;
                         }
                     };
-                    upgradeView.GetComponent<CNBHomePlaneUpgradeView>().StartFire();
+                    upgradeView.GetComponent<DALTALINHomePlaneUpgradeView>().StartFire();
                 });
             };
 
