@@ -5,9 +5,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using BelmeRix;
-using DALTALINDataMananger = CNBData.CNBDataMananger;
-using DALTALINPageView = CNBPageView;
-using DALTALINHomePlaneContainer = BelmeRix.CNBHomePlaneContainer;
 
 namespace FennoTro
 {
@@ -21,7 +18,7 @@ namespace FennoTro
 		private Button tip;
 
 		[SerializeField]
-		private DALTALINHomePlaneContainer planeContainer;
+		private CNBHomePlaneContainer planeContainer;
 
 		[SerializeField]
 		private Button _lastPlaneBtn;
@@ -40,12 +37,12 @@ namespace FennoTro
 			StartCoroutine(BtnsAnimation());
 			// On page 2 the shown plane becomes the current skin, and other views are told through
 			// OnMainPlaneChange.
-			MonoSingleton<DALTALINPageView>.Instance.OnPageChanged += delegate(int index)
+			MonoSingleton<CNBPageView>.Instance.OnPageChanged += delegate(int index)
 			{
 				if (index == 2)
 				{
 					int cardId = planeContainer.PlaneIdList[planeContainer.CurPlaneIdIndex];
-					Singleton<DALTALINDataMananger>.Instance.CurrentCannonSkinID = cardId;
+					Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID = cardId;
 					NotificationCenter.DefaultCenter.PostNotification(this, "OnMainPlaneChange");
 				}
 			};
@@ -63,7 +60,7 @@ namespace FennoTro
 		{
 			// The plane on show when the view closes is kept as the current skin.
 			int cardId = planeContainer.PlaneIdList[planeContainer.CurPlaneIdIndex];
-			Singleton<DALTALINDataMananger>.Instance.CurrentCannonSkinID = cardId;
+			Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID = cardId;
 			NotificationCenter.DefaultCenter.RemoveObserver(this, BelmeRixNotificationConst.OnReadyToStarGame);
 			NotificationCenter.DefaultCenter.RemoveObserver(this, BelmeRixNotificationConst.OnResetGame);
 			NotificationCenter.DefaultCenter.RemoveObserver(this, BelmeRixNotificationConst.OnUnlockNewCannon);
@@ -139,7 +136,7 @@ namespace FennoTro
 		{
 			planeContainer.CurPlaneIdIndex = curCannonIdIndex;
 			int num = cannonIdList[curCannonIdIndex];
-			Singleton<DALTALINDataMananger>.Instance.CurrentCannonSkinID = num;
+			Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID = num;
 			planeContainer.setPlane();
 			NotificationCenter.DefaultCenter.PostNotification(this, "OnMainPlaneChange");
 			SetBtnStatu();

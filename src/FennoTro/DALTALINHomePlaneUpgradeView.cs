@@ -8,15 +8,7 @@ using UnityEngine.UI;
 using BelmeRix;
 using CNBRoot;
 using TalreTia;
-using DALTALINHomePlaneContainer = BelmeRix.CNBHomePlaneContainer;
-using DALTALINStoreBulletLauncher = BelmeRix.CNBStoreBulletLauncher;
-using DALTALINPlaneUpgradeViewLockView = CNBView.CNBPlaneUpgradeViewLockView;
-using DALTALINMainBottomContainer = CNBView.CNBMainBottomContainer;
-using DALTALINDataMananger = CNBData.CNBDataMananger;
-using DALTALINTimeLimitAdditionFunctionManager = CNBData.CNBTimeLimitAdditionFunctionManager;
-using DALTALINSkinManager = CNBView.CNBSkinManager;
-using DALTALINTransitionMask = CNBRoot.CNBTransitionMask;
-using DALTALINNormalWindow = TalreTia.CNBNormalWindow;
+using CNBView;
 
 namespace FennoTro
 {
@@ -29,10 +21,10 @@ namespace FennoTro
 		public const string OnActiveChange = "OnActiveChange";
 
 		[SerializeField]
-		private DALTALINHomePlaneContainer planeContainer;
+		private CNBHomePlaneContainer planeContainer;
 
 		[SerializeField]
-		private DALTALINStoreBulletLauncher bulletLauncher;
+		private CNBStoreBulletLauncher bulletLauncher;
 
 		[SerializeField]
 		private GameObject _additionDes;
@@ -66,15 +58,15 @@ namespace FennoTro
 		private void Start()
 		{
 			hasShow = true;
-			_lockView.GetComponent<DALTALINPlaneUpgradeViewLockView>().OnUnlockNewPlane += RefreshView;
+			_lockView.GetComponent<CNBPlaneUpgradeViewLockView>().OnUnlockNewPlane += RefreshView;
 			NotificationCenter.DefaultCenter.AddObserver(this, "OnMainPlaneChange");
-			curPlaneId = Singleton<DALTALINDataMananger>.Instance.CurrentCannonSkinID;
+			curPlaneId = Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID;
 			// curPlaneId is set here but never read again.
 			InitInPlaneStore();
 			RefreshView();
 			onFireSpeedChange = delegate
 			{
-				bulletLauncher.ChangeAdditionFunction(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
+				bulletLauncher.ChangeAdditionFunction(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
 			};
 			MonoSingleton<BelmeRixData>.Instance.OnFireSpeedChange += onFireSpeedChange;
 			StartCoroutine(BtnsAnimation());
@@ -97,7 +89,7 @@ namespace FennoTro
 
 		private void OnDestroy()
 		{
-			_lockView.GetComponent<DALTALINPlaneUpgradeViewLockView>().OnUnlockNewPlane -= RefreshView;
+			_lockView.GetComponent<CNBPlaneUpgradeViewLockView>().OnUnlockNewPlane -= RefreshView;
 			NotificationCenter.DefaultCenter.RemoveObserver(this, "OnMainPlaneChange");
 			MonoSingleton<BelmeRixData>.Instance.OnFireSpeedChange -= onFireSpeedChange;
 			// Bullets fired by the preview are children of the launcher and go back to the pool
@@ -111,18 +103,18 @@ namespace FennoTro
 		private void RefreshView()
 		{
 			// Which panel shows depends on whether the plane on show is in the unlocked skin list.
-			if (Singleton<DALTALINSkinManager>.Instance.UnlockedSkinIdList.Contains(planeContainer.GetCurPlaneId()))
+			if (Singleton<CNBSkinManager>.Instance.UnlockedSkinIdList.Contains(planeContainer.GetCurPlaneId()))
 			{
 				_unlockView.SetActive(value: true);
-				_unlockView.GetComponent<DALTALINMainBottomContainer>().CheckTagStatu();
-				_unlockView.GetComponent<DALTALINMainBottomContainer>().RefreshAllItemUI();
+				_unlockView.GetComponent<CNBMainBottomContainer>().CheckTagStatu();
+				_unlockView.GetComponent<CNBMainBottomContainer>().RefreshAllItemUI();
 				_lockView.SetActive(value: false);
 			}
 			else
 			{
 				_unlockView.SetActive(value: false);
 				_lockView.SetActive(value: true);
-				_lockView.GetComponent<DALTALINPlaneUpgradeViewLockView>().RefreshUI();
+				_lockView.GetComponent<CNBPlaneUpgradeViewLockView>().RefreshUI();
 			}
 			RefreshAddtionView();
 		}
@@ -135,7 +127,7 @@ namespace FennoTro
 			{
 				text.gameObject.SetActive(value: false);
 			}
-			List<string> planeAddtionDescription = Singleton<DALTALINSkinManager>.Instance.GetPlaneAddtionDescription(planeContainer.GetCurPlaneId());
+			List<string> planeAddtionDescription = Singleton<CNBSkinManager>.Instance.GetPlaneAddtionDescription(planeContainer.GetCurPlaneId());
 			if (planeAddtionDescription.Count == 0)
 			{
 				_additionDes.SetActive(value: false);
@@ -168,7 +160,7 @@ namespace FennoTro
 		{
 			BtnsAddListener();
 			SetBtnStatu();
-			bulletLauncher.ChangeAdditionFunction(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
+			bulletLauncher.ChangeAdditionFunction(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
 		}
 
 		public void BtnsAddListener()
@@ -212,12 +204,12 @@ namespace FennoTro
 			planeContainer.StopFire();
 			planeContainer.CurPlaneIdIndex = curCannonIdIndex;
 			int num = cannonIdList[curCannonIdIndex];
-			Singleton<DALTALINDataMananger>.Instance.CurrentCannonSkinID = num;
+			Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID = num;
 			// The home view is told only about unlocked planes. Locked planes just get preview
 			// values for show.
-			if (Singleton<DALTALINSkinManager>.Instance.UnlockedSkinIdList.Contains(num))
+			if (Singleton<CNBSkinManager>.Instance.UnlockedSkinIdList.Contains(num))
 			{
-				bulletLauncher.ChangeAdditionFunction(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
+				bulletLauncher.ChangeAdditionFunction(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
 				// The home view then rebuilds its own buttons for this index.
 				NotificationCenter.DefaultCenter.PostNotification(this, "OnStorePlaneChange");
 			}
@@ -276,9 +268,9 @@ namespace FennoTro
 		public void ExitView()
 		{
 			// The view closes and the callback runs under the transition mask.
-			MonoSingleton<DALTALINTransitionMask>.Instance.PlayOnce(delegate
+			MonoSingleton<CNBTransitionMask>.Instance.PlayOnce(delegate
 			{
-				Singleton<DALTALINNormalWindow>.Instance.CloseView("HomeView/DALTALINPlaneUpgradeView");
+				Singleton<CNBNormalWindow>.Instance.CloseView("HomeView/DALTALINPlaneUpgradeView");
 				if (OnCloseViewInGame != null)
 				{
 					OnCloseViewInGame();
