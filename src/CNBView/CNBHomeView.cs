@@ -8,7 +8,6 @@ using CNBView;
 using TalreTia;
 using DG.Tweening;
 using UnityEngine;
-using DR = CNBData.CNBDailyFunctionDataManager;
 
 namespace CNBView
 {
@@ -74,7 +73,7 @@ namespace CNBView
 
             // The popups are enqueued in this order (daily reward, offline bonus, upgrade guide)
             // and only opened by the single OpenViewInQueue call after all checks.
-            if (MonoSingleton<DR>.Instance.CanShowDailyReward(false))
+            if (MonoSingleton<CNBDailyFunctionDataManager>.Instance.CanShowDailyReward(false))
             {
                 MonoSingleton<CNBMainViewWindowQueue>.Instance.EnQueue(WindowType.DailyReward);
             }
