@@ -214,7 +214,7 @@ namespace CNBView
             {
                 // On a new record the best-score label shows text instead of a number, and its
                 // first child is hidden.
-                MonoSingleton<BelmeRixData>.Instance.BestScore = Convert.ToInt32(scoreNum);
+                MonoSingleton<BelmeRixData>.Instance.BestScore = scoreNum;
                 bestScore.text = "New Record!";
                 bestScore.transform.GetChild(0).gameObject.SetActive(false);
             }
@@ -265,7 +265,7 @@ namespace CNBView
             // For example, a base of 120 with a shown multiplier of 3 puts 360 on the double
             // button.
             _showMultipleCoinNum = _showOriginCoinNum * mulShow;
-            _showBonusMultiple = new Vector2((float)mulShow, reward.y);
+            _showBonusMultiple = new Vector2(mulShow, reward.y);
 
             baseCoins.text = CNBDataMananger.Instance.NumberFormat(_showOriginCoinNum, false);
             multiple.text = "x" + _showBonusMultiple.x;

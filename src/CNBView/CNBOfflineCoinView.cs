@@ -230,7 +230,7 @@ namespace CNBView
                     coin, reward.x);
             int mulShow = CNBMultipleShowManager.Instance.GetMultipleShow(reward.x);
             _showMultipleCoinNum = _showOriginCoinNum * mulShow;
-            _showBonusMultiple = new Vector2((float)mulShow, reward.y);
+            _showBonusMultiple = new Vector2(mulShow, reward.y);
         }
 
     }

@@ -134,7 +134,7 @@ namespace CNBView
             //历史最高分数
             if (showScore > BelmeRixData.Instance.BestScore)
             {
-                BelmeRixData.Instance.BestScore = Convert.ToInt32(showScore);
+                BelmeRixData.Instance.BestScore = showScore;
                 bestScore.text = "New Record!";
                 bestScore.transform.GetChild(0).gameObject.SetActive(false);
             }
@@ -159,7 +159,7 @@ namespace CNBView
 
             AdjustMultipleShow();
 
-            var newOne = GameObject.Instantiate(AssetUtils.GetView("Animation/BtnFlashAnimation", null, true),videoBtnContainer) as GameObject;
+            var newOne = GameObject.Instantiate(AssetUtils.GetView("Animation/BtnFlashAnimation", null, true),videoBtnContainer);
             var rt = newOne.GetComponent<RectTransform>();
             rt.anchorMin = new Vector2(0.5f, 0.5f);
             rt.anchorMax = new Vector2(0.5f, 0.5f);
