@@ -105,8 +105,8 @@ namespace FennoTro
 		{
 			if (mask != null)
 			{
-				// 17/50 is 0.34 seconds, the same as CloseMask's default.
-				mask.DOFade(0f, 17f / 50f).SetUpdate(isIndependentUpdate: true).OnComplete(delegate
+				// 0.34 seconds, the same as CloseMask's default.
+				mask.DOFade(0f, 0.34f).SetUpdate(isIndependentUpdate: true).OnComplete(delegate
 				{
 					if (AfterMaskHideAnim != null)
 					{
@@ -116,7 +116,7 @@ namespace FennoTro
 			}
 		}
 
-		public void CloseMask(float time = 17f / 50f)
+		public void CloseMask(float time = 0.34f)
 		{
 			if (mask != null)
 			{
