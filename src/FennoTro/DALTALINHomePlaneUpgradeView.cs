@@ -121,9 +121,8 @@ namespace FennoTro
 
 		private void RefreshAddtionView()
 		{
-			Text[] descriptions = _descriptions;
 			// All lines are hidden first, so lines from the last plane don't linger.
-			foreach (Text text in descriptions)
+			foreach (Text text in _descriptions)
 			{
 				text.gameObject.SetActive(value: false);
 			}
