@@ -135,8 +135,8 @@ namespace FennoTro
 		private void AssignValue(List<int> cannonIdList, int curCannonIdIndex)
 		{
 			planeContainer.CurPlaneIdIndex = curCannonIdIndex;
-			int num = cannonIdList[curCannonIdIndex];
-			Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID = num;
+			int planeId = cannonIdList[curCannonIdIndex];
+			Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID = planeId;
 			planeContainer.setPlane();
 			NotificationCenter.DefaultCenter.PostNotification(this, "OnMainPlaneChange");
 			SetBtnStatu();

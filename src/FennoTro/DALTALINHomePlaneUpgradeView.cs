@@ -134,14 +134,14 @@ namespace FennoTro
 			}
 			_additionDes.SetActive(value: true);
 			// At most 3 lines show. For example, 5 descriptions show only the first 3.
-			int num = ((planeAddtionDescription.Count <= 3) ? planeAddtionDescription.Count : 3);
+			int showDescriptionCount = ((planeAddtionDescription.Count <= 3) ? planeAddtionDescription.Count : 3);
 			// With fewer Text slots than lines, none are filled, and the panel stays visible but
 			// empty.
-			if (_descriptions.Length < num)
+			if (_descriptions.Length < showDescriptionCount)
 			{
 				return;
 			}
-			for (int j = 0; j < num; j++)
+			for (int j = 0; j < showDescriptionCount; j++)
 			{
 				_descriptions[j].text = planeAddtionDescription[j];
 				_descriptions[j].gameObject.SetActive(value: true);
@@ -202,11 +202,11 @@ namespace FennoTro
 			// The old plane stops firing before the index and skin change.
 			planeContainer.StopFire();
 			planeContainer.CurPlaneIdIndex = curCannonIdIndex;
-			int num = cannonIdList[curCannonIdIndex];
-			Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID = num;
+			int planeId = cannonIdList[curCannonIdIndex];
+			Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID = planeId;
 			// The home view is told only about unlocked planes. Locked planes just get preview
 			// values for show.
-			if (Singleton<CNBSkinManager>.Instance.UnlockedSkinIdList.Contains(num))
+			if (Singleton<CNBSkinManager>.Instance.UnlockedSkinIdList.Contains(planeId))
 			{
 				bulletLauncher.ChangeAdditionFunction(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
 				// The home view then rebuilds its own buttons for this index.
@@ -218,7 +218,7 @@ namespace FennoTro
 			}
 			RefreshView();
 			bulletLauncher.StopFireInStore();
-			planeContainer.setPlane(num);
+			planeContainer.setPlane(planeId);
 			// Firing restarts on a switch only when it was on before it.
 			if (firing)
 			{
