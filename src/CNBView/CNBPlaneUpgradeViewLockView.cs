@@ -67,15 +67,14 @@ namespace CNBView
                 }
             });
 
-            // Despite its name, id holds the diamond price of the current skin, not a skin id.
             _unlockWithDiamond.onClick.AddListener(() =>
             {
-                var id = Singleton<CNBSkinManager>.Instance.CannonConditionDic[Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID].TypeDiamondsNum;
+                var price = Singleton<CNBSkinManager>.Instance.CannonConditionDic[Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID].TypeDiamondsNum;
                 // Equal balance is enough: with 50 diamonds and a price of 50 the unlock goes
                 // through and leaves 0.
-                if(id <= Singleton<CNBDataMananger>.Instance.Diamond)
+                if(price <= Singleton<CNBDataMananger>.Instance.Diamond)
                 {
-                    Singleton<CNBDataMananger>.Instance.Diamond -= id;
+                    Singleton<CNBDataMananger>.Instance.Diamond -= price;
                     Singleton<CNBSkinManager>.Instance.AddUnlockedSkinName(Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID);
                     bulletLauncher.ChangeAdditionFunction(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed);
                     NotificationCenter.DefaultCenter.PostNotification(this, BelmeRixNotificationConst.OnUnlockNewCannon);
