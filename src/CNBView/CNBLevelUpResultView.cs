@@ -239,11 +239,11 @@ namespace CNBView
 
             AdjustMultipleShow();
 
-            var container = AssetUtils.GetView("Animation/BtnFlashAnimation");
-            RectTransform url = Instantiate(container, videoBtnContainer).GetComponent<RectTransform>();
-            url.anchorMin = new Vector2(0.5f, 0.5f);
-            url.anchorMax = new Vector2(0.5f, 0.5f);
-            url.sizeDelta = new Vector2(620f, 160f);
+            var btnFlashAnimationPre = AssetUtils.GetView("Animation/BtnFlashAnimation");
+            RectTransform rt = Instantiate(btnFlashAnimationPre, videoBtnContainer).GetComponent<RectTransform>();
+            rt.anchorMin = new Vector2(0.5f, 0.5f);
+            rt.anchorMax = new Vector2(0.5f, 0.5f);
+            rt.sizeDelta = new Vector2(620f, 160f);
 
             // When there is nothing to collect, the reward buttons and tip are skipped and the
             // bottom navigation is shown straight away.

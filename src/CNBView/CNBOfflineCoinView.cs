@@ -118,11 +118,11 @@ namespace CNBView
 
             offlineCoins.text = "+ " + CNBDataMananger.Instance.NumberFormat(_showOriginCoinNum);
 
-            var container = AssetUtils.GetView("Animation/BtnFlashAnimation");
-            RectTransform url = Instantiate(container, videoBtnContainer).GetComponent<RectTransform>();
-            url.anchorMin = new Vector2(0.5f, 0.5f);
-            url.anchorMax = new Vector2(0.5f, 0.5f);
-            url.sizeDelta = new Vector2(620f, 160f);
+            var btnFlashAnimationPre = AssetUtils.GetView("Animation/BtnFlashAnimation");
+            RectTransform rt = Instantiate(btnFlashAnimationPre, videoBtnContainer).GetComponent<RectTransform>();
+            rt.anchorMin = new Vector2(0.5f, 0.5f);
+            rt.anchorMax = new Vector2(0.5f, 0.5f);
+            rt.sizeDelta = new Vector2(620f, 160f);
 
             multiple.text = "x" + _showBonusMultiple.x;
             multipleCoins.text = CNBDataMananger.Instance.NumberFormat(_showMultipleCoinNum);
