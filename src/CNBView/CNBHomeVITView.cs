@@ -38,9 +38,9 @@ namespace CNBView
             {
                 // The store canvas gets its own sorting order, 24, so it draws above the other UI
                 // canvases.
-                var obj = Singleton<CNBTopWindow>.Instance.ShowView("PNBEnergyStoreView");
-                obj.GetComponent<Canvas>().overrideSorting = true;
-                obj.GetComponent<Canvas>().sortingOrder = 24;
+                var energyStoreView = Singleton<CNBTopWindow>.Instance.ShowView("PNBEnergyStoreView");
+                energyStoreView.GetComponent<Canvas>().overrideSorting = true;
+                energyStoreView.GetComponent<Canvas>().sortingOrder = 24;
             });
             #region loop scale
             // Pop-in: grows from zero, overshoots to BigScale, settles through SmallScale, and

@@ -301,8 +301,8 @@ namespace CNBView
                     // The skin active on entry is remembered. If the upgrade screen leaves a skin
                     // selected that is not in the unlocked list, it is restored on close.
                     int curCannonId = CNBDataMananger.Instance.CurrentCannonSkinID;
-                    GameObject obj = Singleton<CNBNormalWindow>.Instance.ShowView("HomeView/CNBPlaneUpgradeView");
-                    obj.GetComponent<DALTALINHomePlaneUpgradeView>().OnCloseViewInGame = () =>
+                    GameObject upgradeView = Singleton<CNBNormalWindow>.Instance.ShowView("HomeView/CNBPlaneUpgradeView");
+                    upgradeView.GetComponent<DALTALINHomePlaneUpgradeView>().OnCloseViewInGame = () =>
                     {
                         gameObject.SetActive(true);
                         if (!Singleton<CNBSkinManager>.Instance.GetCannonUnlockId().Contains(CNBDataMananger.Instance.CurrentCannonSkinID))
@@ -310,7 +310,7 @@ namespace CNBView
                             CNBDataMananger.Instance.CurrentCannonSkinID = curCannonId;
                         }
                     };
-                    obj.GetComponent<DALTALINHomePlaneUpgradeView>().StartFire();
+                    upgradeView.GetComponent<DALTALINHomePlaneUpgradeView>().StartFire();
                 });
             };
             _bottom.OnGoToPlay = () =>

@@ -200,9 +200,9 @@ namespace CNBView
                 // at sorting order 24 and the game is not reset.
                 if (Singleton<CNBDataMananger>.Instance.Vitality < 3)
                 {
-                    var obj = Singleton<CNBTopWindow>.Instance.ShowView("PNBEnergyStoreView");
-                    obj.GetComponent<Canvas>().overrideSorting = true;
-                    obj.GetComponent<Canvas>().sortingOrder = 24;
+                    var energyStoreView = Singleton<CNBTopWindow>.Instance.ShowView("PNBEnergyStoreView");
+                    energyStoreView.GetComponent<Canvas>().overrideSorting = true;
+                    energyStoreView.GetComponent<Canvas>().sortingOrder = 24;
                     return;
                 }
 
@@ -329,8 +329,8 @@ namespace CNBView
                 }
                 else
                 {
-                    var obj = Singleton<CNBTopWindow>.Instance.ShowView("CNBInternetLoadingView");
-                    obj.GetComponent<CNBInternetLoadingView>().OnNoVideo();
+                    var internetLoadingView = Singleton<CNBTopWindow>.Instance.ShowView("CNBInternetLoadingView");
+                    internetLoadingView.GetComponent<CNBInternetLoadingView>().OnNoVideo();
                     CNBMaskUtil.CloseMask();
                 }
             }
