@@ -110,10 +110,10 @@ namespace CNBView
 
         private void ShowVIT()
         {
-            var num = Singleton<CNBDataMananger>.Instance.Vitality;
+            var vitality = Singleton<CNBDataMananger>.Instance.Vitality;
             // Shown as "value/100", with the 100 fixed in text. Values above 100 still appear as
             // written.
-            VITNum.text = num + "/100";
+            VITNum.text = vitality + "/100";
         }
 
         private void WhenAddVIT()

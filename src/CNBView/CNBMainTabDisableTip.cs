@@ -8,14 +8,14 @@ namespace CNBView
     {
         [SerializeField] private Image _background;
         [SerializeField] private Text _description;
-        private Button _onClick;
+        private Button _button;
 
         void Start()
         {
-            _onClick = GetComponent<Button>();
-            _onClick.onClick.AddListener(() =>
+            _button = GetComponent<Button>();
+            _button.onClick.AddListener(() =>
             {
-                _onClick.interactable = false;
+                _button.interactable = false;
                 // The background fades to 0.38 alpha while the text fades in, both over 0.5 s.
                 // Both hold for 1 s, then fade out from 1.5 s to 2 s. The button stays disabled
                 // for the full 2 s so repeated taps cannot stack sequences.
@@ -25,7 +25,7 @@ namespace CNBView
                     .AppendInterval(1f)
                     .Append(_background.DOFade(0f, .5f))
                     .Insert(1.5f, _description.DOFade(0f, .5f))
-                    .OnComplete(() => { _onClick.interactable = true; });
+                    .OnComplete(() => { _button.interactable = true; });
             });
         }
     }
