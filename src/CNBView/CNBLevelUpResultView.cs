@@ -15,7 +15,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using PNBViewMap;
 using FennoTro;
-using CNBHomePlaneUpgradeView = FennoTro.DALTALINHomePlaneUpgradeView;
 
 namespace CNBView
 {
@@ -215,7 +214,7 @@ namespace CNBView
             {
                 // On a new record the best-score label shows text instead of a number, and its
                 // first child is hidden.
-                MonoSingleton<BelmeRixData>.Instance.BestScore = Convert.ToInt32(scoreNum);
+                MonoSingleton<BelmeRixData>.Instance.BestScore = scoreNum;
                 bestScore.text = "New Record!";
                 bestScore.transform.GetChild(0).gameObject.SetActive(false);
             }
@@ -240,11 +239,11 @@ namespace CNBView
 
             AdjustMultipleShow();
 
-            var container = AssetUtils.GetView("Animation/BtnFlashAnimation");
-            RectTransform url = Instantiate(container, videoBtnContainer).GetComponent<RectTransform>();
-            url.anchorMin = new Vector2(0.5f, 0.5f);
-            url.anchorMax = new Vector2(0.5f, 0.5f);
-            url.sizeDelta = new Vector2(620f, 160f);
+            var btnFlashAnimationPre = AssetUtils.GetView("Animation/BtnFlashAnimation");
+            RectTransform rt = Instantiate(btnFlashAnimationPre, videoBtnContainer).GetComponent<RectTransform>();
+            rt.anchorMin = new Vector2(0.5f, 0.5f);
+            rt.anchorMax = new Vector2(0.5f, 0.5f);
+            rt.sizeDelta = new Vector2(620f, 160f);
 
             // When there is nothing to collect, the reward buttons and tip are skipped and the
             // bottom navigation is shown straight away.
@@ -266,7 +265,7 @@ namespace CNBView
             // For example, a base of 120 with a shown multiplier of 3 puts 360 on the double
             // button.
             _showMultipleCoinNum = _showOriginCoinNum * mulShow;
-            _showBonusMultiple = new Vector2((float)mulShow, reward.y);
+            _showBonusMultiple = new Vector2(mulShow, reward.y);
 
             baseCoins.text = CNBDataMananger.Instance.NumberFormat(_showOriginCoinNum, false);
             multiple.text = "x" + _showBonusMultiple.x;
@@ -302,8 +301,8 @@ namespace CNBView
                     // The skin active on entry is remembered. If the upgrade screen leaves a skin
                     // selected that is not in the unlocked list, it is restored on close.
                     int curCannonId = CNBDataMananger.Instance.CurrentCannonSkinID;
-                    GameObject obj = Singleton<CNBNormalWindow>.Instance.ShowView("HomeView/CNBPlaneUpgradeView");
-                    obj.GetComponent<CNBHomePlaneUpgradeView>().OnCloseViewInGame = () =>
+                    GameObject upgradeView = Singleton<CNBNormalWindow>.Instance.ShowView("HomeView/CNBPlaneUpgradeView");
+                    upgradeView.GetComponent<DALTALINHomePlaneUpgradeView>().OnCloseViewInGame = () =>
                     {
                         gameObject.SetActive(true);
                         if (!Singleton<CNBSkinManager>.Instance.GetCannonUnlockId().Contains(CNBDataMananger.Instance.CurrentCannonSkinID))
@@ -311,7 +310,7 @@ namespace CNBView
                             CNBDataMananger.Instance.CurrentCannonSkinID = curCannonId;
                         }
                     };
-                    obj.GetComponent<CNBHomePlaneUpgradeView>().StartFire();
+                    upgradeView.GetComponent<DALTALINHomePlaneUpgradeView>().StartFire();
                 });
             };
             _bottom.OnGoToPlay = () =>

@@ -118,11 +118,11 @@ namespace CNBView
 
             offlineCoins.text = "+ " + CNBDataMananger.Instance.NumberFormat(_showOriginCoinNum);
 
-            var container = AssetUtils.GetView("Animation/BtnFlashAnimation");
-            RectTransform url = Instantiate(container, videoBtnContainer).GetComponent<RectTransform>();
-            url.anchorMin = new Vector2(0.5f, 0.5f);
-            url.anchorMax = new Vector2(0.5f, 0.5f);
-            url.sizeDelta = new Vector2(620f, 160f);
+            var btnFlashAnimationPre = AssetUtils.GetView("Animation/BtnFlashAnimation");
+            RectTransform rt = Instantiate(btnFlashAnimationPre, videoBtnContainer).GetComponent<RectTransform>();
+            rt.anchorMin = new Vector2(0.5f, 0.5f);
+            rt.anchorMax = new Vector2(0.5f, 0.5f);
+            rt.sizeDelta = new Vector2(620f, 160f);
 
             multiple.text = "x" + _showBonusMultiple.x;
             multipleCoins.text = CNBDataMananger.Instance.NumberFormat(_showMultipleCoinNum);
@@ -230,7 +230,7 @@ namespace CNBView
                     coin, reward.x);
             int mulShow = CNBMultipleShowManager.Instance.GetMultipleShow(reward.x);
             _showMultipleCoinNum = _showOriginCoinNum * mulShow;
-            _showBonusMultiple = new Vector2((float)mulShow, reward.y);
+            _showBonusMultiple = new Vector2(mulShow, reward.y);
         }
 
     }

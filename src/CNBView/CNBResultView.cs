@@ -10,7 +10,7 @@ using TalreTia;
 using PNBRank;
 using GiftClient;
 using GiftUnityNetwork;
-using CNBHomePlaneUpgradeView = FennoTro.DALTALINHomePlaneUpgradeView;
+using FennoTro;
 
 namespace CNBView
 {
@@ -134,7 +134,7 @@ namespace CNBView
             //历史最高分数
             if (showScore > BelmeRixData.Instance.BestScore)
             {
-                BelmeRixData.Instance.BestScore = Convert.ToInt32(showScore);
+                BelmeRixData.Instance.BestScore = showScore;
                 bestScore.text = "New Record!";
                 bestScore.transform.GetChild(0).gameObject.SetActive(false);
             }
@@ -159,7 +159,7 @@ namespace CNBView
 
             AdjustMultipleShow();
 
-            var newOne = GameObject.Instantiate(AssetUtils.GetView("Animation/BtnFlashAnimation", null, true),videoBtnContainer) as GameObject;
+            var newOne = GameObject.Instantiate(AssetUtils.GetView("Animation/BtnFlashAnimation", null, true),videoBtnContainer);
             var rt = newOne.GetComponent<RectTransform>();
             rt.anchorMin = new Vector2(0.5f, 0.5f);
             rt.anchorMax = new Vector2(0.5f, 0.5f);
@@ -200,9 +200,9 @@ namespace CNBView
                 // at sorting order 24 and the game is not reset.
                 if (Singleton<CNBDataMananger>.Instance.Vitality < 3)
                 {
-                    var obj = Singleton<CNBTopWindow>.Instance.ShowView("PNBEnergyStoreView");
-                    obj.GetComponent<Canvas>().overrideSorting = true;
-                    obj.GetComponent<Canvas>().sortingOrder = 24;
+                    var energyStoreView = Singleton<CNBTopWindow>.Instance.ShowView("PNBEnergyStoreView");
+                    energyStoreView.GetComponent<Canvas>().overrideSorting = true;
+                    energyStoreView.GetComponent<Canvas>().sortingOrder = 24;
                     return;
                 }
 
@@ -256,7 +256,7 @@ namespace CNBView
                     gameObject.SetActive(false);
                     int curCannonId = Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID;
                     var upgradeView = Singleton<CNBNormalWindow>.Instance.ShowView("HomeView/CNBPlaneUpgradeView");
-                    upgradeView.GetComponent<CNBHomePlaneUpgradeView>().OnCloseViewInGame = () =>
+                    upgradeView.GetComponent<DALTALINHomePlaneUpgradeView>().OnCloseViewInGame = () =>
                     {
                         gameObject.SetActive(true);
                         // If the player left the upgrade view with a locked skin selected, the
@@ -266,7 +266,7 @@ namespace CNBView
                             Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID = curCannonId;
                         }
                     };
-                    upgradeView.GetComponent<CNBHomePlaneUpgradeView>().StartFire();
+                    upgradeView.GetComponent<DALTALINHomePlaneUpgradeView>().StartFire();
                 });
             };
 
@@ -329,8 +329,8 @@ namespace CNBView
                 }
                 else
                 {
-                    var obj = Singleton<CNBTopWindow>.Instance.ShowView("CNBInternetLoadingView");
-                    obj.GetComponent<CNBInternetLoadingView>().OnNoVideo();
+                    var internetLoadingView = Singleton<CNBTopWindow>.Instance.ShowView("CNBInternetLoadingView");
+                    internetLoadingView.GetComponent<CNBInternetLoadingView>().OnNoVideo();
                     CNBMaskUtil.CloseMask();
                 }
             }
