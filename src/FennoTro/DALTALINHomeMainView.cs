@@ -52,7 +52,7 @@ namespace FennoTro
 		{
 			// A zero duration hides the tip at once, so the ease has no visible effect.
 			tip.GetComponent<Image>().DOFade(0f, 0f).SetEase(Ease.InSine)
-				.SetUpdate(isIndependentUpdate: true)
+				.SetUpdate(true)
 				.SetAutoKill();
 		}
 
@@ -69,8 +69,8 @@ namespace FennoTro
 
 		public void OnReadyToStarGame()
 		{
-			_nextPlaneBtn.gameObject.SetActive(value: false);
-			_lastPlaneBtn.gameObject.SetActive(value: false);
+			_nextPlaneBtn.gameObject.SetActive(false);
+			_lastPlaneBtn.gameObject.SetActive(false);
 			ReadyToStartGame();
 		}
 
@@ -150,23 +150,23 @@ namespace FennoTro
 			// list.
 			if (planeIdList.Count == 1)
 			{
-				_lastPlaneBtn.gameObject.SetActive(value: false);
-				_nextPlaneBtn.gameObject.SetActive(value: false);
+				_lastPlaneBtn.gameObject.SetActive(false);
+				_nextPlaneBtn.gameObject.SetActive(false);
 			}
 			else if (curPlaneIdIndex == 0)
 			{
-				_lastPlaneBtn.gameObject.SetActive(value: false);
-				_nextPlaneBtn.gameObject.SetActive(value: true);
+				_lastPlaneBtn.gameObject.SetActive(false);
+				_nextPlaneBtn.gameObject.SetActive(true);
 			}
 			else if (curPlaneIdIndex == planeIdList.Count - 1)
 			{
-				_lastPlaneBtn.gameObject.SetActive(value: true);
-				_nextPlaneBtn.gameObject.SetActive(value: false);
+				_lastPlaneBtn.gameObject.SetActive(true);
+				_nextPlaneBtn.gameObject.SetActive(false);
 			}
 			else
 			{
-				_lastPlaneBtn.gameObject.SetActive(value: true);
-				_nextPlaneBtn.gameObject.SetActive(value: true);
+				_lastPlaneBtn.gameObject.SetActive(true);
+				_nextPlaneBtn.gameObject.SetActive(true);
 			}
 		}
 
@@ -175,10 +175,10 @@ namespace FennoTro
 			yield return new WaitForSecondsRealtime(0.2f);
 			// The buttons sway 100 units toward each other and back forever. The 0.2s wait lets
 			// the layout settle before the start position is read.
-			_lastPlaneBtn.transform.DOLocalMoveX(_lastPlaneBtn.transform.localPosition.x + 100f, 0.5f).SetUpdate(isIndependentUpdate: true).SetEase(Ease.InCubic)
+			_lastPlaneBtn.transform.DOLocalMoveX(_lastPlaneBtn.transform.localPosition.x + 100f, 0.5f).SetUpdate(true).SetEase(Ease.InCubic)
 				.SetAutoKill()
 				.SetLoops(-1, LoopType.Yoyo);
-			_nextPlaneBtn.transform.DOLocalMoveX(_nextPlaneBtn.transform.localPosition.x - 100f, 0.5f).SetUpdate(isIndependentUpdate: true).SetEase(Ease.InCubic)
+			_nextPlaneBtn.transform.DOLocalMoveX(_nextPlaneBtn.transform.localPosition.x - 100f, 0.5f).SetUpdate(true).SetEase(Ease.InCubic)
 				.SetAutoKill()
 				.SetLoops(-1, LoopType.Yoyo);
 		}

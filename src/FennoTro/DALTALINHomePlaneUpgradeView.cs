@@ -105,15 +105,15 @@ namespace FennoTro
 			// Which panel shows depends on whether the plane on show is in the unlocked skin list.
 			if (Singleton<CNBSkinManager>.Instance.UnlockedSkinIdList.Contains(planeContainer.GetCurPlaneId()))
 			{
-				_unlockView.SetActive(value: true);
+				_unlockView.SetActive(true);
 				_unlockView.GetComponent<CNBMainBottomContainer>().CheckTagStatu();
 				_unlockView.GetComponent<CNBMainBottomContainer>().RefreshAllItemUI();
-				_lockView.SetActive(value: false);
+				_lockView.SetActive(false);
 			}
 			else
 			{
-				_unlockView.SetActive(value: false);
-				_lockView.SetActive(value: true);
+				_unlockView.SetActive(false);
+				_lockView.SetActive(true);
 				_lockView.GetComponent<CNBPlaneUpgradeViewLockView>().RefreshUI();
 			}
 			RefreshAddtionView();
@@ -124,15 +124,15 @@ namespace FennoTro
 			// All lines are hidden first, so lines from the last plane don't linger.
 			foreach (Text text in _descriptions)
 			{
-				text.gameObject.SetActive(value: false);
+				text.gameObject.SetActive(false);
 			}
 			List<string> planeAddtionDescription = Singleton<CNBSkinManager>.Instance.GetPlaneAddtionDescription(planeContainer.GetCurPlaneId());
 			if (planeAddtionDescription.Count == 0)
 			{
-				_additionDes.SetActive(value: false);
+				_additionDes.SetActive(false);
 				return;
 			}
-			_additionDes.SetActive(value: true);
+			_additionDes.SetActive(true);
 			// At most 3 lines show. For example, 5 descriptions show only the first 3.
 			int showDescriptionCount = ((planeAddtionDescription.Count <= 3) ? planeAddtionDescription.Count : 3);
 			// With fewer Text slots than lines, none are filled, and the panel stays visible but
@@ -144,7 +144,7 @@ namespace FennoTro
 			for (int j = 0; j < showDescriptionCount; j++)
 			{
 				_descriptions[j].text = planeAddtionDescription[j];
-				_descriptions[j].gameObject.SetActive(value: true);
+				_descriptions[j].gameObject.SetActive(true);
 			}
 		}
 
@@ -233,33 +233,33 @@ namespace FennoTro
 			int curPlaneIdIndex = planeContainer.CurPlaneIdIndex;
 			if (planeIdList.Count == 1)
 			{
-				_lastPlaneBtn.gameObject.SetActive(value: false);
-				_nextPlaneBtn.gameObject.SetActive(value: false);
+				_lastPlaneBtn.gameObject.SetActive(false);
+				_nextPlaneBtn.gameObject.SetActive(false);
 			}
 			else if (curPlaneIdIndex == 0)
 			{
-				_lastPlaneBtn.gameObject.SetActive(value: false);
-				_nextPlaneBtn.gameObject.SetActive(value: true);
+				_lastPlaneBtn.gameObject.SetActive(false);
+				_nextPlaneBtn.gameObject.SetActive(true);
 			}
 			else if (curPlaneIdIndex == planeIdList.Count - 1)
 			{
-				_lastPlaneBtn.gameObject.SetActive(value: true);
-				_nextPlaneBtn.gameObject.SetActive(value: false);
+				_lastPlaneBtn.gameObject.SetActive(true);
+				_nextPlaneBtn.gameObject.SetActive(false);
 			}
 			else
 			{
-				_lastPlaneBtn.gameObject.SetActive(value: true);
-				_nextPlaneBtn.gameObject.SetActive(value: true);
+				_lastPlaneBtn.gameObject.SetActive(true);
+				_nextPlaneBtn.gameObject.SetActive(true);
 			}
 		}
 
 		private IEnumerator BtnsAnimation()
 		{
 			yield return new WaitForSecondsRealtime(0.2f);
-			_lastPlaneBtn.transform.DOLocalMoveX(_lastPlaneBtn.transform.localPosition.x + 100f, 0.5f).SetUpdate(isIndependentUpdate: true).SetEase(Ease.InCubic)
+			_lastPlaneBtn.transform.DOLocalMoveX(_lastPlaneBtn.transform.localPosition.x + 100f, 0.5f).SetUpdate(true).SetEase(Ease.InCubic)
 				.SetAutoKill()
 				.SetLoops(-1, LoopType.Yoyo);
-			_nextPlaneBtn.transform.DOLocalMoveX(_nextPlaneBtn.transform.localPosition.x - 100f, 0.5f).SetUpdate(isIndependentUpdate: true).SetEase(Ease.InCubic)
+			_nextPlaneBtn.transform.DOLocalMoveX(_nextPlaneBtn.transform.localPosition.x - 100f, 0.5f).SetUpdate(true).SetEase(Ease.InCubic)
 				.SetAutoKill()
 				.SetLoops(-1, LoopType.Yoyo);
 		}

@@ -22,8 +22,8 @@ namespace FennoTro
 		{
 			// Every tween here ignores Time.timeScale, so the pop-up still animates while the game
 			// is paused.
-			base.GetComponent<Image>().DOFade(0.7f, 0.5f).SetUpdate(isIndependentUpdate: true);
-			container.gameObject.SetActive(value: true);
+			base.GetComponent<Image>().DOFade(0.7f, 0.5f).SetUpdate(true);
+			container.gameObject.SetActive(true);
 			Sequence sequence = DOTween.Sequence();
 			// From() starts the container at scale 0 and grows it back to its current scale, then
 			// it overshoots to 1.1 and 0.9 before settling at 1.
@@ -31,7 +31,7 @@ namespace FennoTro
 				.Append(container.DOScale(new Vector3(1.1f, 1.1f, 1f), 0.1f).SetEase(Ease.InOutQuad))
 				.Append(container.DOScale(new Vector3(0.9f, 0.9f, 1f), 0.1f).SetEase(Ease.InOutQuad))
 				.Append(container.DOScale(Vector3.one, 0.2f).SetEase(Ease.InOutQuad))
-				.SetUpdate(isIndependentUpdate: true)
+				.SetUpdate(true)
 				.AppendCallback(delegate
 				{
 					if (FinishStartAnim != null)
@@ -52,10 +52,10 @@ namespace FennoTro
 				Sequence sequence = DOTween.Sequence();
 				sequence.Append(container.DOScale(0.9f, 0.1f).SetEase(Ease.InOutQuad)).Append(container.DOScale(1.1f, 0.1f).SetEase(Ease.InOutQuad)).Append(container.DOScale(0f, 0.2f)
 					.SetEase(Ease.InOutQuad))
-					.SetUpdate(isIndependentUpdate: true)
+					.SetUpdate(true)
 					.AppendCallback(delegate
 					{
-						container.gameObject.SetActive(value: false);
+						container.gameObject.SetActive(false);
 						if (action != null)
 						{
 							action();
@@ -72,7 +72,7 @@ namespace FennoTro
 		{
 			if (needHideMask)
 			{
-				base.GetComponent<Image>().DOFade(0f, 0.3f).SetUpdate(isIndependentUpdate: true)
+				base.GetComponent<Image>().DOFade(0f, 0.3f).SetUpdate(true)
 					.OnComplete(delegate
 					{
 						if (action != null)

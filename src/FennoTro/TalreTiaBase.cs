@@ -45,19 +45,19 @@ namespace FennoTro
 		{
 			if (mask != null)
 			{
-				mask.DOFade(0.8f, 0.4f).SetUpdate(isIndependentUpdate: true);
+				mask.DOFade(0.8f, 0.4f).SetUpdate(true);
 			}
 		}
 
 		public void ShowContainer()
 		{
-			container.gameObject.SetActive(value: true);
+			container.gameObject.SetActive(true);
 			Sequence sequence = DOTween.Sequence();
 			sequence.Append(container.DOScale(0f, 0.1f).From().SetEase(Ease.InOutQuad))
 				.Append(container.DOScale(BelmeRixDataSetting.BigScale, 0.08f).SetEase(Ease.InOutQuad))
 				.Append(container.DOScale(BelmeRixDataSetting.SmallScale, 0.08f).SetEase(Ease.InOutQuad))
 				.Append(container.DOScale(Vector3.one, 0.08f).SetEase(Ease.InOutQuad))
-				.SetUpdate(isIndependentUpdate: true)
+				.SetUpdate(true)
 				.AppendCallback(delegate
 				{
 					if (AfterShowAnim != null)
@@ -75,7 +75,7 @@ namespace FennoTro
 				Sequence sequence = DOTween.Sequence();
 				sequence.Append(container.DOScale(BelmeRixDataSetting.SmallScale, 0.08f).SetEase(Ease.InOutQuad)).Append(container.DOScale(BelmeRixDataSetting.BigScale, 0.08f).SetEase(Ease.InOutQuad)).Append(container.DOScale(1f, 0.08f).SetEase(Ease.InOutQuad))
 					.Append(container.DOScale(0f, 0.1f).SetEase(Ease.InOutQuad))
-					.SetUpdate(isIndependentUpdate: true)
+					.SetUpdate(true)
 					.AppendCallback(delegate
 					{
 						// The finally block still destroys the object if the dismiss callback
@@ -86,7 +86,7 @@ namespace FennoTro
 							{
 								AfterDismissAnim();
 							}
-							container.gameObject.SetActive(value: false);
+							container.gameObject.SetActive(false);
 						}
 						finally
 						{
@@ -106,7 +106,7 @@ namespace FennoTro
 			if (mask != null)
 			{
 				// 0.34 seconds, the same as CloseMask's default.
-				mask.DOFade(0f, 0.34f).SetUpdate(isIndependentUpdate: true).OnComplete(delegate
+				mask.DOFade(0f, 0.34f).SetUpdate(true).OnComplete(delegate
 				{
 					if (AfterMaskHideAnim != null)
 					{
@@ -120,7 +120,7 @@ namespace FennoTro
 		{
 			if (mask != null)
 			{
-				mask.DOFade(0f, time).SetUpdate(isIndependentUpdate: true).OnComplete(delegate
+				mask.DOFade(0f, time).SetUpdate(true).OnComplete(delegate
 				{
 					try
 					{
@@ -154,7 +154,7 @@ namespace FennoTro
 
 		public void Dismiss()
 		{
-			CloseContainer(destroy: false);
+			CloseContainer(false);
 			HideMask();
 		}
 	}
