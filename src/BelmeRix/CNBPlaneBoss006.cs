@@ -172,7 +172,7 @@ namespace BelmeRix
 				SplitCount = splitCount,
 				PlaneBrickTypeType = CNBBrickBase.CNBPlaneBrickType.Stone,
 				BrickSizeNum = 100
-			}, initialSpeed, outLaunch: false, RigidbodyType2D.Kinematic);
+			}, initialSpeed, false, RigidbodyType2D.Kinematic);
 		}
 	}
 }

@@ -97,7 +97,7 @@ namespace BelmeRix
 				ShowBrickScore();
 				_baseImg.sprite = CNBSpriteLoadHelper.LoadSprite("Game", "cnb_brick_" + CurBrickInfo.BrickType.ToString().ToLower() + "_base");
 				_shadowImg.sprite = CNBSpriteLoadHelper.LoadSprite("Game", "cnb_brick_" + CurBrickInfo.BrickType.ToString().ToLower() + "_shadow" + ((CurBrickInfo.BrickType == CNBBrickType.Ball) ? "_old" : string.Empty));
-				RefreshBrickColor(needChangeGradually: false);
+				RefreshBrickColor(false);
 				ChangeNumberColor(BelmeRixDataSetting.AfterBrickHitGunCarriageNormalColor);
 			};
 			doAfterCollisionEnter = delegate
@@ -436,7 +436,7 @@ namespace BelmeRix
 						// Wraps a ball leaving at the bottom to just above the top edge, then lets
 						// it fall back in on the top layer.
 						base.transform.localPosition = new Vector3(base.transform.localPosition.x, CurBrickInfo.BrickSizeNum / 2 + BelmeRixDataSetting.ScreenBorderSize.y / 2f);
-						StartCoroutine(OverLookGravityInTime(isLoop: true));
+						StartCoroutine(OverLookGravityInTime(true));
 					}
 					else if (CurBrickInfo.PlaneBrickTypeType == CNBPlaneBrickType.Normal && ((CNBBorder)belmeRixBaseObject).BorderType == CNBBorderType.Top && _rb.velocity.y > 0f)
 					{

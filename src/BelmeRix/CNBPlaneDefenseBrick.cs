@@ -13,7 +13,7 @@ namespace BelmeRix
 				defenseParam = 4f;
 				canChangeBrickColor = false;
 				ShowBrickScore();
-				RefreshBrickColor(needChangeGradually: false);
+				RefreshBrickColor(false);
 				ChangeNumberColor(BelmeRixDataSetting.AfterBrickHitGunCarriageNormalColor);
 			};
 		}
