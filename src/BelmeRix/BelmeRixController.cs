@@ -280,7 +280,7 @@ namespace BelmeRix {
             GotoGameOverUI(true, colliderBrick);
             // The game-over notification is delayed one second, giving time for the explosion
             // effect.
-            base.StartCoroutine(CNBUtil.CNBCoroutineUtil.DelayAction(1f, () => NotificationCenter.DefaultCenter.PostNotification(this, BelmeRixNotificationConst.OnGameOver)));
+            StartCoroutine(CNBUtil.CNBCoroutineUtil.DelayAction(1f, () => NotificationCenter.DefaultCenter.PostNotification(this, BelmeRixNotificationConst.OnGameOver)));
         }
 
         internal void GamePause()
@@ -304,17 +304,17 @@ namespace BelmeRix {
                 Singleton<CNBDataMananger>.Instance.HasFirstEnterGame = true;
                 HQSound.StopAudio("CNBMainBgAudio");
                 CurGameStatus = BelmeRixStatus.Gaming;
-                base.StartCoroutine(DelayInvokeUtils.DelayToInvokeDo(delegate {
+                StartCoroutine(DelayInvokeUtils.DelayToInvokeDo(delegate {
                     Singleton<CNBEventLgger.CNBXiCustionTrackHelper>.Instance.TrackStartLevel(CNBEventLgger.BelmeRixType.normal);
                 }, 0.5f));
-                base.StartCoroutine(DelayInvokeUtils.DelayToInvokeDo(delegate {
+                StartCoroutine(DelayInvokeUtils.DelayToInvokeDo(delegate {
                     Singleton<EventLogger>.Instance.LogEvent("play_game", "action", "start", null);
                     Singleton<EventLogger>.Instance.OnStartGameLevel("cnb_level_" + CurrentGameLevel);
                     Singleton<EventLogger>.Instance.LogEvent("play_game_details", "background", Singleton<CNBDataMananger>.Instance.CurrentMapSkinID.ToString(), null);
                     Singleton<EventLogger>.Instance.LogEvent("play_game_details", "cannon", Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID.ToString(), null);
                     Singleton<EventLogger>.Instance.LogEvent("play_game_details", "bullet", Singleton<CNBDataMananger>.Instance.CurrentBulletSkinID.ToString(), null);
                 }, 0.6f));
-                base.StartCoroutine(DelayInvokeUtils.DelayToInvokeDo(delegate {
+                StartCoroutine(DelayInvokeUtils.DelayToInvokeDo(delegate {
                     Singleton<CNBDataMananger>.Instance.PlayGames++;
                     Singleton<CNBDataMananger>.Instance.CurDayPlayGames++;
                     MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyPlayTimes++;
@@ -344,7 +344,7 @@ namespace BelmeRix {
                 this._curColliderBrick = colliderBrick;
                 Time.timeScale = 0f;
                 colliderBrick.ChangeNumberColor(BelmeRixDataSetting.AfterBrickHitGunCarriageChangeColor, false);
-                base.StartCoroutine(CNBUtil.CNBCoroutineUtil.DelayAction(BelmeRixDataSetting.AfterBrickHitGunCarriageColorTwinkleTime, delegate {
+                StartCoroutine(CNBUtil.CNBCoroutineUtil.DelayAction(BelmeRixDataSetting.AfterBrickHitGunCarriageColorTwinkleTime, delegate {
                     if (needAutoStart)
                     {
                         Time.timeScale = 1f;
@@ -374,7 +374,7 @@ namespace BelmeRix {
 
         public void LoadGame()
         {
-            AssetUtils.AddViewByPrefab(AssetUtils.GetView("BelmeRixView", null, true), base.gameObject, -1);
+            AssetUtils.AddViewByPrefab(AssetUtils.GetView("BelmeRixView", null, true), gameObject, -1);
             Com.LuisPedroFonseca.ProCamera2D.ProCamera2DShake.Instance.OnShakePositionChanged = this.OnShakePositionChanged;
             this.CurGameMode = MonoSingleton<BelmeRixSetUp>.Instance.CurGameMode;
             HQSound.PlayMusic("CNBMainBgAudio", MainBgAudioVolume, true);
@@ -394,7 +394,7 @@ namespace BelmeRix {
                 // The carriage goes to the invincible layer so balls still falling during the
                 // animation cannot end the round.
                 MonoSingleton<CNBGunCarriage>.Instance.ChangeLayer(CNBGunCarriageInvincibleLayer);
-                base.StartCoroutine(CNBUtil.CNBCoroutineUtil.DelayAction(animationTime, delegate {
+                StartCoroutine(CNBUtil.CNBCoroutineUtil.DelayAction(animationTime, delegate {
                     MonoSingleton<CNBGunCarriage>.Instance.AnimToTop(delegate {
                         WindowManager.CloseView("CNBScoreView");
                         WindowManager.CloseWindow("CNBBossHPView");
@@ -550,7 +550,7 @@ namespace BelmeRix {
 
         private void OnShakePositionChanged(Vector2 position)
         {
-            ((RectTransform) base.transform).anchoredPosition = position;
+            ((RectTransform) transform).anchoredPosition = position;
         }
 
         /// <summary>

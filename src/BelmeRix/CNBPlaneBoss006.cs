@@ -32,10 +32,10 @@ namespace BelmeRix
 			doShow = delegate
 			{
 				mouth.SetActive(false);
-				DOTween.Sequence().Append(base.transform.DOLocalMoveY(screenSize.y / 6f, 1f)).AppendInterval(0.8f).AppendCallback(delegate
+				DOTween.Sequence().Append(transform.DOLocalMoveY(screenSize.y / 6f, 1f)).AppendInterval(0.8f).AppendCallback(delegate
 				{
 					CNBBrickLauncher.Instance.BrickLaunchOutsideTrigger = true;
-					base.gameObject.layer = BelmeRixController.CNBBrickLayer;
+					gameObject.layer = BelmeRixController.CNBBrickLayer;
 					canAttack = true;
 					flashBG.gameObject.SetActive(false);
 					doStartAttack();
@@ -52,11 +52,11 @@ namespace BelmeRix
 		{
 			// Loops until the boss object is deactivated; attackCoroutine holds this loop so it
 			// can be stopped from outside.
-			while (base.gameObject.activeSelf)
+			while (gameObject.activeSelf)
 			{
 				mouth.SetActive(true);
-				Vector2 targetPosition = base.transform.parent.InverseTransformPoint(CNBGunCarriage.Instance.transform.position);
-				Vector2 startPosition = base.transform.parent.InverseTransformPoint(mouth.transform.position);
+				Vector2 targetPosition = transform.parent.InverseTransformPoint(CNBGunCarriage.Instance.transform.position);
+				Vector2 startPosition = transform.parent.InverseTransformPoint(mouth.transform.position);
 				Vector2 direction = targetPosition - startPosition;
 				// angle is computed but the skills below aim by fixed angles or by targetPosition
 				// instead.
@@ -133,7 +133,7 @@ namespace BelmeRix
 			{
 				targetX = maxX;
 			}
-			base.transform.DOLocalMoveX(targetX, 0.2f);
+			transform.DOLocalMoveX(targetX, 0.2f);
 			yield return new WaitForSeconds(0.2f);
 			flashBG.gameObject.SetActive(true);
 			// Two fade cycles of 0.4 s each fill the 0.8 s wait below.
@@ -143,7 +143,7 @@ namespace BelmeRix
 			yield return new WaitForSeconds(0.2f);
 			// The return target is read now, before the dive tween runs, so the boss comes back to
 			// the height it charged from.
-			DOTween.Sequence().Append(base.transform.DOLocalMoveY(-screenSize.y / 2f + 300f, 0.2f)).AppendInterval(1f).Append(base.transform.DOLocalMoveY(base.transform.localPosition.y, 1f));
+			DOTween.Sequence().Append(transform.DOLocalMoveY(-screenSize.y / 2f + 300f, 0.2f)).AppendInterval(1f).Append(transform.DOLocalMoveY(transform.localPosition.y, 1f));
 		}
 
 		private void LaunchBrick(bool isNormal, Vector2 position, float initialNumber, int splitCount, int brickSize, Vector2 initialSpeed, RigidbodyType2D rbType = RigidbodyType2D.Dynamic)

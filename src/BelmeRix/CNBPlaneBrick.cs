@@ -78,8 +78,8 @@ namespace BelmeRix
 		/// </summary>
 		protected void Awake()
 		{
-			base.GameObjectType = BelmeRixObjectType.Brick;
-			_allObjects = GameUIUtils.CollectAllGameObjects(base.gameObject);
+			GameObjectType = BelmeRixObjectType.Brick;
+			_allObjects = GameUIUtils.CollectAllGameObjects(gameObject);
 			_baseImg = _allObjects["BaseImage"].GetComponent<Image>();
 			// Base2Image is optional; every later use of _base2Img checks for null.
 			if (_allObjects.ContainsKey("Base2Image"))
@@ -131,7 +131,7 @@ namespace BelmeRix
 					StopCoroutine(attackCoroutine);
 					attackCoroutine = null;
 				}
-				TrashMan.despawn(base.gameObject);
+				TrashMan.despawn(gameObject);
 				if (CNBDataMananger.Instance.VibrateStatu)
 				{
 					TapticPlugin.TapticManager.Impact(TapticPlugin.ImpactFeedback.Light);
@@ -191,14 +191,14 @@ namespace BelmeRix
 
 		private void RefreshBrickPhysicsInfo()
 		{
-			(base.transform as RectTransform).sizeDelta = Vector2.one * CurBrickInfo.BrickSizeNum;
+			(transform as RectTransform).sizeDelta = Vector2.one * CurBrickInfo.BrickSizeNum;
 			(SubBrick.transform as RectTransform).sizeDelta = Vector2.one * CurBrickInfo.BrickSizeNum * 1.25f;
 			if (_collider != null)
 			{
 				_collider.radius = CurBrickInfo.BrickSizeNum / 2f;
 			}
 			_rb.gravityScale = 0f;
-			base.gameObject.layer = curBrickLayer;
+			gameObject.layer = curBrickLayer;
 		}
 
 		public override void Split()
@@ -212,7 +212,7 @@ namespace BelmeRix
 				DOTween.Kill(_numberText);
 				_numberText.color = changeColor;
 			}
-			else if (base.gameObject.activeSelf)
+			else if (gameObject.activeSelf)
 			{
 				StartCoroutine(BelmeRixController.Instance.TargetColorTwinkle(_numberText, changeColor, 0.18f, 5));
 			}
@@ -220,20 +220,20 @@ namespace BelmeRix
 
 		private IEnumerator OverLookGravityInTime(bool isLoop = false)
 		{
-			base.gameObject.layer = BelmeRixController.CNBTopBrickLayer;
+			gameObject.layer = BelmeRixController.CNBTopBrickLayer;
 			// Waits until the ball's whole width plus a 10-unit margin is inside the border; e.g.
 			// screen height 1920 and size 100 gives |y| < 905.
-			while (Mathf.Abs(base.transform.localPosition.y) >= (BelmeRixDataSetting.ScreenBorderSize.y - CurBrickInfo.BrickSizeNum - 10f) / 2f)
+			while (Mathf.Abs(transform.localPosition.y) >= (BelmeRixDataSetting.ScreenBorderSize.y - CurBrickInfo.BrickSizeNum - 10f) / 2f)
 			{
 				yield return null;
 			}
-			base.gameObject.layer = curBrickLayer;
+			gameObject.layer = curBrickLayer;
 		}
 
 		private void Update()
 		{
 			_rb.angularVelocity = _curAngularVelocity;
-			float y = base.transform.localPosition.y;
+			float y = transform.localPosition.y;
 			// Frame-to-frame comparison; the first frame after spawn compares against the previous
 			// use's value.
 			IsFallingDown = (y < _lastPositionY);
@@ -265,7 +265,7 @@ namespace BelmeRix
 				{
 					ShowBrickScore();
 				}
-				CNBBulletHitBrickEffectLauncher.Instance.LaunchBulletHitBrickEffect((belmeRixBaseObject.transform as RectTransform).anchoredPosition, (base.transform as RectTransform).anchoredPosition, CurBrickInfo.BrickSize, _baseImg.color);
+				CNBBulletHitBrickEffectLauncher.Instance.LaunchBulletHitBrickEffect((belmeRixBaseObject.transform as RectTransform).anchoredPosition, (transform as RectTransform).anchoredPosition, CurBrickInfo.BrickSize, _baseImg.color);
 			}
 		}
 
@@ -306,14 +306,14 @@ namespace BelmeRix
 		{
 			// Scales to HitBrickChangeSize, overshoots to the mirror value 2 - size for twice as
 			// long, then settles back to 1.
-			DOTween.Sequence().Append(base.transform.DOScale(Vector3.one * BelmeRixDataSetting.HitBrickChangeSize, BelmeRixDataSetting.HitBrickChangeSizeTime)).Append(base.transform.DOScale(Vector3.one * (2f - BelmeRixDataSetting.HitBrickChangeSize), BelmeRixDataSetting.HitBrickChangeSizeTime * 2f)).Append(base.transform.DOScale(Vector3.one, BelmeRixDataSetting.HitBrickChangeSizeTime));
+			DOTween.Sequence().Append(transform.DOScale(Vector3.one * BelmeRixDataSetting.HitBrickChangeSize, BelmeRixDataSetting.HitBrickChangeSizeTime)).Append(transform.DOScale(Vector3.one * (2f - BelmeRixDataSetting.HitBrickChangeSize), BelmeRixDataSetting.HitBrickChangeSizeTime * 2f)).Append(transform.DOScale(Vector3.one, BelmeRixDataSetting.HitBrickChangeSizeTime));
 		}
 
 		private void NormalSlowDown()
 		{
 			// Skips if a hit landed within 200 ms or a restore is already pending, so repeated
 			// hits cannot halve the speed again and again.
-			if (!base.gameObject.activeSelf || TimeUtils.GetCurrentUTCMilliSeconds() - lastAttackTime <= 200 || attackCoroutine != null)
+			if (!gameObject.activeSelf || TimeUtils.GetCurrentUTCMilliSeconds() - lastAttackTime <= 200 || attackCoroutine != null)
 			{
 				return;
 			}
@@ -370,10 +370,10 @@ namespace BelmeRix
 		{
 			lock (new object())
 			{
-				if (other.gameObject.layer == BelmeRixController.CNBCollisionBrickLayer && base.gameObject.layer == BelmeRixController.CNBCollisionBrickLayer)
+				if (other.gameObject.layer == BelmeRixController.CNBCollisionBrickLayer && gameObject.layer == BelmeRixController.CNBCollisionBrickLayer)
 				{
 					Vector3 otherPosition = other.transform.localPosition;
-					Vector3 selfPosition = base.transform.localPosition;
+					Vector3 selfPosition = transform.localPosition;
 					Vector2 offset = new Vector2(otherPosition.x - selfPosition.x, otherPosition.y - selfPosition.y);
 					// Two colliding balls push apart at their size's speed, and the vertical part
 					// is kept to at least 2/5 of it so they do not end up sliding sideways.
@@ -417,7 +417,7 @@ namespace BelmeRix
 				{
 					return;
 				}
-				if (base.gameObject.layer == BelmeRixController.CNBCollisionBrickLayer || base.gameObject.layer == BelmeRixController.CNBBrickLayer)
+				if (gameObject.layer == BelmeRixController.CNBCollisionBrickLayer || gameObject.layer == BelmeRixController.CNBBrickLayer)
 				{
 					// Kinematic balls, balls that cannot be attacked, and no-loop balls leave
 					// through the bottom and are despawned instead of wrapping.
@@ -429,13 +429,13 @@ namespace BelmeRix
 							StopCoroutine(attackCoroutine);
 							attackCoroutine = null;
 						}
-						TrashMan.despawn(base.gameObject);
+						TrashMan.despawn(gameObject);
 					}
 					else if (((CNBBorder)belmeRixBaseObject).BorderType == CNBBorderType.Bottom)
 					{
 						// Wraps a ball leaving at the bottom to just above the top edge, then lets
 						// it fall back in on the top layer.
-						base.transform.localPosition = new Vector3(base.transform.localPosition.x, CurBrickInfo.BrickSizeNum / 2 + BelmeRixDataSetting.ScreenBorderSize.y / 2f);
+						transform.localPosition = new Vector3(transform.localPosition.x, CurBrickInfo.BrickSizeNum / 2 + BelmeRixDataSetting.ScreenBorderSize.y / 2f);
 						StartCoroutine(OverLookGravityInTime(true));
 					}
 					else if (CurBrickInfo.PlaneBrickTypeType == CNBPlaneBrickType.Normal && ((CNBBorder)belmeRixBaseObject).BorderType == CNBBorderType.Top && _rb.velocity.y > 0f)

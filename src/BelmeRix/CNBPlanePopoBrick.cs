@@ -22,9 +22,9 @@ namespace BelmeRix
 			{
 				// Grows only until twice the launch size; at 1 % a hit that takes about 70 hits.
 				// The collider radius is not changed.
-				if ((base.transform as RectTransform).sizeDelta.x < CurBrickInfo.BrickSizeNum * 2)
+				if ((transform as RectTransform).sizeDelta.x < CurBrickInfo.BrickSizeNum * 2)
 				{
-					(base.transform as RectTransform).sizeDelta *= 1.01f;
+					(transform as RectTransform).sizeDelta *= 1.01f;
 				}
 			};
 		}
