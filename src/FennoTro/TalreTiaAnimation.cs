@@ -22,7 +22,7 @@ namespace FennoTro
 		{
 			// Every tween here ignores Time.timeScale, so the pop-up still animates while the game
 			// is paused.
-			base.GetComponent<Image>().DOFade(0.7f, 0.5f).SetUpdate(true);
+			GetComponent<Image>().DOFade(0.7f, 0.5f).SetUpdate(true);
 			container.gameObject.SetActive(true);
 			Sequence sequence = DOTween.Sequence();
 			// From() starts the container at scale 0 and grows it back to its current scale, then
@@ -72,7 +72,7 @@ namespace FennoTro
 		{
 			if (needHideMask)
 			{
-				base.GetComponent<Image>().DOFade(0f, 0.3f).SetUpdate(true)
+				GetComponent<Image>().DOFade(0f, 0.3f).SetUpdate(true)
 					.OnComplete(delegate
 					{
 						if (action != null)

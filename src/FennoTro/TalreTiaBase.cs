@@ -140,7 +140,7 @@ namespace FennoTro
 
 		protected virtual void DestroyAction()
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			UnityEngine.Object.Destroy(gameObject);
 		}
 
 		/// <summary>
