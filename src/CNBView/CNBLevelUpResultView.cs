@@ -317,7 +317,7 @@ namespace CNBView
             {
                 // The next level needs at least 3 vitality. Otherwise the energy store opens, with
                 // its canvas forced to sorting order 24.
-                if (CNBDataMananger.Instance.Vitality < 3)
+                if (CNBDataMananger.Instance.Vitality < BelmeRixController.PNBEachGameNeedEnergy)
                 {
                     GameObject energyStoreView = Singleton<CNBTopWindow>.Instance.ShowView("PNBEnergyStoreView");
                     energyStoreView.GetComponent<Canvas>().overrideSorting = true;

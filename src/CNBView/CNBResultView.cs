@@ -198,7 +198,7 @@ namespace CNBView
             {
                 // Restarting needs at least 3 vitality; below that the energy store opens on top
                 // at sorting order 24 and the game is not reset.
-                if (Singleton<CNBDataMananger>.Instance.Vitality < 3)
+                if (Singleton<CNBDataMananger>.Instance.Vitality < BelmeRixController.PNBEachGameNeedEnergy)
                 {
                     var energyStoreView = Singleton<CNBTopWindow>.Instance.ShowView("PNBEnergyStoreView");
                     energyStoreView.GetComponent<Canvas>().overrideSorting = true;
