@@ -297,9 +297,6 @@ namespace BelmeRix
             }); 
         }
 
-        /// <summary>
-        /// No call to this method appears here.
-        /// </summary>
         private void FlyTo(Graphic graphic, Action complete)
         {
             RectTransform rectTrans = graphic.rectTransform;

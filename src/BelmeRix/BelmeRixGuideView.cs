@@ -90,8 +90,8 @@ namespace BelmeRix
                 // cannon.
                 Time.timeScale = 0.11f;
                 MonoSingleton<CNBGunCarriage>.Instance.MoveGunCarriage(position.x, position.y, true, false, false);
-                // Presumably scaled time: at 0.11 this is about 4.5 real seconds before play
-                // resumes, unless the helper uses real time.
+                // The delay runs in real time, so play resumes 0.5 seconds later whatever the
+                // time scale.
                 StartCoroutine(CNBUtil.CNBCoroutineUtil.DelayAction(0.5f, () =>
                 {
                     ResumeGame();
