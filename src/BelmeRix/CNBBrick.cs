@@ -158,7 +158,6 @@ namespace BelmeRix
         void RefreshBrickPhysicsInfo()
         {
             GetComponent<RectTransform>().sizeDelta = Vector2.one * BelmeRixDataSetting.BrickSizeList[LeftSplitCount];
-            // Integer division when the table holds ints, so odd sizes round the radius down.
             _collider.radius = BelmeRixDataSetting.BrickSizeList[LeftSplitCount] / 2;
             _rb.gravityScale = BelmeRixDataSetting.BrickFallDownGravityScale[LeftSplitCount];
 
